@@ -75,7 +75,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
                 var _appService = IocInstance.Resolve<ISelfMadeBillManager>("");
                 // Both the input and the mapper use bill type 706, which must stay the same as the
                 // type passed to the maker audit.
-                LoadBillObjectMapper<LoadBillInputDto> default_LoadBillObjectMapper = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto { BillNumberID = billNumberID, BillType = (TelriDor.Web.Models.BillType)706 }, (TelriDor.Web.Models.BillType)706);
+                LoadBillObjectMapper<LoadBillInputDto> default_LoadBillObjectMapper = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto { BillNumberID = billNumberID, BillType = TelriDor.Web.Models.BillType.SELFMADE_SHAREFEEBILL_VCHTYPE }, TelriDor.Web.Models.BillType.SELFMADE_SHAREFEEBILL_VCHTYPE);
                 SelfMadeShareFeeIndexOutputDto model = _appService.LoadBill<SelfMadeShareFeeIndexOutputDto, LoadBillInputDto>(default_LoadBillObjectMapper);
                 if (model == null)
                 {
@@ -178,7 +178,7 @@ namespace TelriDor.Web.Manufacture.BacthAudit
             MakerAuditResult result = revauditng.MakerAudit(new AuditingWayOfMakerParams
             {
                 BillNumberID = BillNumberId,
-                BillType = (TelriDor.Web.Models.BillType)706,
+                BillType = TelriDor.Web.Models.BillType.SELFMADE_SHAREFEEBILL_VCHTYPE,
                 Maker = input.Maker
             });
             // The add-bill log entry is written whatever the maker audit returned.

@@ -4,6 +4,7 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Manufacture.Core.Domain.Base.Procedure;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Base.Selector
 {
@@ -22,7 +23,7 @@ namespace TelriDor.Web.Manufacture.Base.Selector
             this.Context["qty_caption"] = "领料套数";
             // Bill type 704 relabels the quantity column from issue sets to return sets; every
             // other type keeps the issue caption.
-            if (this.pageParams.BillType == 704)
+            if (this.pageParams.BillType == (int)BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE)
             {
                 this.Context["qty_caption"] = "退料套数";
             }

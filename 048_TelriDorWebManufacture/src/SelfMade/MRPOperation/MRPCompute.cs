@@ -1771,7 +1771,7 @@ ORDER BY info.ShowOrder
                             errorbilltype += entity.FromBillCode + ",";
                         }
                     }
-                    else if (Convert.ToInt32(entity.FromBillType) == 700)
+                    else if (Convert.ToInt32(entity.FromBillType) == (int)BillType.SELFMADE_PLAYBILL_VCHTYPE)
                     {
                         IHashObject rows = db.SelectFirstRow(sqlScByScjh, new { BillNumberID = entity.FromBillnumberID, ID = entity.FromBillID });
                         if (rows != null && rows.GetValue<int>("num", 0) == 0)
@@ -1779,7 +1779,7 @@ ORDER BY info.ShowOrder
                             errorbilltype += entity.FromBillCode + ",";
                         }
                     }
-                    else if (Convert.ToInt32(entity.FromBillType) == 800)
+                    else if (Convert.ToInt32(entity.FromBillType) == (int)BillType.SUBCONTRACT_PLAYBILL_VCHTYPE)
                     {
                         IHashObject rows = db.SelectFirstRow(sqlWwByWwjh, new { BillNumberID = entity.FromBillnumberID, ID = entity.FromBillID });
                         if (rows != null && rows.GetValue<int>("num", 0) == 0)

@@ -115,7 +115,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
             SqlDbParameters.Add("@comment", this.queryParams.Comment.AsEmptyIfNull());
             // The document type is fixed at 707 here and must agree with reportName, which returns
             // the same number.
-            SqlDbParameters.Add("@BillType", 707);
+            SqlDbParameters.Add("@BillType", (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
             SqlDbParameters.Add("@Remarks", this.queryParams.Remarks.AsEmptyIfNull());
             SqlDbParameters.Add("@DiyConditon", this.queryParams.DiyConditon.AsEmptyIfNull());
             // The context is disposed as soon as the table is filled; the returned DataTable does

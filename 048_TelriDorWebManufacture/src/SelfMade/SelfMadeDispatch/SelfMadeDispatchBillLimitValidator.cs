@@ -3,6 +3,7 @@ using Galbenia.Dependency;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Config;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
 {
@@ -33,7 +34,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
             {
                 // Opening the bill page goes through IsVisit with the create and view limits for
                 // this bill, keyed by the bill's BillNumberId.
-                return IsVisit(707, pageParam.BillNumberId, "Bill_SelfMadeDispatchIndex",LimitSetting.LIMIT_SELFMADEDISPATCH_BILL,
+                return IsVisit((int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE, pageParam.BillNumberId, "Bill_SelfMadeDispatchIndex",LimitSetting.LIMIT_SELFMADEDISPATCH_BILL,
                     false, LimitSetting.LIMIT_SELFMADEDISPATCH_BILL_VIEW,
                     false);
 

@@ -9,6 +9,7 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Core.DataProviderQuery;
 using Galbenia.Dependency;
 using TelriDor.Web.Core.Operator;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
 {
@@ -59,7 +60,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver
                 sqlparams.Add("@comment", queryParams.Comment.AsEmptyIfNull());
                 // Bill type 708 is fixed here and must match reportName() and the 708 used by the
                 // limit validator.
-                sqlparams.Add("@BillType", 708);
+                sqlparams.Add("@BillType", (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE);
                 sqlparams.Add("@Remarks", queryParams.Remarks.AsEmptyIfNull());
                 sqlparams.Add("@DiyConditon", queryParams.DiyConditon.AsEmptyIfNull());
                 orderDt = connection.QueryDataTable("Web_QuerySelfMadeHandOverBillIndexDraft", sqlparams, null, null, CommandType.StoredProcedure);

@@ -2,6 +2,7 @@ using Galbenia.Dependency;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver {
     public class SelfMadeHandOverBillPageParams : BillPageBaseParams
@@ -37,7 +38,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeHandOver {
             if ( item == SelfMadeHandOverBillPagePowerItem.SeePage ) {
                 // Viewing checks access to this bill number under bill type 708 with both the bill
                 // and view limits.
-                return base.IsVisit(708, model.BillNumberId, "Bill_SelfMadeHandOverIndex", LimitSetting.LIMIT_SELFMADEHANDOVER_BILL, false, LimitSetting.LIMIT_SELFMADEHANDOVER_BILL_VIEW, false);
+                return base.IsVisit((int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE, model.BillNumberId, "Bill_SelfMadeHandOverIndex", LimitSetting.LIMIT_SELFMADEHANDOVER_BILL, false, LimitSetting.LIMIT_SELFMADEHANDOVER_BILL_VIEW, false);
             }
             if ( item == SelfMadeHandOverBillPagePowerItem.SaveDraft ) {
                 // A bill number above 0 means the draft already exists, so saving it needs modify

@@ -2,6 +2,7 @@ using Galbenia.Dependency;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterial
 {
@@ -28,7 +29,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterial
                 case SelfMadeMaterialBillPagePowerItem.SeePage:
                     // Page entry checks visit rights for bill type 703 against the create, load
                     // and view rights of this bill.
-                    return IsVisit(703, param.BillNumberId, "Bill_SelfMadeIndex", LimitSetting.LIMIT_SELFMADEMATERIAL_BILL, LimitSetting.LIMIT_SELFMADEMATERIAL_BILL_LOAD, LimitSetting.LIMIT_SELFMADEMATERIAL_BILL_VIEW, true);
+                    return IsVisit((int)BillType.SELFMADE_MATERIALBILL_VCHTYPE, param.BillNumberId, "Bill_SelfMadeIndex", LimitSetting.LIMIT_SELFMADEMATERIAL_BILL, LimitSetting.LIMIT_SELFMADEMATERIAL_BILL_LOAD, LimitSetting.LIMIT_SELFMADEMATERIAL_BILL_VIEW, true);
                 case SelfMadeMaterialBillPagePowerItem.SaveDraft:
                     // Saving a draft of an existing bill needs the modify right; a new bill needs
                     // only the create right.

@@ -2,6 +2,7 @@ using Galbenia.Dependency;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Config;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterialBack
 {
@@ -32,7 +33,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterialBack
             {
                 // Visiting checks base entry, load and view permissions together for bill 704 and
                 // the given bill number.
-                return this.IsVisit(704, pageparams.BillNumberId, "Bill_SelfMadeIndex", LimitSetting.LIMIT_SELFMADEMATERIALBACK_BILL, LimitSetting.LIMIT_SELFMADEMATERIALBACK_BILL_LOAD, LimitSetting.LIMIT_SELFMADEMATERIALBACK_BILL_VIEW);
+                return this.IsVisit((int)BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE, pageparams.BillNumberId, "Bill_SelfMadeIndex", LimitSetting.LIMIT_SELFMADEMATERIALBACK_BILL, LimitSetting.LIMIT_SELFMADEMATERIALBACK_BILL_LOAD, LimitSetting.LIMIT_SELFMADEMATERIALBACK_BILL_VIEW);
             }
             else if (item == SelfMadeMaterialBackBillPagePowerItem.SaveDraft)
             {

@@ -10,6 +10,7 @@ using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Core.DataProviderQuery;
 using Galbenia.Web;
 using TelriDor.Web.FrameWorks;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeOverFlow
 {
@@ -37,7 +38,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeOverFlow
             if (limitEnum == SelfMadeOverFlowBillPagePowerItem.SeePage)
             {
                 // Opening the page is checked by IsVisit with the save, load and view permissions.
-                return IsVisit(712, pageParams.BillNumberId, "Bill_SelfMadeStockIndex", LimitSetting.LIMIT_SELFMADEOVERFLOW_BILL, LimitSetting.LIMIT_SELFMADEOVERFLOW_BILL_LOAD, LimitSetting.LIMIT_SELFMADEOVERFLOW_BILL_VIEW);
+                return IsVisit((int)BillType.SELFMADE_OVERFLOW_VCHTYPE, pageParams.BillNumberId, "Bill_SelfMadeStockIndex", LimitSetting.LIMIT_SELFMADEOVERFLOW_BILL, LimitSetting.LIMIT_SELFMADEOVERFLOW_BILL_LOAD, LimitSetting.LIMIT_SELFMADEOVERFLOW_BILL_VIEW);
             }
             else if (limitEnum == SelfMadeOverFlowBillPagePowerItem.SaveDraft)
             {

@@ -336,7 +336,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadePlan
 
                 // The log entry is written only after a successful reversal, outside the database
                 // context above.
-                BillOperationLogHandler.RecordBillOperationLog(billnumberID, 800, "dbo.Bill_SubcontractOrderIndex", true, BillOperationType.ReverseAudit);
+                BillOperationLogHandler.RecordBillOperationLog(billnumberID, (int)BillType.SUBCONTRACT_PLAYBILL_VCHTYPE, "dbo.Bill_SubcontractOrderIndex", true, BillOperationType.ReverseAudit);
                 result.Success("反审核操作成功!");
                 return result;
             }

@@ -190,10 +190,10 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCItems
             Context["producedate"] = strProduceDate;
             Context["validdate"] = strValidDate;
             Context["goodsnumber"] = strGoodsNumber;
-            Context["showbilllog"] = intFromBillType == 705;
+            Context["showbilllog"] = intFromBillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
             Context["pid"] = intPID;
             Context["makername"] = strMakerName;
-            Context["candel"] = intFromBillType == 705
+            Context["candel"] = intFromBillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE
                 && intSelfMadeQCItemsBillNumberID > 0
                 && LimitSetting.LIMIT_SELFMADEQC_REPORT_DELETE;
 

@@ -94,7 +94,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCItems
                 }
                 else
                 {
-                    if (fromBillType == 705)
+                    if (fromBillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE)
                     {
                         return input;
                     }

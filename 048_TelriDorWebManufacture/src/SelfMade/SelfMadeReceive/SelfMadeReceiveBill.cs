@@ -511,12 +511,12 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeReceive
                     decimal parentQty = dto.Products.Where(t => t.RelativeProductRowID == item.RelativeProductRowID && t.ProductType == 1).Sum(t => t.Qty);
                     if (!dto.Details.Any(t => t.RelativeProductRowID == item.RelativeProductRowID))
                     {
-                        if (item.TaskBillType == 701 && item.FromBillNumberID == 0)
+                        if (item.TaskBillType == (int)BillType.SELFMADE_TASKBILL_VCHTYPE && item.FromBillNumberID == 0)
                         {
                             pFamily = new SqlDbParameters();
                             pFamily.Add("@OperatorId", EID);
                             pFamily.Add("@BillID", item.TaskBillID);
-                            pFamily.Add("@BillType", 705);
+                            pFamily.Add("@BillType", (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE);
                             pFamily.Add("@TaskStatus", "");
                             pFamily.Add("@MaterialPIDs", "");
                             pFamily.Add("@MaterialRemarks", "");
@@ -532,7 +532,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeReceive
                                 dto.Details.Add(material);
                             }
                         }
-                        else if (item.FromBillType == 707)
+                        else if (item.FromBillType == (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE)
                         {
                             var materials = db.Query<SelfMadeReceiveBill_Material_SaveDto>("Gp_LoadUpBill_Material_TaskBillDetail", new { UPBillID = item.FromBillID, BillType = 1 }, commandType: CommandType.StoredProcedure).ToList();
                             foreach (var material in materials)

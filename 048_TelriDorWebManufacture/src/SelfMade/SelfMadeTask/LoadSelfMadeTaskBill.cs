@@ -12,6 +12,7 @@ using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Config;
 using TelriDor.Web.CommonModules.Selectors;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
 {
@@ -94,7 +95,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
             dispatchParams.Add("@comment", queryParams.Comment);
             // Fixed at 701 so the procedure only returns bills of this type; reportName returns
             // the same "701" and the two must stay in step.
-            dispatchParams.Add("@BillType", 701);
+            dispatchParams.Add("@BillType", (int)BillType.SELFMADE_TASKBILL_VCHTYPE);
             dispatchParams.Add("@DID", queryParams.DID);
             dispatchParams.Add("@Maker", queryParams.Maker);
           

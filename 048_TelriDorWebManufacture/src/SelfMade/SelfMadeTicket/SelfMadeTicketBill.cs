@@ -299,7 +299,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
             {
                 if (Result.Result.Type == MsgType.WithOk || Result.Result.Type == MsgType.WithError)
                 {
-                    BillOperationLogHandler.RecordBillOperationLog(Result.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, logType);
+                    BillOperationLogHandler.RecordBillOperationLog(Result.Result.BillNumberid, (int)BillType.SELFMADE_TICKET_VCHTYPE, "dbo.Bill_SelfMadeTicketIndex", true, logType);
                 }
             }
             return Result;
@@ -356,7 +356,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
             {
                 if (Result.Result.Type == MsgType.WithOk)
                 {
-                    BillOperationLogHandler.RecordBillOperationLog(Result.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, BillOperationType.AuditedPass);
+                    BillOperationLogHandler.RecordBillOperationLog(Result.Result.BillNumberid, (int)BillType.SELFMADE_TICKET_VCHTYPE, "dbo.Bill_SelfMadeTicketIndex", true, BillOperationType.AuditedPass);
                 }
             }
             return Result;
@@ -387,7 +387,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
             {
                 if (result.Result.Type == MsgType.WithOk)
                 {
-                    BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, BillOperationType.Auditing);
+                    BillOperationLogHandler.RecordBillOperationLog(result.Result.BillNumberid, (int)BillType.SELFMADE_TICKET_VCHTYPE, "dbo.Bill_SelfMadeTicketIndex", true, BillOperationType.Auditing);
                 }
             }
             return result;
@@ -559,7 +559,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
             {
                 if (Result.Result.Type == MsgType.WithOk)
                 {
-                    BillOperationLogHandler.RecordBillOperationLog(Result.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, BillOperationType.Auditing);
+                    BillOperationLogHandler.RecordBillOperationLog(Result.Result.BillNumberid, (int)BillType.SELFMADE_TICKET_VCHTYPE, "dbo.Bill_SelfMadeTicketIndex", true, BillOperationType.Auditing);
                 }
             }
 
@@ -635,7 +635,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
                     }
                 }
 
-                BillOperationLogHandler.RecordBillOperationLog(BillNumberID, 709, "dbo.Bill_SelfMadeTicketIndex", true, BillOperationType.ReverseAudit);
+                BillOperationLogHandler.RecordBillOperationLog(BillNumberID, (int)BillType.SELFMADE_TICKET_VCHTYPE, "dbo.Bill_SelfMadeTicketIndex", true, BillOperationType.ReverseAudit);
 
                 result.Success();
                 return result;

@@ -1,5 +1,6 @@
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
 {
@@ -24,7 +25,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTicket
                 // Running the page goes through the visit check with the bill number, the bill
                 // setting and the view setting; the numeric and string arguments are passed as
                 // they stand.
-                return base.IsVisit(709, pageParams.BillNumberId, "Bill_SelfMadeTicketIndex", Config.LimitSetting.LIMIT_SELFMADETICKET_BILL, true, Config.LimitSetting.LIMIT_SELFMADETICKET_BILL_VIEW, true);
+                return base.IsVisit((int)BillType.SELFMADE_TICKET_VCHTYPE, pageParams.BillNumberId, "Bill_SelfMadeTicketIndex", Config.LimitSetting.LIMIT_SELFMADETICKET_BILL, true, Config.LimitSetting.LIMIT_SELFMADETICKET_BILL_VIEW, true);
             }
             else if (limitEnum == SelfMadeTicketBillPagePowerItem.SaveDraft)
             {

@@ -3,6 +3,7 @@ using TelriDor.Web.Core.Pages;
 using Galbenia.Dependency;
 
 using TelriDor.Web.Config;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractBack
 {
@@ -39,7 +40,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractBack
             {
                 // The list is visible with the base, load or view right, each passed in
                 // separately.
-                return IsVisit(805, PageParam.BillNumberId, "Bill_SubcontractIndex", LimitSetting.LIMIT_SUBCONTRACTBACK_BILL,
+                return IsVisit((int)BillType.SUBCONTRACT_BACKBILL_VCHTYPE, PageParam.BillNumberId, "Bill_SubcontractIndex", LimitSetting.LIMIT_SUBCONTRACTBACK_BILL,
                     LimitSetting.LIMIT_SUBCONTRACTBACK_BILL_LOAD, LimitSetting.LIMIT_SUBCONTRACTBACK_BILL_VIEW, true);
             }
 

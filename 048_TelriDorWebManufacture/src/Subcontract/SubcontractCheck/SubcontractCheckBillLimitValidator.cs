@@ -3,6 +3,7 @@ using TelriDor.Web.Core.Pages;
 using Galbenia.Dependency;
 
 using TelriDor.Web.Config;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
 {
@@ -32,7 +33,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractCheck
                 SubcontractCheckBillPageParams pageParams = data.PageParams as SubcontractCheckBillPageParams;
                 // The list is visible with the base bill right, or with either view or modify,
                 // since the second flag is their OR.
-                return IsVisit(808, pageParams.BillNumberId, "Bill_SubcontractStockCheckIndex", LimitSetting.LIMIT_SUBCONTRACTSTOCKCHECK_BILL, true,
+                return IsVisit((int)BillType.SUBCONTRACT_STOCKCHECKBILL_VCHTYPE, pageParams.BillNumberId, "Bill_SubcontractStockCheckIndex", LimitSetting.LIMIT_SUBCONTRACTSTOCKCHECK_BILL, true,
                     LimitSetting.LIMIT_SUBCONTRACTSTOCKCHECK_BILL_VIEW || LimitSetting.LIMIT_SUBCONTRACTSTOCKCHECK_BILL_MODIFY, true);
             }
 

@@ -3,6 +3,7 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Manufacture.Subcontract.SubcontractFee;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractFee
 {
@@ -28,7 +29,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractFee
                 case SubcontractFeeBillPagePowerItem.SeePage:
                     // Viewing is checked through IsVisit against this bill's number and table
                     // name, passing the base, load and view flags together.
-                    return IsVisit(806, mPageParams.BillNumberId, "Bill_Subcontract_ProcessingFeeBill", LimitSetting.LIMIT_SUBCONTRACTFEEBILL_BILL, LimitSetting.LIMIT_SUBCONTRACTFEEBILL_BILL_LOAD, LimitSetting.LIMIT_SUBCONTRACTFEEBILL_BILL_VIEW, true);
+                    return IsVisit((int)BillType.SUBCONTRACT_FEEBILL_VCHTYPE, mPageParams.BillNumberId, "Bill_Subcontract_ProcessingFeeBill", LimitSetting.LIMIT_SUBCONTRACTFEEBILL_BILL, LimitSetting.LIMIT_SUBCONTRACTFEEBILL_BILL_LOAD, LimitSetting.LIMIT_SUBCONTRACTFEEBILL_BILL_VIEW, true);
                 case SubcontractFeeBillPagePowerItem.SaveDraft:
                     // A bill number above zero means the bill already exists, so saving it needs
                     // the modify flag; zero or below is a new bill and needs the base bill flag.

@@ -2,6 +2,7 @@ using Galbenia.Dependency;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractLoss
 {
@@ -22,7 +23,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractLoss
             // Opening the page defers to IsVisit with the bill type, the bill id and the stock
             // index page name, passing the create, load and view rights.
             if (powerItem == SubcontractLossBillPagePowerItem.SeePage)
-                return IsVisit(809, pageParams.BillNumberId, "Bill_SubcontractStockIndex",
+                return IsVisit((int)BillType.SUBCONTRACT_LOSS_VCHTYPE, pageParams.BillNumberId, "Bill_SubcontractStockIndex",
                     LimitSetting.LIMIT_SUBCONTRACTLOSS_BILL,
                     LimitSetting.LIMIT_SUBCONTRACTLOSS_BILL_LOAD,
                     LimitSetting.LIMIT_SUBCONTRACTLOSS_BILL_VIEW);

@@ -2,6 +2,7 @@ using Galbenia.Dependency;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractMaterialBack
 {
@@ -22,7 +23,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractMaterialBack
             // Opening the page defers to IsVisit with the bill type, the bill id and the index
             // page name, passing the create, load and view rights.
             if (powerItem == SubcontractMaterialBackBillPagePowerItem.SeePage)
-                return IsVisit(803, pageParams.BillNumberId, "Bill_SubcontractIndex",
+                return IsVisit((int)BillType.SUBCONTRACT_MATERIALBACKBILL_VCHTYPE, pageParams.BillNumberId, "Bill_SubcontractIndex",
                     LimitSetting.LIMIT_SUBCONTRACTMATERIALBACK_BILL,
                     LimitSetting.LIMIT_SUBCONTRACTMATERIALBACK_LOAD,
                     LimitSetting.LIMIT_SUBCONTRACTMATERIALBACK_VIEW);

@@ -5,6 +5,7 @@ using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Config;
 using System.Web;
+using TelriDor.Web.Models;
 
 namespace  TelriDor.Web.Manufacture.Subcontract.SubcontractOverFlow
 {
@@ -30,7 +31,7 @@ namespace  TelriDor.Web.Manufacture.Subcontract.SubcontractOverFlow
                 case SubcontractOverFlowBillPagePowerItem.SeePage:
                     // 810 is passed to IsVisit along with the bill id and the index name; the
                     // bill, load and view flags decide whether the page opens.
-                    return base.IsVisit(810, pageParams.BillNumberId, "Bill_SubcontractStockIndex", LimitSetting.LIMIT_SUBCONTRACTOVERFLOW_BILL, LimitSetting.LIMIT_SUBCONTRACTOVERFLOW_BILL_LOAD, LimitSetting.LIMIT_SUBCONTRACTOVERFLOW_BILL_VIEW, true);
+                    return base.IsVisit((int)BillType.SUBCONTRACT_OVERFLOW_VCHTYPE, pageParams.BillNumberId, "Bill_SubcontractStockIndex", LimitSetting.LIMIT_SUBCONTRACTOVERFLOW_BILL, LimitSetting.LIMIT_SUBCONTRACTOVERFLOW_BILL_LOAD, LimitSetting.LIMIT_SUBCONTRACTOVERFLOW_BILL_VIEW, true);
                 case SubcontractOverFlowBillPagePowerItem.SaveDraft:
                     // A bill id above zero means the draft already exists, so saving it counts as
                     // a modify; otherwise it counts as a new bill.

@@ -134,7 +134,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCBill
         /// </summary>
         public BillType BillTypes
         {
-            get { return (BillType)828; }
+            get { return BillType.SUBCONTRACT_QCBILL_VCHTYPE; }
         }
 
         public ISubcontractQCBillAppService qcBillAppService { get; }

@@ -3,6 +3,7 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Operator;
 using TelriDor.Web.Core.Pages;
 using System.Collections.Generic;
+using TelriDor.Web.Models;
 using CheckConfig = TelriDor.Web.Config.LimitSetting;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCBill
@@ -25,7 +26,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCBill
             SubcontractQCBillPagePowerItem limitEnum = (SubcontractQCBillPagePowerItem)data.LimitEnum;
             if (limitEnum == SubcontractQCBillPagePowerItem.SeePage)
             {
-                return IsVisit(828, param.BillNumberId, "Bill_SubcontractPQIndex", CheckConfig.LIMIT_SUBCONTRACT_QC_BILL, false, CheckConfig.LIMIT_SUBCONTRACT_QC_VIEW, false);
+                return IsVisit((int)BillType.SUBCONTRACT_QCBILL_VCHTYPE, param.BillNumberId, "Bill_SubcontractPQIndex", CheckConfig.LIMIT_SUBCONTRACT_QC_BILL, false, CheckConfig.LIMIT_SUBCONTRACT_QC_VIEW, false);
             }
 
             if (limitEnum == SubcontractQCBillPagePowerItem.SaveDraft)

@@ -114,7 +114,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractQCItems
                     return see;
                 }
 
-                if (fromBillType == 804)
+                if (fromBillType == (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE)
                 {
                     return input;
                 }

@@ -4,6 +4,7 @@ using TelriDor.Web.Core.DataProviderQuery;
 using JalviTec.ORM;
 using System.Data;
 using TelriDor.Web;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Subcontract.SubcontractTask
 {
@@ -51,7 +52,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractTask
                 .Add("BillCode", queryParams.BillCode.AsEmptyIfNull())
                 .Add("explain", queryParams.Explain)
                 .Add("comment", queryParams.Comment)
-                .Add("BillType", 801)
+                .Add("BillType", (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE)
                 .Add("DID", queryParams.DID)
                 .Add("Maker", queryParams.Maker)
                 .Add("Remarks", queryParams.Remarks.AsEmptyIfNull())

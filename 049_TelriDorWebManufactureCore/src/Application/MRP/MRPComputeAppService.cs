@@ -205,7 +205,7 @@ FROM dbo.Bill_MRPIndex WHERE BillNumberID=@billnumberid AND BillType=@billtype";
                     // defaults on the ID lists match the SQL, so "0" consistently means no
                     // selection.
                     master.BillNumberID = masterRowData.GetValue<int>("billnumberid", -1);
-                    master.BillType = masterRowData.GetValue<BillType>("billtype", (BillType)702);
+                    master.BillType = masterRowData.GetValue<BillType>("billtype", BillType.MRP_VCHTYPE);
                     master.BillCode = masterRowData.GetValue<string>("billcode", string.Empty);            // 表头 - 单据号
                     master.BillDate = masterRowData.GetValue<DateTime>("billdate");            // 表头 - 单据日期
                     master.IfSelfMade = masterRowData.GetValue<bool>("ifselfmade", false); //生产计划

@@ -15,7 +15,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
         {
             // Bill type code 707 identifies this dispatch order and feeds attachments and
             // numbering seeds.
-            return (BillType)707;
+            return BillType.SELFMADE_DISPATCHBILL_VCHTYPE;
         }
     }
 }

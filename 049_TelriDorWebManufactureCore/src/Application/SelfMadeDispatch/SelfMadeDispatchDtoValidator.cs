@@ -21,6 +21,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using JalviTec.ORM;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
 {
@@ -139,7 +140,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
                     // 701 marks a line that comes from a production task order. The task header is
                     // always checked. The task line is checked only when FromBillID points at one
                     // (> 0).
-                    if (item.FromBilltype == 701)    //来源于生产任务单
+                    if (item.FromBilltype == (int)BillType.SELFMADE_TASKBILL_VCHTYPE)    //来源于生产任务单
                     {
                         try
                         {
@@ -269,7 +270,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeDispatch
                                 "workgroupid");
                     // Flow rows from a task order (701) are checked against that order's header.
                     // The task's flow line is checked only when FromBillID > 0.
-                    if (item.FromBillType == 701)    //来源于生产任务单
+                    if (item.FromBillType == (int)BillType.SELFMADE_TASKBILL_VCHTYPE)    //来源于生产任务单
                     {
                         try
                         {

@@ -68,7 +68,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadePlan
             // stopped are kept.
             var bills = db.Queryable<Bill_SelfMadeTaskBill_Product>()
                 .InnerJoin<Bill_SelfMadeOrderIndex>((a, b) => a.BillNumberID == b.BillNumberID && a.BillType == b.BillType)
-                .Where((a, b) => details.Select(detail => detail.TaskBillNumberID).Contains(a.BillNumberID) && ids.Contains(a.ID) && a.BillType == 701 && a.IsStop == 0)
+                .Where((a, b) => details.Select(detail => detail.TaskBillNumberID).Contains(a.BillNumberID) && ids.Contains(a.ID) && a.BillType == (int)BillType.SELFMADE_TASKBILL_VCHTYPE && a.IsStop == 0)
                 .Select((a, b) => new
                 {
                     a.ID,

@@ -290,7 +290,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQCItems
                 // The custom-field bill type depends on the source: source type 705 uses
                 // SelfMadeQCItemsBill, any other uses SelfMadeQCItemsBillPq. This replaces the
                 // BillType assigned just above.
-                if (outputEntity.FromBillType == 705)
+                if (outputEntity.FromBillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE)
                 {
                     indexParam.BillType = BillType.SELFMADE_QCITEMSBILL_VCHTYPE;
                 }
@@ -326,7 +326,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQCItems
                             // The row kind follows the same source rule as the header: 0 for
                             // source type 705, otherwise 2, and the same value is passed to the
                             // binder.
-                            if (outputEntity.FromBillType == 705)
+                            if (outputEntity.FromBillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE)
                             {
                                 item.InOrOut = 0;//物料
                                 provider.SetUserDefineDetailsDataBinder(getDetails, item, 0);

@@ -56,7 +56,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                         // Material custom fields are stored against the source task bill, so they
                         // are read with that bill type and the TaskBillID keys, not the dispatch
                         // bill's.
-                        co.BillType = (BillType)701;
+                        co.BillType = BillType.SELFMADE_TASKBILL_VCHTYPE;
                         co.Ids = Entity.details.Select(x => (int)x.TaskBillID).ToList();
                         var getDetails = userDefineProvider.GetDetailsData(co);
                         Entity.details.ForEach(item =>
@@ -116,7 +116,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     // The header also becomes a new bill of the receipt type, so the caller saves
                     // a fresh document and never updates the dispatch bill.
                     Entity.BillNumberID = -1;
-                    Entity.BillType = (BillType)705;
+                    Entity.BillType = BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
 
                     return Entity;
                 }

@@ -126,7 +126,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
             {//为空则自动生成                   
                 // Type 711 produces the loss wording and every other type the surplus wording.
                 // Format argument 3 is placed before argument 2 in the template.
-                return string.Format("车间【{0}】【{1}】等{3}：{2}", ptypeName, wordShopName, dto.EFullName, (int)dto.BillType == 711 ? "报损" : "报溢");
+                return string.Format("车间【{0}】【{1}】等{3}：{2}", ptypeName, wordShopName, dto.EFullName, (int)dto.BillType == (int)BillType.SELFMADE_LOSS_VCHTYPE ? "报损" : "报溢");
             }
             else if (!string.IsNullOrEmpty(sResume))
             {//不为空则直接返回
@@ -240,12 +240,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
 
                     // Only the entity and detail maps matching the bill type are registered. A
                     // type other than 711 or 712 maps through the index entity map alone.
-                    if ((int)input.BillType == 711)
+                    if ((int)input.BillType == (int)BillType.SELFMADE_LOSS_VCHTYPE)
                     {
                         expression.CreateMap<Bill_SelfMadeLossBill_Entity, TelriDor.Web.BillPublicService.Auditing.AuditingReasonParams>();
                         expression.CreateMap<Bill_SelfMadeLossBillDetail_Entity, TelriDor.Web.BillPublicService.Auditing.AuditingReasonDetailsParams>();
                     }
-                    else if ((int)input.BillType == 712)
+                    else if ((int)input.BillType == (int)BillType.SELFMADE_OVERFLOW_VCHTYPE)
                     {
                         expression.CreateMap<Bill_SelfMadeOverFlowBill_Entity, TelriDor.Web.BillPublicService.Auditing.AuditingReasonParams>();
                         expression.CreateMap<Bill_SelfMadeOverFlowBillDetail_Entity, TelriDor.Web.BillPublicService.Auditing.AuditingReasonDetailsParams>();
@@ -382,7 +382,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
         {
             // Type 711 maps to the loss entity and every other type to the surplus entity. Detail
             // ShowOrder takes the client row index.
-            if ((int)dto.BillType == 711)
+            if ((int)dto.BillType == (int)BillType.SELFMADE_LOSS_VCHTYPE)
             {//报损单
                 Bill_SelfMadeLossBill_Entity entity = dto.MapTo<Dtos.Save.SelfMadeStockBillIndex_SaveDto, Bill_SelfMadeLossBill_Entity>(cfg =>
                 {
@@ -439,8 +439,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                 IndexTableName = "Bill_SelfMadeStockIndex",
                 Poster = entity.Poster,
                 PostTime = entity.PostTime,
-                DetailsTableName = entity.BillType == 711 ? "Bill_SelfMadeLossBill" : "Bill_SelfMadeOverFlowBill",
-                ProductTableName = entity.BillType == 711 ? "Bill_SelfMadeLossBill" : "Bill_SelfMadeOverFlowBill"
+                DetailsTableName = entity.BillType == (int)BillType.SELFMADE_LOSS_VCHTYPE ? "Bill_SelfMadeLossBill" : "Bill_SelfMadeOverFlowBill",
+                ProductTableName = entity.BillType == (int)BillType.SELFMADE_LOSS_VCHTYPE ? "Bill_SelfMadeLossBill" : "Bill_SelfMadeOverFlowBill"
             });
 
             // Applies the workshop stock changes through the custom manager defined below.
@@ -487,12 +487,12 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
             props.BillType = indexEntity.BillType;
             // Type 711 issues stock from WOutID and type 712 receives it into WInID. For other
             // types the table and WID stay unset.
-            if (indexEntity.BillType == 711)
+            if (indexEntity.BillType == (int)BillType.SELFMADE_LOSS_VCHTYPE)
             {
                 props.DetailsTableName = "Bill_SelfMadeLossBill";
 
             }
-            else if (indexEntity.BillType == 712)
+            else if (indexEntity.BillType == (int)BillType.SELFMADE_OVERFLOW_VCHTYPE)
             {
                 props.DetailsTableName = "Bill_SelfMadeOverFlowBill";
             }
@@ -500,11 +500,11 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
             props.Poster = entity.Poster;
             props.PostTime = entity.PostTime;
             props.SID = indexEntity.SID;
-            if (indexEntity.BillType == 711)
+            if (indexEntity.BillType == (int)BillType.SELFMADE_LOSS_VCHTYPE)
             {
                 props.WID = indexEntity.WOutID;
             }
-            else if (indexEntity.BillType == 712)
+            else if (indexEntity.BillType == (int)BillType.SELFMADE_OVERFLOW_VCHTYPE)
             {
                 props.WID = indexEntity.WInID;
             }
@@ -544,7 +544,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
             bool result = true;
             // The check must come before the subtraction so a loss bill never takes stock below
             // what the check procedure allows.
-            if (Entity.BillType == 711)
+            if (Entity.BillType == (int)BillType.SELFMADE_LOSS_VCHTYPE)
             {//自制品出库
                 result = AVE_WorkShop_GoodStock_Check();
                 if (result)
@@ -552,7 +552,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeStock
                     result = AVE_WorkShop_GoodStock_Substract();
                 }
             }
-            else if (Entity.BillType == 712)
+            else if (Entity.BillType == (int)BillType.SELFMADE_OVERFLOW_VCHTYPE)
             {//自制品入库
                 result = AVE_WorkShop_GoodStock_Add();
             }

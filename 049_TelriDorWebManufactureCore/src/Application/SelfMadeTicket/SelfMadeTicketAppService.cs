@@ -237,7 +237,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
                     // -1 marks the ticket as unsaved, and 705 is the bill type the ticket is saved
                     // under.
                     dto.BillNumberID = -1;
-                    dto.BillType = (BillType)705;
+                    dto.BillType = BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
                     #endregion
 
                     return dto;
@@ -523,7 +523,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeTicket
         SelfMadeTicketBillIndex_LoadBillDto LoadSelfMadeTaskBill(long billnumberID)
         {
             // 701 is the task order bill type that the task service loads.
-            LoadBillInputDto dto = new LoadBillInputDto() { BillNumberID = billnumberID, BillType = (BillType)701 };
+            LoadBillInputDto dto = new LoadBillInputDto() { BillNumberID = billnumberID, BillType = BillType.SELFMADE_TASKBILL_VCHTYPE };
             var selfbll = IocManager.Resolve<ISelfMadeTaskAppService>();
             var billTask = selfbll.LoadBill(dto);
 

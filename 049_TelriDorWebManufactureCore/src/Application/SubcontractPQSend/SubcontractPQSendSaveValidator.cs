@@ -79,7 +79,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend
             // existence check below, not the audit check.
             var taskinfo = db.Queryable<Bill_SubcontractTaskBill_Product>().InnerJoin<Bill_SubcontractOrderIndexEntity>((a, b) => a.BillNumberID == b.BillNumberID && a.BillType == b.BillType)
                 .Where((a,b)=> details.Select(detail => detail.TaskBillNumberID).Contains(a.BillNumberID) && ids.Contains(a.ID)
-                            && a.BillType == 801 && a.IsStop==0)
+                            && a.BillType == (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE && a.IsStop==0)
                 .Select((a,b)=>new { a.ID,b.BillCode,b.IfAudit,a.PQType}).ToList();
             // Only IfAudit values 1 and 4 are accepted on the referenced task bill. The first
             // offending row is reported with a one-based row number.

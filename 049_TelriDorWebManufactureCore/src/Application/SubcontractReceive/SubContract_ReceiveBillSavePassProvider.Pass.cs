@@ -122,7 +122,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
             // The price cache is refreshed only after commit, and only for bill type 804 with the
             // auto-update setting on and no full modification. This is the same condition under
             // which preset prices can change.
-            if (input.BillType == 804 && UserConfigSetting.PacketAndReceiveBillPassAutoUpdateSalePrice && !input.IsAllModify)
+            if (input.BillType == (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE && UserConfigSetting.PacketAndReceiveBillPassAutoUpdateSalePrice && !input.IsAllModify)
             {
                 PtypeBaseInfoSetting.RefreshPartCacheBaseInfoWrap();
             }

@@ -364,7 +364,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                     query.BillNumberId = billNumberID;
                     // Custom fields are read as document type 800 here and as 300 in
                     // LoadOrderBill.
-                    query.BillType = (BillType)800;
+                    query.BillType = BillType.SUBCONTRACT_PLAYBILL_VCHTYPE;
                     query.DealBId = 0;
                     query.DId = result.DID;
                     query.EId = result.EID;
@@ -375,7 +375,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
                     {
                         var detailQuery = new QueryBillUserDefineDetailsDto();
                         detailQuery.BillNumberId = billNumberID;
-                        detailQuery.BillType = (BillType)800;
+                        detailQuery.BillType = BillType.SUBCONTRACT_PLAYBILL_VCHTYPE;
                         // DetailID must be a comma-separated list of integers. Any other token
                         // makes Convert.ToInt32 throw, and the transaction is rolled back.
                         detailQuery.Ids = DetailID.Split(',').ToList().ConvertAll(x => Convert.ToInt32(x));

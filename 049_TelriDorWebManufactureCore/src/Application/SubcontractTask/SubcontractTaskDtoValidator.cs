@@ -103,8 +103,8 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractTask
 
             // FromBillType 801 rows are allowed only when IsMain is false, and then every row must
             // be 801. Mixing 801 and other rows on one order fails either way.
-            if (!target.IsMain && details.Any(a => a.FromBillType != 801)
-                || target.IsMain && details.Any(a => a.FromBillType == 801))
+            if (!target.IsMain && details.Any(a => a.FromBillType != (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE)
+                || target.IsMain && details.Any(a => a.FromBillType == (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE))
             {
                 return new List<ValidationResult>().AddGridProductError(@"返工任务单：调返工任务单产成品和没有调返工任务单产成品不能同时存在，请删除产成品再保存！", 1);
             }

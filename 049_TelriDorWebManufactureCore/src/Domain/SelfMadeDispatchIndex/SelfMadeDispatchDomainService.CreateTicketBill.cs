@@ -50,8 +50,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 var aReqBill = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto()
                 {
                     BillNumberID = billnumberID,
-                    BillType = (TelriDor.Web.Models.BillType)707
-                }, (TelriDor.Web.Models.BillType)707);
+                    BillType = TelriDor.Web.Models.BillType.SELFMADE_DISPATCHBILL_VCHTYPE
+                }, TelriDor.Web.Models.BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
                 var reqBill = default(SelfMadeDispatchBillIndex_LoadBillDto);
                 var reqLoad = true;
                 // Any exception while loading is treated the same as a missing bill. The caller
@@ -113,8 +113,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                 var aBill = new DefaultLoadBillObjectMapper<LoadBillInputDto>(new LoadBillInputDto()
                 {
                     BillNumberID = -1,
-                    BillType = (TelriDor.Web.Models.BillType)709
-                }, (TelriDor.Web.Models.BillType)709);
+                    BillType = TelriDor.Web.Models.BillType.SELFMADE_TICKET_VCHTYPE
+                }, TelriDor.Web.Models.BillType.SELFMADE_TICKET_VCHTYPE);
                 // Starts from a blank new ticket (number -1) so defaults come from the ticket
                 // template. It is then mapped to the save DTO that the rest of the method fills
                 // in.
@@ -441,7 +441,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
 
                     // The log entry is written only after a successful save, and it records Report
                     // or Save depending on IfReport.
-                    BillOperationLogHandler.RecordBillOperationLog(res.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.DispatchReportAutoAdd : BillOperationType.DispatchAutoAdd);
+                    BillOperationLogHandler.RecordBillOperationLog(res.Result.BillNumberid, (int)BillType.SELFMADE_TICKET_VCHTYPE, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.DispatchReportAutoAdd : BillOperationType.DispatchAutoAdd);
                     result = new BillResultOutput(new BillHandleResult()
                     {
                         Type = MsgType.WithOk,

@@ -557,7 +557,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                                 @"Update A Set A.IfAudit = 1,A.AuditTime = @AuditTime,A.Auditor = @Auditor from bill_selfmadehandoverindex A 
                                       WHERE A.BillNumberID = @BillNumberID ", param, db.Transaction);
                             //写入单据操作记录
-                            BillOperationLogHandler.RecordBillOperationLog(detail.BillNumberID, 708, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationType.AuditedPass);
+                            BillOperationLogHandler.RecordBillOperationLog(detail.BillNumberID, (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationType.AuditedPass);
                         }
                     }
                     #region 更新工序交接表头的合格数量等
@@ -572,7 +572,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                     if (item.QualifiedQty + item.ConcessionQty > 0)
                     {
                         var ids1 = new List<int> { multiHandOverID };
-                        new SendMessage().PacketData(detail.BillNumberID, 708, ids1, false);
+                        new SendMessage().PacketData(detail.BillNumberID, (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE, ids1, false);
                     }
                     //5.返回成功！
                     return new BillResultOutput(new BillHandleResult
@@ -722,7 +722,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                                     @"Update A Set A.IfAudit = 1,A.AuditTime = @AuditTime,A.Auditor = @Auditor from bill_selfmadehandoverindex A 
                                       WHERE A.BillNumberID = @BillNumberID ", param, db.Transaction);
                                 //写入单据操作记录
-                                BillOperationLogHandler.RecordBillOperationLog(details[0].BillNumberID, 708, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationType.AuditedPass);
+                                BillOperationLogHandler.RecordBillOperationLog(details[0].BillNumberID, (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE, "dbo.Bill_SelfMadeHandOverIndex", true, BillOperationType.AuditedPass);
                             }
                         }
                         RefreshHandOverQty(details[0].BillNumberID, details[0].BillType, db, billnumberids);
@@ -731,7 +731,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                         //4.推送小程序
                         if (details[count].QualifiedQty + details[count].ConcessionQty > 0)
                         {
-                            new SendMessage().PacketData(details[0].BillNumberID, 708, lastids, false);
+                            new SendMessage().PacketData(details[0].BillNumberID, (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE, lastids, false);
                         }
                         
                     }
@@ -1553,7 +1553,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeHandOverIndex
                 if (output.Result.BillNumberid > 0)
                 {
                     //单据操作记录
-                    BillOperationLogHandler.RecordBillOperationLog(output.Result.BillNumberid, 709, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.HandOverReportAutoAdd: BillOperationType.HandOverAutoAdd);
+                    BillOperationLogHandler.RecordBillOperationLog(output.Result.BillNumberid, (int)BillType.SELFMADE_TICKET_VCHTYPE, "dbo.Bill_SelfMadeTicketIndex", true, IfReport ? BillOperationType.HandOverReportAutoAdd: BillOperationType.HandOverAutoAdd);
                     return new BillResultOutput(new BillHandleResult
                     {
                         Type = MsgType.WithOk,

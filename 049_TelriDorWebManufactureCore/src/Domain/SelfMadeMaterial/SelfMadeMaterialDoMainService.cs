@@ -59,7 +59,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeMaterial
                 var par = new SqlDbParameters();
                 // The header is always read from type 701 in Bill_SelfMadeOrderIndex, whatever
                 // BillType the caller passes.
-                par.Add("@billtype", 701);
+                par.Add("@billtype", (int)TelriDor.Web.Models.BillType.SELFMADE_TASKBILL_VCHTYPE);
                 par.Add("@billnumberid", BillNumberID.Split(',')[0]);
                 taskboundResult = db.Query<SelfMadeMeterialBillIndex_LoadBillDto>(@"SELECT idx.EID,
                                                        e.FullName AS efullname,

@@ -70,7 +70,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeMaterialBack
                 SqlDbParameters idxparams = new SqlDbParameters();
                 // 701 is the task bill type the header is read from; the same value is passed to
                 // the material provider below.
-                idxparams.Add("@billtype", 701);
+                idxparams.Add("@billtype", (int)BillType.SELFMADE_TASKBILL_VCHTYPE);
                 idxparams.Add("@billnumberid", BillNumberID.Split(',')[0]);
 
                 index = dbSqlConnectionBridge.Query<SelfMadeMaterialBackBillIndex_LoadBillDto>(sqlIdx, idxparams).FirstOrDefault();
@@ -87,7 +87,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeMaterialBack
             paramsProduct.Add("@BillNumberID",BillNumberID);
             // 704 is the inbound bill type passed to both procedures and the material provider; it
             // must stay in step across all three calls.
-            paramsProduct.Add("@BillType", 704);
+            paramsProduct.Add("@BillType", (int)BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE);
             paramsProduct.Add("@DetailID", DetailID);
 
             List<SelfMadeMaterialBackBill_Product_LoadBillDto> lstProduct = dbSqlConnectionBridge.Query<SelfMadeMaterialBackBill_Product_LoadBillDto>("Web_LoadBill_Product_TaskBillDetail", paramsProduct, commandType: CommandType.StoredProcedure).ToList();

@@ -64,7 +64,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractMaterial
                 var parame = new SqlDbParameters();
                 // The header lookup is fixed to task-order type 801, whatever BillType is passed
                 // in.
-                parame.Add("@billtype", 801);
+                parame.Add("@billtype", (int)TelriDor.Web.Models.BillType.SUBCONTRACT_TASKBILL_VCHTYPE);
                 parame.Add("@billnumberid", BillNumberID.Split(',')[0]);
                 string sql = @"SELECT idx.EID,
                                        e.FullName AS efullname,

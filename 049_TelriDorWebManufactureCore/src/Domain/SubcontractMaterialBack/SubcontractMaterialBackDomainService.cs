@@ -52,7 +52,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractMaterialBack
             SqlDbParameters result = new SqlDbParameters();
                 // 801 is the order bill type used in the header lookup; the bill type argument is
                 // not used for it.
-                result.Add("@billtype", 801);
+                result.Add("@billtype", (int)TelriDor.Web.Models.BillType.SUBCONTRACT_TASKBILL_VCHTYPE);
                 result.Add("@billnumberid", BillNumberID.Split(',')[0]);
 
                 BillInfo = db.Query<SubcontractMaterialBackBillIndex_LoadBillDto>(@"SELECT idx.EID,

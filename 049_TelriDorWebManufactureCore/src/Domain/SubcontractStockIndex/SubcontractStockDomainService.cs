@@ -33,7 +33,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractStockIndex
             sqlParams.Add("@intBillNumberID", entity.BillNumberID);
             sqlParams.Add("@intBillType", entity.BillType);
             // Any bill type other than 809 is checked against the overflow detail table.
-            sqlParams.Add("@strDetailTableName", entity.BillType == 809 ? "Bill_SubcontractLossBill" : "Bill_SubcontractOverFlowBill");
+            sqlParams.Add("@strDetailTableName", entity.BillType == (int)BillType.SUBCONTRACT_LOSS_VCHTYPE ? "Bill_SubcontractLossBill" : "Bill_SubcontractOverFlowBill");
             sqlParams.AddOutParams("@intReturn", 0, DbType.Int32);
             sqlParams.AddOutParams("@strMsg", "", DbType.String);
             db.Execute("GP_Post_Before_CheckSubcontract", sqlParams, db.Transaction, null, CommandType.StoredProcedure);
@@ -222,7 +222,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractStockIndex
 
             #region 列表单据
 
-            if (entity.BillType == 809)
+            if (entity.BillType == (int)BillType.SUBCONTRACT_LOSS_VCHTYPE)
             {
                 // Type 809 must be a loss bill entity, or the cast yields null and the loop
                 // throws.
@@ -251,7 +251,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractStockIndex
                 // Returns so the loss bill is not also matched against the overflow branch.
                 return;
             }
-            if (entity.BillType == 810)
+            if (entity.BillType == (int)BillType.SUBCONTRACT_OVERFLOW_VCHTYPE)
             {
                 // Type 810 must be an overflow bill entity; both types share one table type and
                 // one procedure.

@@ -32,7 +32,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeAutoGenerateB
             IHashObject Entity = null;
             // Only 705, 729 and 727 are handled; any other bill type gets no title and falls
             // through to the default entity.
-            if (pageParams.BillType == 705)
+            if (pageParams.BillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE)
             {
                 Context["title"] = "生成完工验收单";
                 Entity = publicAppService.GetGeBillRecord(BillType.SELFMADE_RECEIVEBILL_VCHTYPE, pageParams.PageID, SessionManager.EID);

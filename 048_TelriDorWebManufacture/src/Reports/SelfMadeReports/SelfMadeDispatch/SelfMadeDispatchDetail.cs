@@ -116,7 +116,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeDispatch
                 var param = new SqlDbParameters();
                 param.Add("@billcode", billcode);
                 param.Add("@billtype", billtype);
-                var table = billtype == 705 ? "Bill_SelfMadeIndex" : "Bill_SelfMadeTicketIndex";
+                var table = billtype == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE ? "Bill_SelfMadeIndex" : "Bill_SelfMadeTicketIndex";
                 var item = conn.SelectFirstRow(string.Format(@"select BillNumberID,BillType from {0} where BillCode=@billcode and BillType=@billtype", table), param);
                 if (item != null)
                 {
@@ -161,7 +161,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeDispatch
             var success_ids = new HashObjectList();
             var error_ids = new HashObjectList();
             List<int> con_ids = null;
-            if (Billtype == 709)
+            if (Billtype == (int)BillType.SELFMADE_TICKET_VCHTYPE)
             {
                 // 派工单生成工序移交单
                 foreach (var id in ids.GroupBy<HashObject, int>(t =>
@@ -196,7 +196,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeDispatch
             }
 
             // 工序移交单生成领料单
-            if (Billtype == 705)
+            if (Billtype == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE)
             {
                 foreach (var id in ids.GroupBy<HashObject, int>(t =>
                 {
@@ -294,8 +294,8 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeDispatch
 
                     var param = new SqlDbParameters();
                     param.Add("@ids", string.Join(",", ids));
-                    param.Add("@billtype", 707);
-                    param.Add("@tobilltype", 708);
+                    param.Add("@billtype", (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
+                    param.Add("@tobilltype", (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE);
                     param.Add("@showtype", showtype);
                     param.Add("@OperatorID", SessionManager.EID);
                     param.Add("@ip", GetIP());
@@ -380,7 +380,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeDispatch
                             var sendMessage = new SendMessage();
                             foreach (var except_id in except_ids)
                             {
-                                sendMessage.PacketData(long.Parse(except_id), 707);
+                                sendMessage.PacketData(long.Parse(except_id), (int)TelriDor.Web.Models.BillType.SELFMADE_DISPATCHBILL_VCHTYPE);
                             }
                         }
                     }

@@ -403,7 +403,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTask
                     ISelfMadeTaskAppService service = IocInstance.Resolve<ISelfMadeTaskAppService>();
                     // 707 is the dispatch bill; any other billtype in this branch is treated as a
                     // supervision ticket bill.
-                    if (billtype == 707) //派工单
+                    if (billtype == (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE) //派工单
                     {
                         // Whether the dispatch bill is created audited follows the
                         // madetaskauditedworkbill setting, 1 for audited and 0 otherwise.
@@ -445,7 +445,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeTask
                         dbPar.Add("@ids", billids);
                         // The source bill type is fixed at 701 here, and billtype is the target
                         // type.
-                        dbPar.Add("@billtype", 701);
+                        dbPar.Add("@billtype", (int)BillType.SELFMADE_TASKBILL_VCHTYPE);
                         dbPar.Add("@tobilltype", billtype);
                         dbPar.Add("@showtype", showtype);
                         dbPar.Add("@OperatorID", SessionManager.EID);

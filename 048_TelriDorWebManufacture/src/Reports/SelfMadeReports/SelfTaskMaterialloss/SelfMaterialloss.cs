@@ -14,6 +14,7 @@ using Galbenia.Web.Ajax;
 using System.Linq;
 using TelriDor.Web.CommonModules.Selectors;
 using JalviTec.ORM;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfTaskMaterialloss
 {
@@ -435,7 +436,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfTaskMaterialloss
                     paramters.Add("@type", type);
                     // Fixed bill type 701 is passed to the procedure together with the caller's
                     // ids and type.
-                    paramters.Add("@BillType", 701);
+                    paramters.Add("@BillType", (int)BillType.SELFMADE_TASKBILL_VCHTYPE);
                     paramters.Add("@OperatorID", SessionManager.EID);
                     paramters.Add("@ip", GetIP());
                     var outIds = dbContext.Query<string>("GP_GenerateMaterial", paramters, dbContext.Transaction, true, null, CommandType.StoredProcedure).ToList();

@@ -10,6 +10,7 @@ using TelriDor.DbConnection;
 using System.Linq;
 using JalviTec.ORM;
 using System.Text.RegularExpressions;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractMaterialLoss
 {
@@ -69,7 +70,7 @@ namespace TelriDor.Web.Manufacture.Reports.SubcontractReports.SubcontractMateria
                     SqlDbParameters pars = new SqlDbParameters();
                     pars.Add("@ids", ids);
                     pars.Add("@type", type);
-                    pars.Add("@BillType", 801);
+                    pars.Add("@BillType", (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE);
                     pars.Add("@OperatorID", SessionManager.EID);
                     pars.Add("@ip", GetIP());
 

@@ -3,6 +3,7 @@ using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using System;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeAuditBill
 {
@@ -18,13 +19,13 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeAuditBill
 
             // Only bill types 703 and 704 set the "etype" and "ktype" labels; any other type
             // leaves them unset in the context.
-            if (this.pageParams.BillType == 703)
+            if (this.pageParams.BillType == (int)BillType.SELFMADE_MATERIALBILL_VCHTYPE)
             {
 
                 this.Context["etype"] = "领料人";
                 this.Context["ktype"] = "出库仓库";
             }
-            else if (this.pageParams.BillType == 704)
+            else if (this.pageParams.BillType == (int)BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE)
             {
 
                 this.Context["etype"] = "退料人";

@@ -12,6 +12,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeDispatch
 {
@@ -28,7 +29,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeDispatch
             Context["IniHandOverType"] = 2;
             Context["jgname"] = "";
             Context["IsReadOnly"] = true;
-            if (pageParams.BillType == 709)
+            if (pageParams.BillType == (int)BillType.SELFMADE_TICKET_VCHTYPE)
             {
                 Context["Grid1Visblie"] = true;
                 Context["IsTicket"] = true;
@@ -36,7 +37,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadeDispatch
                 Context["IsReadOnly"] = false;
 
             }
-            else if (pageParams.BillType == 708)
+            else if (pageParams.BillType == (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE)
             {
                 Context["Grid1Visblie"] = true;
                 Context["IsHandOver"] = true;

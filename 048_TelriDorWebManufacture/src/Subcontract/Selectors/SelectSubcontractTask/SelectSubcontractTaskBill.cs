@@ -40,7 +40,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.Selectors.SelectSubcontractTask
 
             // Foreign currency is shown only for bill type 804 here; bill type 801 sets it again
             // below from the user setting alone.
-            base.Context["IsForeignCurrency"] = UserConfigSetting.IsForeignCurrency && base.pageParams.BillType == 804;
+            base.Context["IsForeignCurrency"] = UserConfigSetting.IsForeignCurrency && base.pageParams.BillType == (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE;
             base.Context["donestate"] = 2;
             base.Context["reworkstate"] = 0;
             base.Context["isShowLoadIsMain"] = true;
@@ -49,7 +49,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.Selectors.SelectSubcontractTask
             base.Context["reachqtylabel"] = "完工入库数量";
             // Bill type 803 shows the material-return columns in place of the material-issue
             // columns.
-            if (base.pageParams.BillType == 803)
+            if (base.pageParams.BillType == (int)BillType.SUBCONTRACT_MATERIALBACKBILL_VCHTYPE)
             {
                 base.Context["isShowMaterial"] = false;
                 base.Context["isShowMaterialBack"] = true;
@@ -59,7 +59,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.Selectors.SelectSubcontractTask
             }
             // Bill type 804 switches the state filter from issue state to acceptance state and
             // shows the reach-quantity column.
-            if (base.pageParams.BillType == 804)
+            if (base.pageParams.BillType == (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE)
             {
                 base.Context["statelabel"] = "验收状态";
                 base.Context["taskstateText"] = "所有验收状态";
@@ -72,7 +72,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.Selectors.SelectSubcontractTask
             }
             // Bill type 801 is the rework list: it filters by completion type, loads product
             // materials, and hides the IsMain filter.
-            if (base.pageParams.BillType == 801)
+            if (base.pageParams.BillType == (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE)
             {
                 base.Context["statelabel"] = "完工类型";
                 base.Context["taskstateText"] = "所有完工类型";
@@ -187,28 +187,28 @@ namespace TelriDor.Web.Manufacture.Subcontract.Selectors.SelectSubcontractTask
         protected virtual DropDownItemsModel TaskStateListItems()
         {
             var items = new DropDownItemsModel();
-            if (base.pageParams.BillType == 802)
+            if (base.pageParams.BillType == (int)BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE)
             {
                 items.AddItem(1, "未完成发料", true);
                 items.AddItem(2, "未发料");
                 items.AddItem(3, "已发料未完成");
                 items.AddItem(4, "已完成发料");
             }
-            if (base.pageParams.BillType == 803)
+            if (base.pageParams.BillType == (int)BillType.SUBCONTRACT_MATERIALBACKBILL_VCHTYPE)
             {
                 items.AddItem(1, "已发料", true);
                 items.AddItem(2, "已发料未完成");
                 items.AddItem(3, "已完成发料");
                 items.AddItem(4, "未发料");
             }
-            if (base.pageParams.BillType == 804)
+            if (base.pageParams.BillType == (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE)
             {
                 items.AddItem(1, "未完成验收", true);
                 items.AddItem(2, "未验收");
                 items.AddItem(3, "已验收未完成");
                 items.AddItem(4, "已完成验收");
             }
-            if (base.pageParams.BillType == 801)
+            if (base.pageParams.BillType == (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE)
             {
                 items.AddItem(1, "全部", true);
                 items.AddItem(2, "次品");

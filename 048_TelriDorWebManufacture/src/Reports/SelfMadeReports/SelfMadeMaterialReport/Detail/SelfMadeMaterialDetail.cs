@@ -234,7 +234,7 @@ left join Bas_Workshop w on si.WInID=w.WID where si.BillNumberId=@billnumberid;"
                                 left join bas_ptype_unit u on mb.uid=u.uid 
                                 where mp.ID = @id ";
 
-                if (billtype == 704)
+                if (billtype == (int)BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE)
                 {
                     sql = sql.Replace("Bill_SelfMadeMaterialBill_Product", "Bill_SelfMadeMaterialBackBill_Product")
                              .Replace("Bill_SelfMadeMaterialBill", "Bill_SelfMadeMaterialBackBill");
@@ -271,7 +271,7 @@ left join Bas_Workshop w on si.WInID=w.WID where si.BillNumberId=@billnumberid;"
                 string sql = @"select si.*,k.FullName as kfullname,e.FullName as efullname,w.FullName as wfullname from Bill_SelfMadeIndex si 
                     inner join Bas_Employee e on si.EID=e.EID left join Bas_Stock k on si.KOutID=k.KID left join Bas_Workshop w on si.WInID=w.WID where si.BillNumberId=@billnumberid";
 
-                if (billtype == 704)
+                if (billtype == (int)BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE)
                 {
                     sql = sql.Replace("KOutID", "KInID")
                              .Replace("WInID", "WOutID");
@@ -293,7 +293,7 @@ left join Bas_Workshop w on si.WInID=w.WID where si.BillNumberId=@billnumberid;"
                     left join Bas_PType p on mb.PID=p.PID left join Bas_PType_Unit mu on mb.MUID=mu.UId
                     left join bas_ptype_unit pu on p.StockUnitId=pu.uid where mb.BillNumberId = @billnumberid";
 
-                if (billtype == 704)
+                if (billtype == (int)BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE)
                 {
                     sql = sql.Replace("Bill_SelfMadeMaterialBill_Product", "Bill_SelfMadeMaterialBackBill_Product")
                              .Replace("Bill_SelfMadeMaterialBill", "Bill_SelfMadeMaterialBackBill");
