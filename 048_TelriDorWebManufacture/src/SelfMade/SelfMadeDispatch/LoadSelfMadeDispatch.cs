@@ -144,7 +144,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeDispatch
         /// </summary>
         public override string reportName()
         {
-            return 707.ToString();
+            return ((int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE).ToString();
         }
     }
 

@@ -214,7 +214,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
         {
             // Every bill in the batch is loaded with this fixed bill type, whatever type is stored
             // for that bill.
-            int btyplle = 705;
+            int billType = (int)TelriDor.Web.Models.BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
 
             List<SelfMadeReceiveBillIndex_LoadBillDto> rtn = new List<SelfMadeReceiveBillIndex_LoadBillDto>();
 
@@ -227,19 +227,19 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     var BillNumberID = billNumberIDList.BillNumerId[i];
 
                     rtnitem = dbcontext.Query<SelfMadeReceiveBillIndex_LoadBillDto>("[Web_SelfMadeIndexQuery_Receive]"
-                        , new { BNumberID = BillNumberID, vclasstype = btyplle },
+                        , new { BNumberID = BillNumberID, vclasstype = billType },
                         commandType: CommandType.StoredProcedure).FirstOrDefault();
 
                     //查询单据主体
                     List<SelfMadeReceiveBill_Material_LoadBillDto> details =
                     dbcontext.Query<SelfMadeReceiveBill_Material_LoadBillDto>("[Web_SelfMadeReceiveDetailsQuery]",
-                       new { BNumberID = BillNumberID, vclasstype = btyplle },
+                       new { BNumberID = BillNumberID, vclasstype = billType },
                     commandType: CommandType.StoredProcedure).ToList();
                     MultGoodsWorkShopsQTY(details);
 
                     List<SelfMadeReceiveBill_Product_LoadBillDto> products =
 dbcontext.Query<SelfMadeReceiveBill_Product_LoadBillDto>("[Web_SelfMadeReceiveProductsQuery]",
-       new { BNumberID = BillNumberID, vclasstype = btyplle },
+       new { BNumberID = BillNumberID, vclasstype = billType },
 commandType: CommandType.StoredProcedure).ToList();
 
                     domainService.FillInfo(dbcontext, products);
@@ -274,7 +274,7 @@ commandType: CommandType.StoredProcedure).ToList();
                     IList<SerialDto> serialList = serPro.GetSerialColumns(new SerialProvider_InParams()
                     {
                         BillNumberId = BillNumberID.ToString(),
-                        billtype = (TelriDor.Web.Models.BillType)btyplle
+                        billtype = (TelriDor.Web.Models.BillType)billType
                     }, dbcontext);
                     #endregion
 

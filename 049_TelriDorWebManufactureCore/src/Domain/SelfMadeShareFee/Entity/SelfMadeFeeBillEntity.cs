@@ -20,7 +20,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeShareFee.Entity
     /// <summary>
     /// 单据类型
     /// </summary>
-    public int BillType { get; set; } = 706;
+    public int BillType { get; set; } = (int)TelriDor.Web.Models.BillType.SELFMADE_SHAREFEEBILL_VCHTYPE;
 
 
     /// <summary>

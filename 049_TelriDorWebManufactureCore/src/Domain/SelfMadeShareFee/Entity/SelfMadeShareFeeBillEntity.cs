@@ -23,7 +23,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeShareFee.Entity
         /// <summary>
         /// 单据类型
         /// </summary>
-        public int BillType { get; set; } = 706;
+        public int BillType { get; set; } = (int)TelriDor.Web.Models.BillType.SELFMADE_SHAREFEEBILL_VCHTYPE;
 
         /// <summary>
         /// Links this cost row to the finished-goods receipt header it spreads fees over; -1 means
@@ -34,7 +34,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeShareFee.Entity
         /// <summary>
         /// Defaults to 705, the receipt bill type that this summary (type 706) is built from.
         /// </summary>
-        public int ReceiveBillType { get; set; } = 705;
+        public int ReceiveBillType { get; set; } = (int)TelriDor.Web.Models.BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
 
         /// <summary>
         /// Row ID within the linked receipt; -1 marks no row chosen.
