@@ -47,7 +47,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                 var productList = loadDtoLookup[groupKey];
                 var products = productList.Where((a) => a.Producttype == 1);
                 // By-products are keyed by source bill number, source row and the PID of their
-                // main product. Line 132 rebuilds the same key from a main product's PID, so the
+                // main product. The by-product lookup below rebuilds the same key from a main product's PID, so the
                 // two formats must stay in step.
                 var subProductLookup = productList.Where((a) => a.Producttype == 0).ToLookup((a) => $"{a.FromBillNumberID}_{a.FromBillID}_{a.MainProductPID}");
 
@@ -224,10 +224,10 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     userDefined_material_QueryInput.BillNumberId = 0;
                     if (selfMadeReceiveBillSaveInput.Products.Count > 0)
                     {
-                        userDefined_material_QueryInput.BillType = (TelriDor.Web.Models.BillType)BillType.SELFMADE_TASKBILL_VCHTYPE;
+                        userDefined_material_QueryInput.BillType = BillType.SELFMADE_TASKBILL_VCHTYPE;
                         // A row that comes from a failed bill looks up its custom fields by
-                        // FromFailBillID instead of FromBillID. The same rule is used in the
-                        // lookup at line 231.
+                        // FromFailBillID instead of FromBillID. The same rule picks each row's
+                        // userDefineKey in the loop below.
                         userDefined_material_QueryInput.Ids = selfMadeReceiveBillSaveInput.Products.Select((x) => (x.FromFailBillID > 0 ? (int)x.FromFailBillID : x.FromBillID)).ToList();
                         productUserDefineDic = queryBillUserDefineDataProvider.GetDetailsData(userDefined_material_QueryInput).ToLookup((x) => x.Id);
                     }
@@ -272,7 +272,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive
                     }
                     if (selfMadeReceiveBillSaveInput.Details.Count > 0)
                     {
-                        userDefined_material_QueryInput.BillType = (TelriDor.Web.Models.BillType)BillType.SELFMADE_MATERIALBILL_VCHTYPE;
+                        userDefined_material_QueryInput.BillType = BillType.SELFMADE_MATERIALBILL_VCHTYPE;
                         userDefined_material_QueryInput.Ids = selfMadeReceiveBillSaveInput.Details.Select((x) => x.TaskBillID).ToList();
                         materialUserDefineDic = queryBillUserDefineDataProvider.GetDetailsData(userDefined_material_QueryInput).ToLookup((x) => x.Id);
                     }

@@ -222,7 +222,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                     userDefined_material_QueryInput.BillNumberId = 0;
                     if (subcontractReceiveBillSaveInput.Products.Count > 0)
                     {
-                        userDefined_material_QueryInput.BillType = (TelriDor.Web.Models.BillType)BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
+                        userDefined_material_QueryInput.BillType = BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
                         // A row that comes from a failed bill looks up its custom fields by
                         // FromFailBillID instead of FromBillID. The same rule is used in the
                         // lookup below.
@@ -264,7 +264,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractReceive
                     }
                     if (subcontractReceiveBillSaveInput.Details.Count > 0)
                     {
-                        userDefined_material_QueryInput.BillType = (TelriDor.Web.Models.BillType)BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
+                        userDefined_material_QueryInput.BillType = BillType.SUBCONTRACT_TASKBILL_VCHTYPE;
                         userDefined_material_QueryInput.Ids = subcontractReceiveBillSaveInput.Details.Select((x) => (int)x.TaskBillID).ToList();
                         materialUserDefineDic = queryBillUserDefineDataProvider.GetDetailsData(userDefined_material_QueryInput).ToLookup((x) => x.Id);
                     }
