@@ -65,7 +65,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SelfMadeQC
                 return null;
             List<ValidationResult> vr = new List<ValidationResult>();
 
-            // The warehouse check on line 74 is given input.SID along with the WID, so it is
+            // The warehouse check below (WtypeValidator) is given input.SID along with the WID, so it is
             // validated against the same party as this check.
             List<ValidationResult> svr = StypeValidator.Validate(input.SID, input.SFullName, "sid");
             if (svr.HasError())

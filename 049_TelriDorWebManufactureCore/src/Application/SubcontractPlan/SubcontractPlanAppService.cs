@@ -106,7 +106,7 @@ namespace TelriDor.Web.Manufacture.Core.Application.SubcontractPlan
                         this.billAppUtils.BillCodeManager.SaveSeed(seedInput);
                     }
                     (orm as IORMContext).Commit();
-                    // A null billresult would have already failed on line 344; this path is only
+                    // A null billresult would have already failed at CustomColumnsSave above; this path is only
                     // reached after commit.
                     if (billresult != null)
                     {

@@ -282,8 +282,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeDispatchIndex
                     item.MReportQty = item.ReportQty;
                     item.MConcessionQty = item.ConcessionQty;
                     // __RowIndex is the row's position at this point. It is copied into the
-                    // matching user-define row on line 324, which keeps the pairing intact even
-                    // after the rows removed on line 300 leave gaps.
+                    // matching user-define row below (ud.__RowIndex), which keeps the pairing intact
+                    // even after the rows of no quantity are removed and leave gaps.
                     item.__RowIndex = Bill.Details.IndexOf(item);
                     // PricingType 1 is paid by the hour, so every piece-rate field is zeroed. Any
                     // other value is treated as piece rate and the hourly fields are zeroed

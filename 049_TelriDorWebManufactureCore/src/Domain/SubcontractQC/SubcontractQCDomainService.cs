@@ -86,7 +86,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SubcontractQC
 
             // The context carries IfAudit = 0, so the success message below always takes the
             // withdrawal branch; the audit wording is reached only if IfAudit is changed before
-            // line 107.
+            // the message is chosen.
             var context = new DomainEntityContext<Bill_SubcontractQCBillEntityDto>(dbContext, dto, EID);
             //更新待质检数量--送检右方
             WriteTaskQCQty(context, true);
