@@ -136,22 +136,22 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeMaterialBack
             {
                 for (int i = 0; i < table.Rows.Count; i++)
                 {
-                    string str = table.Rows[i][0].ToString();
-                    string str2 = table.Rows[i][1].ToString();
-                    if (!string.IsNullOrEmpty(str2))
+                    string columnId = table.Rows[i][0].ToString();
+                    string columnVisible = table.Rows[i][1].ToString();
+                    if (!string.IsNullOrEmpty(columnVisible))
                     {
-                        int num2 = Convert.ToInt32(str2);
-                        if (num2 == 0)
+                        int visibleState = Convert.ToInt32(columnVisible);
+                        if (visibleState == 0)
                         {
-                            collection.AddVisible(str, false);
+                            collection.AddVisible(columnId, false);
                         }
-                        else if (num2 == 1)
+                        else if (visibleState == 1)
                         {
-                            collection.Add(str, DatafieldStatus.Editable, DatafieldStatus.Editable);
+                            collection.Add(columnId, DatafieldStatus.Editable, DatafieldStatus.Editable);
                         }
-                        else if (num2 == 2)
+                        else if (visibleState == 2)
                         {
-                            collection.Add(str, DatafieldStatus.Editable, DatafieldStatus.ReadOnly);
+                            collection.Add(columnId, DatafieldStatus.Editable, DatafieldStatus.ReadOnly);
                         }
                     }
                 }

@@ -380,8 +380,8 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC
                 throw new NullReferenceException("list");
             }
 
-            IList<long> list2 = new List<long>();
-            IList<string> list3 = new List<string>();
+            IList<long> billNumberIds = new List<long>();
+            IList<string> billCodes = new List<string>();
 
             foreach (Bill_SelfMadeQCBillEntity orderBillEntity in list)
             {
@@ -400,10 +400,10 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC
                     FromBillIDs = orderBillEntity.Details.Select(a => (long)a.FromBillID).ToList()
                 }, false, false);
 
-                list2.Add(orderBillEntity.BillNumberId);
+                billNumberIds.Add(orderBillEntity.BillNumberId);
                 // Bill codes are collected in brackets for the result's MetaData, in the same
                 // order as the bill numbers.
-                list3.Add(string.Format("【{0}】", orderBillEntity.BillCode));
+                billCodes.Add(string.Format("【{0}】", orderBillEntity.BillCode));
 
                 //3.记录单据修改日志
                 this.commonDomainService.RecordBillOperationLog(new HashObject
@@ -422,7 +422,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeQC
                 });
             }
 
-            return new BillBatchHandleResult { BillNumberid = list2, Message = "", State = BillHandleState.Success, MetaData = list3 };
+            return new BillBatchHandleResult { BillNumberid = billNumberIds, Message = "", State = BillHandleState.Success, MetaData = billCodes };
         }
 
         #endregion
