@@ -54,7 +54,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadePlan
             string firstbillnumber = string.Empty;
             // Only for bill type 702 is the first plan preselected; for other types the detail
             // grid starts with an empty bill number.
-            if (list.QueryData.Rows.Count > 0 && (int)pageParams.BillType == (int)BillType.MRP_VCHTYPE)
+            if (list.QueryData.Rows.Count > 0 && pageParams.BillType == BillType.MRP_VCHTYPE)
             {
                 // Column 1 of the first row is read as the bill number id, so this depends on the
                 // column order returned by the index procedure.
@@ -79,12 +79,12 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadePlan
 
             // With BillType 702 the plan kind follows SearchBillType (700 means production);
             // otherwise 701 means production and anything else means outsourcing.
-            this.Context["title"] = (int)pageParams.BillType == (int)BillType.MRP_VCHTYPE ? (pageParams.SearchBillType == (int)BillType.SELFMADE_PLAYBILL_VCHTYPE ? "生产计划" : "委外加工计划") : ((int)pageParams.BillType == (int)BillType.SELFMADE_TASKBILL_VCHTYPE ? "生产计划" : "委外加工计划");
-            this.Context["showwid"] = ((int)pageParams.BillType == (int)BillType.MRP_VCHTYPE ? (pageParams.SearchBillType == (int)BillType.SELFMADE_PLAYBILL_VCHTYPE ? 1 : 0) : ((int)pageParams.BillType == (int)BillType.SELFMADE_TASKBILL_VCHTYPE ? 1 : 0)) == 1;
+            this.Context["title"] = pageParams.BillType == BillType.MRP_VCHTYPE ? (pageParams.SearchBillType == (int)BillType.SELFMADE_PLAYBILL_VCHTYPE ? "生产计划" : "委外加工计划") : (pageParams.BillType == BillType.SELFMADE_TASKBILL_VCHTYPE ? "生产计划" : "委外加工计划");
+            this.Context["showwid"] = (pageParams.BillType == BillType.MRP_VCHTYPE ? (pageParams.SearchBillType == (int)BillType.SELFMADE_PLAYBILL_VCHTYPE ? 1 : 0) : (pageParams.BillType == BillType.SELFMADE_TASKBILL_VCHTYPE ? 1 : 0)) == 1;
             // The DealBID column is shown only for 702 with SearchBillType 800, or for BillType
             // 801.
-            this.Context["showdealbid"] = ((int)pageParams.BillType == (int)BillType.MRP_VCHTYPE ? (pageParams.SearchBillType == (int)BillType.SUBCONTRACT_PLAYBILL_VCHTYPE ? 1 : 0) : ((int)pageParams.BillType == (int)BillType.SUBCONTRACT_TASKBILL_VCHTYPE ? 1 : 0)) == 1;
-            this.Context["EidCaption"] = ((int)pageParams.BillType == (int)BillType.SELFMADE_TASKBILL_VCHTYPE ? "负责人" : "经手人");
+            this.Context["showdealbid"] = (pageParams.BillType == BillType.MRP_VCHTYPE ? (pageParams.SearchBillType == (int)BillType.SUBCONTRACT_PLAYBILL_VCHTYPE ? 1 : 0) : (pageParams.BillType == BillType.SUBCONTRACT_TASKBILL_VCHTYPE ? 1 : 0)) == 1;
+            this.Context["EidCaption"] = (pageParams.BillType == BillType.SELFMADE_TASKBILL_VCHTYPE ? "负责人" : "经手人");
         }
         /// <summary>
         /// True only when the costing setting is 0, 2, 3 or 4; any other value hides the
@@ -115,7 +115,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.Selectors.SelectSelfMadePlan
             DropDownItemsModel list = new DropDownItemsModel();
             // Bill type 702 lists three states; all other types add "completed release" as a
             // fourth. In both lists state 3 is the default.
-            if ((int)billtype ==(int)BillType.MRP_VCHTYPE)
+            if (billtype == BillType.MRP_VCHTYPE)
             {
                 list.AddItem(1, "未下达",false,true);
                 list.AddItem(2, "已下达未完成",false,true);
