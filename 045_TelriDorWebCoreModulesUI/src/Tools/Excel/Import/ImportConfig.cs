@@ -33,7 +33,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                 // and nothing here catches it.
                 this.xmlConfig.TableName = documentElement.Attributes["Caption"].Value;
                 List<Column> list = new List<Column>();
-                List<Column> list2 = new List<Column>();
+                List<Column> secondTableColumns = new List<Column>();
                 if (excelType == 160001)
                 {
                     // Type 160001 reads the first two child elements of the root as two tables.
@@ -41,43 +41,43 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                     for (int i = 0; i < documentElement.ChildNodes[0].ChildNodes.Count; i++)
                     {
                         column = new Column();
-                        XmlNode node2 = documentElement.ChildNodes[0].ChildNodes[i];
+                        XmlNode columnNode = documentElement.ChildNodes[0].ChildNodes[i];
                         // A failure on any attribute ends the try early, yet the partly filled
                         // column is still added below. For example, a missing Caption keeps the
                         // DataField and leaves the rest at their defaults.
                         try
                         {
-                            int num2;
-                            column.DataField = node2.Attributes["DataField"].Value;
-                            column.Caption = node2.Attributes["Caption"].Value;
+                            int maxLength;
+                            column.DataField = columnNode.Attributes["DataField"].Value;
+                            column.Caption = columnNode.Attributes["Caption"].Value;
                             // With no DataType given, the column becomes a string of length 200,
                             // and the MaxLength check below can still override that length.
-                            if (node2.Attributes["DataType"] == null)
+                            if (columnNode.Attributes["DataType"] == null)
                             {
                                 column.DataType = "System.String";
                                 column.MaxLength = 200;
                             }
                             else
                             {
-                                column.DataType = node2.Attributes["DataType"].Value;
+                                column.DataType = columnNode.Attributes["DataType"].Value;
                             }
                             // An explicit DataType of System.String without a MaxLength also gets
                             // 200. A MaxLength that does not parse as an int leaves whatever
                             // length was set before, which is either 200 or unset.
-                            if (node2.Attributes["MaxLength"] == null)
+                            if (columnNode.Attributes["MaxLength"] == null)
                             {
                                 if (column.DataType == "System.String")
                                 {
                                     column.MaxLength = 200;
                                 }
                             }
-                            else if ((node2.Attributes["MaxLength"] != null) && int.TryParse(node2.Attributes["MaxLength"].Value, out num2))
+                            else if ((columnNode.Attributes["MaxLength"] != null) && int.TryParse(columnNode.Attributes["MaxLength"].Value, out maxLength))
                             {
-                                column.MaxLength = new int?(num2);
+                                column.MaxLength = maxLength;
                             }
                             // Only the exact text "1" sets the flag; "true", "yes" or " 1" all
                             // count as false.
-                            if ((node2.Attributes["IsMustInput"] != null) && (node2.Attributes["IsMustInput"].Value == "1"))
+                            if ((columnNode.Attributes["IsMustInput"] != null) && (columnNode.Attributes["IsMustInput"].Value == "1"))
                             {
                                 column.IsMustInput = true;
                             }
@@ -85,7 +85,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                             {
                                 column.IsMustInput = false;
                             }
-                            if ((node2.Attributes["IsUserDefine"] != null) && (node2.Attributes["IsUserDefine"].Value == "1"))
+                            if ((columnNode.Attributes["IsUserDefine"] != null) && (columnNode.Attributes["IsUserDefine"].Value == "1"))
                             {
                                 column.IsUserDefine = true;
                             }
@@ -93,9 +93,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                             {
                                 column.IsUserDefine = false;
                             }
-                            if (node2.Attributes["RC"] != null)
+                            if (columnNode.Attributes["RC"] != null)
                             {
-                                column.RC = node2.Attributes["RC"].Value;
+                                column.RC = columnNode.Attributes["RC"].Value;
                             }
                         }
                         catch (Exception)
@@ -109,33 +109,33 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                     for (int j = 0; j < documentElement.ChildNodes[1].ChildNodes.Count; j++)
                     {
                         column = new Column();
-                        XmlNode node3 = documentElement.ChildNodes[1].ChildNodes[j];
+                        XmlNode columnNode = documentElement.ChildNodes[1].ChildNodes[j];
                         try
                         {
-                            int num4;
-                            column.DataField = node3.Attributes["DataField"].Value;
-                            column.Caption = node3.Attributes["Caption"].Value;
-                            if (node3.Attributes["DataType"] == null)
+                            int maxLength;
+                            column.DataField = columnNode.Attributes["DataField"].Value;
+                            column.Caption = columnNode.Attributes["Caption"].Value;
+                            if (columnNode.Attributes["DataType"] == null)
                             {
                                 column.DataType = "System.String";
                                 column.MaxLength = 200;
                             }
                             else
                             {
-                                column.DataType = node3.Attributes["DataType"].Value;
+                                column.DataType = columnNode.Attributes["DataType"].Value;
                             }
-                            if (node3.Attributes["MaxLength"] == null)
+                            if (columnNode.Attributes["MaxLength"] == null)
                             {
                                 if (column.DataType == "System.String")
                                 {
                                     column.MaxLength = 200;
                                 }
                             }
-                            else if ((node3.Attributes["MaxLength"] != null) && int.TryParse(node3.Attributes["MaxLength"].Value, out num4))
+                            else if ((columnNode.Attributes["MaxLength"] != null) && int.TryParse(columnNode.Attributes["MaxLength"].Value, out maxLength))
                             {
-                                column.MaxLength = new int?(num4);
+                                column.MaxLength = maxLength;
                             }
-                            if ((node3.Attributes["IsMustInput"] != null) && (node3.Attributes["IsMustInput"].Value == "1"))
+                            if ((columnNode.Attributes["IsMustInput"] != null) && (columnNode.Attributes["IsMustInput"].Value == "1"))
                             {
                                 column.IsMustInput = true;
                             }
@@ -143,7 +143,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                             {
                                 column.IsMustInput = false;
                             }
-                            if ((node3.Attributes["IsUserDefine"] != null) && (node3.Attributes["IsUserDefine"].Value == "1"))
+                            if ((columnNode.Attributes["IsUserDefine"] != null) && (columnNode.Attributes["IsUserDefine"].Value == "1"))
                             {
                                 column.IsUserDefine = true;
                             }
@@ -151,24 +151,24 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                             {
                                 column.IsUserDefine = false;
                             }
-                            if (node3.Attributes["RC"] != null)
+                            if (columnNode.Attributes["RC"] != null)
                             {
-                                column.RC = node3.Attributes["RC"].Value;
+                                column.RC = columnNode.Attributes["RC"].Value;
                             }
                         }
                         catch (Exception)
                         {
                         }
-                        list2.Add(column);
+                        secondTableColumns.Add(column);
                     }
-                    this.xmlConfig.TableColumn1 = list2;
+                    this.xmlConfig.TableColumn1 = secondTableColumns;
                 }
                 else if ((excelType == 701001) || (excelType == 801001))
                 {
                     // The table count is 3 for 701001 and 2 for 801001. Each pass k reads root
                     // child k, so the XML must have at least that many child elements.
-                    int num6 = (excelType == 701001) ? 3 : 2;
-                    for (int k = 0; k < num6; k++)
+                    int tableCount = (excelType == 701001) ? 3 : 2;
+                    for (int k = 0; k < tableCount; k++)
                     {
                         // A new list is made on every pass so that each table keeps its own
                         // instance. Reusing one list would make all three properties point at the
@@ -177,33 +177,33 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                         for (int m = 0; m < documentElement.ChildNodes[k].ChildNodes.Count; m++)
                         {
                             column = new Column();
-                            XmlNode node4 = documentElement.ChildNodes[k].ChildNodes[m];
+                            XmlNode columnNode = documentElement.ChildNodes[k].ChildNodes[m];
                             try
                             {
-                                int num8;
-                                column.DataField = node4.Attributes["DataField"].Value;
-                                column.Caption = node4.Attributes["Caption"].Value;
-                                if (node4.Attributes["DataType"] == null)
+                                int maxLength;
+                                column.DataField = columnNode.Attributes["DataField"].Value;
+                                column.Caption = columnNode.Attributes["Caption"].Value;
+                                if (columnNode.Attributes["DataType"] == null)
                                 {
                                     column.DataType = "System.String";
                                     column.MaxLength = 200;
                                 }
                                 else
                                 {
-                                    column.DataType = node4.Attributes["DataType"].Value;
+                                    column.DataType = columnNode.Attributes["DataType"].Value;
                                 }
-                                if (node4.Attributes["MaxLength"] == null)
+                                if (columnNode.Attributes["MaxLength"] == null)
                                 {
                                     if (column.DataType == "System.String")
                                     {
                                         column.MaxLength = 200;
                                     }
                                 }
-                                else if ((node4.Attributes["MaxLength"] != null) && int.TryParse(node4.Attributes["MaxLength"].Value, out num8))
+                                else if ((columnNode.Attributes["MaxLength"] != null) && int.TryParse(columnNode.Attributes["MaxLength"].Value, out maxLength))
                                 {
-                                    column.MaxLength = new int?(num8);
+                                    column.MaxLength = maxLength;
                                 }
-                                if ((node4.Attributes["IsMustInput"] != null) && (node4.Attributes["IsMustInput"].Value == "1"))
+                                if ((columnNode.Attributes["IsMustInput"] != null) && (columnNode.Attributes["IsMustInput"].Value == "1"))
                                 {
                                     column.IsMustInput = true;
                                 }
@@ -211,7 +211,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                                 {
                                     column.IsMustInput = false;
                                 }
-                                if ((node4.Attributes["IsUserDefine"] != null) && (node4.Attributes["IsUserDefine"].Value == "1"))
+                                if ((columnNode.Attributes["IsUserDefine"] != null) && (columnNode.Attributes["IsUserDefine"].Value == "1"))
                                 {
                                     column.IsUserDefine = true;
                                 }
@@ -219,9 +219,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                                 {
                                     column.IsUserDefine = false;
                                 }
-                                if (node4.Attributes["RC"] != null)
+                                if (columnNode.Attributes["RC"] != null)
                                 {
-                                    column.RC = node4.Attributes["RC"].Value;
+                                    column.RC = columnNode.Attributes["RC"].Value;
                                 }
                             }
                             catch (Exception)
@@ -255,33 +255,33 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                         // Every child node is treated as a column, including comments or
                         // whitespace nodes if the reader keeps them. Those nodes have null
                         // Attributes, so the try fails and an empty Column is added.
-                        XmlNode node5 = documentElement.ChildNodes[n];
+                        XmlNode columnNode = documentElement.ChildNodes[n];
                         try
                         {
-                            int num10;
-                            column.DataField = node5.Attributes["DataField"].Value;
-                            column.Caption = node5.Attributes["Caption"].Value;
-                            if (node5.Attributes["DataType"] == null)
+                            int maxLength;
+                            column.DataField = columnNode.Attributes["DataField"].Value;
+                            column.Caption = columnNode.Attributes["Caption"].Value;
+                            if (columnNode.Attributes["DataType"] == null)
                             {
                                 column.DataType = "System.String";
                                 column.MaxLength = 200;
                             }
                             else
                             {
-                                column.DataType = node5.Attributes["DataType"].Value;
+                                column.DataType = columnNode.Attributes["DataType"].Value;
                             }
-                            if (node5.Attributes["MaxLength"] == null)
+                            if (columnNode.Attributes["MaxLength"] == null)
                             {
                                 if (column.DataType == "System.String")
                                 {
                                     column.MaxLength = 200;
                                 }
                             }
-                            else if ((node5.Attributes["MaxLength"] != null) && int.TryParse(node5.Attributes["MaxLength"].Value, out num10))
+                            else if ((columnNode.Attributes["MaxLength"] != null) && int.TryParse(columnNode.Attributes["MaxLength"].Value, out maxLength))
                             {
-                                column.MaxLength = new int?(num10);
+                                column.MaxLength = maxLength;
                             }
-                            if ((node5.Attributes["IsMustInput"] != null) && (node5.Attributes["IsMustInput"].Value == "1"))
+                            if ((columnNode.Attributes["IsMustInput"] != null) && (columnNode.Attributes["IsMustInput"].Value == "1"))
                             {
                                 column.IsMustInput = true;
                             }
@@ -289,7 +289,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                             {
                                 column.IsMustInput = false;
                             }
-                            if ((node5.Attributes["IsUserDefine"] != null) && (node5.Attributes["IsUserDefine"].Value == "1"))
+                            if ((columnNode.Attributes["IsUserDefine"] != null) && (columnNode.Attributes["IsUserDefine"].Value == "1"))
                             {
                                 column.IsUserDefine = true;
                             }
@@ -297,9 +297,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                             {
                                 column.IsUserDefine = false;
                             }
-                            if (node5.Attributes["RC"] != null)
+                            if (columnNode.Attributes["RC"] != null)
                             {
-                                column.RC = node5.Attributes["RC"].Value;
+                                column.RC = columnNode.Attributes["RC"].Value;
                             }
                         }
                         catch (Exception)
