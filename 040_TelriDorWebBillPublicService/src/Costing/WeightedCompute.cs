@@ -1505,7 +1505,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                 {
                     updateTable.Columns.Add(item);
                 }
-                int num3 = 0;
+                int solutionIndex = 0;
 
                 // In rows are matched to solved prices by position, so row n receives the nth
                 // solution. More in rows than solutions makes the index go past the list, and the
@@ -1516,7 +1516,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     dtnr["PID"] = dr[0];
                     dtnr["KID"] = dr[1];
 
-                    dtnr["CostPrice"] = ((decimal)returnList[num3]).ToFix(costinginput.PriceDigit);
+                    dtnr["CostPrice"] = ((decimal)returnList[solutionIndex]).ToFix(costinginput.PriceDigit);
                     dtnr["CostPriceSource"] = "";
                     // Warehouse, document and flag columns are sent as 0 here. Only
                     // DealReceiveBillPType copies them from the in rows.
@@ -1526,7 +1526,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     dtnr["IsWorkShop"] = 0;
                     dtnr["IsSubcontract"] = 0;
                     updateTable.Rows.Add(dtnr);
-                    num3++;
+                    solutionIndex++;
                 }
 
                 sqlDbParameters = new SqlDbParameters();
@@ -1647,7 +1647,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                 {
                     updateTable.Columns.Add(item);
                 }
-                int num3 = 0;
+                int solutionIndex = 0;
 
                 foreach (DataRow dr in inTable.Rows)
                 {
@@ -1655,7 +1655,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     dtnr["PID"] = dr[0];
                     dtnr["KID"] = dr[1];
 
-                    dtnr["CostPrice"] = ((decimal)returnList[num3]).ToFix(costinginput.PriceDigit);
+                    dtnr["CostPrice"] = ((decimal)returnList[solutionIndex]).ToFix(costinginput.PriceDigit);
                     dtnr["CostPriceSource"] = "";
                     dtnr["WID"] = 0;
                     dtnr["DealBID"] = 0;
@@ -1663,7 +1663,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     dtnr["IsWorkShop"] = 0;
                     dtnr["IsSubcontract"] = 0;
                     updateTable.Rows.Add(dtnr);
-                    num3++;
+                    solutionIndex++;
                 }
 
                 sqlDbParameters = new SqlDbParameters();
@@ -1781,7 +1781,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                 {
                     updateTable.Columns.Add(item);
                 }
-                int num3 = 0;
+                int solutionIndex = 0;
 
                 foreach (DataRow dr in inTable.Rows)
                 {
@@ -1789,7 +1789,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     dtnr["PID"] = dr[0];
                     dtnr["KID"] = dr[1];
 
-                    dtnr["CostPrice"] = ((decimal)returnList[num3]).ToFix(costinginput.PriceDigit);
+                    dtnr["CostPrice"] = ((decimal)returnList[solutionIndex]).ToFix(costinginput.PriceDigit);
                     dtnr["CostPriceSource"] = "";
                     dtnr["WID"] = 0;
                     dtnr["DealBID"] = 0;
@@ -1797,7 +1797,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     dtnr["IsWorkShop"] = 0;
                     dtnr["IsSubcontract"] = 0;
                     updateTable.Rows.Add(dtnr);
-                    num3++;
+                    solutionIndex++;
                 }
 
                 sqlDbParameters = new SqlDbParameters();
@@ -1913,7 +1913,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                 {
                     updateTable.Columns.Add(item);
                 }
-                int num3 = 0;
+                int solutionIndex = 0;
 
                 foreach (DataRow dr in inTable.Rows)
                 {
@@ -1921,7 +1921,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     dtnr["PID"] = dr[0];
                     dtnr["KID"] = dr[1];
 
-                    dtnr["CostPrice"] = ((decimal)returnList[num3]).ToFix(costinginput.PriceDigit);
+                    dtnr["CostPrice"] = ((decimal)returnList[solutionIndex]).ToFix(costinginput.PriceDigit);
                     dtnr["CostPriceSource"] = "";
                     // Unlike the other Deal methods, in rows here must carry WID, DealBID,
                     // IsAllot, IsWorkShop and IsSubcontract in columns 2 to 6. This lets the fill
@@ -1932,7 +1932,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     dtnr["IsWorkShop"] = dr[5];
                     dtnr["IsSubcontract"] = dr[6];
                     updateTable.Rows.Add(dtnr);
-                    num3++;
+                    solutionIndex++;
                 }
 
                 sqlDbParameters = new SqlDbParameters();

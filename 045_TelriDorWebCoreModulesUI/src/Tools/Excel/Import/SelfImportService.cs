@@ -161,11 +161,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
             new System.Data.DataTable();
             IRow row = sheet.GetRow((headRows > 0) ? (headRows - 1) : 0);
             int lastCellNum = row.LastCellNum;
-            int num2 = row.FirstCellNum;
-            while (num2 < lastCellNum)
+            int cellIndex = row.FirstCellNum;
+            while (cellIndex < lastCellNum)
             {
                 string str = string.Empty;
-                ICell cell = row.GetCell(num2);
+                ICell cell = row.GetCell(cellIndex);
                 if (cell != null)
                 {
                     str = cell.StringCellValue;
@@ -176,7 +176,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                         throw new Exception("模板不匹配，请不要修改模板样式");
                     }
                 }
-                num2++;
+                cellIndex++;
             }
             // This second pass checks the opposite direction: every configured caption must appear
             // somewhere in the header row. Together the two passes require the header to hold
@@ -282,37 +282,37 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
             for (int i = startRowIndex; i <= lastRowNum; i++)
             {
                 IRow row = sheet.GetRow(i);
-                decimal num;
+                decimal parsedNumber;
                 if (row != null)
                 {
-                    System.Data.DataRow row2 = table.NewRow();
-                    int num4 = 0;
-                    while (num4 < lastCellNum)
+                    System.Data.DataRow newRow = table.NewRow();
+                    int cellIndex = 0;
+                    while (cellIndex < lastCellNum)
                     {
                         // This looks up the DataType from the column's DataField. FirstOrDefault
                         // returns null for a table column that is not configured, and then
                         // .DataType throws.
                         string dataType = (from item in this._xmlConfig.TableColumn.Union<Column>(this._xmlConfig.TableColumn1).Union<Column>(this._xmlConfig.TableColumn2).ToList<Column>()
-                                           where item.DataField == table.Columns[num4].ColumnName
+                                           where item.DataField == table.Columns[cellIndex].ColumnName
                                            select item).FirstOrDefault<Column>().DataType;
-                        ICell cell = row.GetCell(num4);
+                        ICell cell = row.GetCell(cellIndex);
                         if (!IsCheck)
                         {
                             switch (dataType)
                             {
                                 case "System.String":
                                 case "System.DateTime":
-                                    if (row.GetCell(num4) == null)
+                                    if (row.GetCell(cellIndex) == null)
                                     {
-                                        row2[num4] = string.Empty;
+                                        newRow[cellIndex] = string.Empty;
                                     }
                                     else if (cell.CellType == CellType.Formula)
                                     {
                                         // Formula cells are switched to string type in the loaded
                                         // workbook, so the stored result is read as text instead
                                         // of the formula being evaluated.
-                                        row.GetCell(num4).SetCellType(CellType.String);
-                                        row2[num4] = row.GetCell(num4).StringCellValue;
+                                        row.GetCell(cellIndex).SetCellType(CellType.String);
+                                        newRow[cellIndex] = row.GetCell(cellIndex).StringCellValue;
                                     }
                                     else if (cell.CellType == CellType.Numeric)
                                     {
@@ -331,85 +331,85 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                                             // cell's own date format and the current thread
                                             // culture, so the same file can give different text on
                                             // servers with different cultures.
-                                            string str3 = new DataFormatter(CultureInfo.CurrentCulture).FormatCellValue(cell);
-                                            row2[num4] = str3;
+                                            string formattedValue = new DataFormatter(CultureInfo.CurrentCulture).FormatCellValue(cell);
+                                            newRow[cellIndex] = formattedValue;
                                         }
                                         else
                                         {
-                                            row2[num4] = row.GetCell(num4).ToString();
+                                            newRow[cellIndex] = row.GetCell(cellIndex).ToString();
                                         }
                                     }
                                     else
                                     {
-                                        row2[num4] = row.GetCell(num4).ToString().Trim();
+                                        newRow[cellIndex] = row.GetCell(cellIndex).ToString().Trim();
                                     }
                                     break;
 
                                 case "System.Decimal":
-                                    if (row.GetCell(num4) != null)
+                                    if (row.GetCell(cellIndex) != null)
                                     {
-                                        string s = row.GetCell(num4).ToString();
+                                        string s = row.GetCell(cellIndex).ToString();
                                         if (!string.IsNullOrWhiteSpace(s))
                                         {
-                                            num = 0M;
+                                            parsedNumber = 0M;
                                             // If the text does not parse, the column is left
                                             // unset, which is DBNull for a new row. Parsing uses
                                             // the current culture.
-                                            if (decimal.TryParse(s, out num))
+                                            if (decimal.TryParse(s, out parsedNumber))
                                             {
-                                                row2[num4] = num;
+                                                newRow[cellIndex] = parsedNumber;
                                             }
                                         }
                                         else
                                         {
-                                            row2[num4] = DBNull.Value;
+                                            newRow[cellIndex] = DBNull.Value;
                                         }
                                     }
                                     break;
 
                                 case "System.Int32":
-                                    if (row.GetCell(num4) != null)
+                                    if (row.GetCell(cellIndex) != null)
                                     {
-                                        string str2 = row.GetCell(num4).ToString();
-                                        if (string.IsNullOrWhiteSpace(str2))
+                                        string cellText = row.GetCell(cellIndex).ToString();
+                                        if (string.IsNullOrWhiteSpace(cellText))
                                         {
                                             // An empty integer cell becomes 0, while an empty
                                             // decimal cell becomes DBNull.
-                                            row2[num4] = 0;
+                                            newRow[cellIndex] = 0;
                                         }
                                         else
                                         {
                                             int result = 0;
-                                            if (int.TryParse(str2, out result))
+                                            if (int.TryParse(cellText, out result))
                                             {
-                                                row2[num4] = result;
+                                                newRow[cellIndex] = result;
                                             }
                                         }
                                     }
                                     break;
 
                                 default:
-                                    if (row.GetCell(num4) == null)
+                                    if (row.GetCell(cellIndex) == null)
                                     {
-                                        row2[num4] = string.Empty;
+                                        newRow[cellIndex] = string.Empty;
                                     }
                                     else
                                     {
-                                        row2[num4] = row.GetCell(num4).ToString().Trim();
+                                        newRow[cellIndex] = row.GetCell(cellIndex).ToString().Trim();
                                     }
                                     break;
                             }
                         }
                         else if ((dataType == "System.String") || (dataType == "System.DateTime"))
                         {
-                            if (row.GetCell(num4) == null)
+                            if (row.GetCell(cellIndex) == null)
                             {
-                                row2[num4] = string.Empty;
+                                newRow[cellIndex] = string.Empty;
                             }
                             else if (cell.CellType == CellType.Formula)
                             {
-                                row.GetCell(num4).SetCellType(CellType.String);
-                                row2[num4] = row.GetCell(num4).StringCellValue;
+                                row.GetCell(cellIndex).SetCellType(CellType.String);
+                                newRow[cellIndex] = row.GetCell(cellIndex).StringCellValue;
                             }
                             else if (cell.CellType == CellType.Numeric)
                             {
@@ -424,30 +424,30 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                                     formatter2.SimpleValue(builder4, time2);
                                     formatter2.Format(time2);
                                     new CellDateFormatter(cell.CellStyle.GetDataFormatString()).SimpleFormat(cell.DateCellValue);
-                                    string str4 = new DataFormatter(CultureInfo.CurrentCulture).FormatCellValue(cell);
-                                    row2[num4] = str4;
+                                    string formattedValue = new DataFormatter(CultureInfo.CurrentCulture).FormatCellValue(cell);
+                                    newRow[cellIndex] = formattedValue;
                                 }
                                 else
                                 {
-                                    row2[num4] = row.GetCell(num4).ToString();
+                                    newRow[cellIndex] = row.GetCell(cellIndex).ToString();
                                 }
                             }
                             else
                             {
-                                row2[num4] = row.GetCell(num4).ToString().Trim();
+                                newRow[cellIndex] = row.GetCell(cellIndex).ToString().Trim();
                             }
                         }
-                        else if (row.GetCell(num4) == null)
+                        else if (row.GetCell(cellIndex) == null)
                         {
-                            row2[num4] = string.Empty;
+                            newRow[cellIndex] = string.Empty;
                         }
                         else
                         {
-                            row2[num4] = row.GetCell(num4).ToString().Trim();
+                            newRow[cellIndex] = row.GetCell(cellIndex).ToString().Trim();
                         }
-                        num4++;
+                        cellIndex++;
                     }
-                    table.Rows.Add(row2);
+                    table.Rows.Add(newRow);
                 }
             }
             return table;
@@ -458,11 +458,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
             System.Data.DataTable table = new System.Data.DataTable();
             IRow row = sheet.GetRow((headRows > 0) ? (headRows - 1) : 0);
             int lastCellNum = row.LastCellNum;
-            int num2 = row.FirstCellNum;
-            while (num2 < lastCellNum)
+            int cellIndex = row.FirstCellNum;
+            while (cellIndex < lastCellNum)
             {
                 string cellValue = string.Empty;
-                ICell cell = row.GetCell(num2);
+                ICell cell = row.GetCell(cellIndex);
                 if (cell != null)
                 {
                     cellValue = cell.StringCellValue;
@@ -480,7 +480,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                         table.Columns.Add(column);
                     }
                 }
-                num2++;
+                cellIndex++;
             }
             return table;
         }
@@ -511,10 +511,10 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
             for (int i = startRowIndex; i <= lastRowNum; i++)
             {
                 IRow row = sheet.GetRow(i);
-                decimal num;
+                decimal parsedNumber;
                 if (row != null)
                 {
-                    System.Data.DataRow row2 = table.NewRow();
+                    System.Data.DataRow newRow = table.NewRow();
                     for (int j = 0; j < lastCellNum; j++)
                     {
                         ICell headcolumn = sheet.GetRow(1).GetCell(j);
@@ -534,12 +534,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                                         // Values are stored by DataField name, so the sheet's
                                         // column order does not have to match the table's column
                                         // order.
-                                        row2[column.DataField] = string.Empty;
+                                        newRow[column.DataField] = string.Empty;
                                     }
                                     else if (cell.CellType == CellType.Formula)
                                     {
                                         row.GetCell(j).SetCellType(CellType.String);
-                                        row2[column.DataField] = row.GetCell(j).StringCellValue;
+                                        newRow[column.DataField] = row.GetCell(j).StringCellValue;
                                     }
                                     else if (cell.CellType == CellType.Numeric)
                                     {
@@ -554,17 +554,17 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                                             cf.SimpleValue(sb2, dateCellValue);
                                             cf.Format(dateCellValue);
                                             new CellDateFormatter(cell.CellStyle.GetDataFormatString()).SimpleFormat(cell.DateCellValue);
-                                            string str3 = new DataFormatter(CultureInfo.CurrentCulture).FormatCellValue(cell);
-                                            row2[column.DataField] = str3;
+                                            string formattedValue = new DataFormatter(CultureInfo.CurrentCulture).FormatCellValue(cell);
+                                            newRow[column.DataField] = formattedValue;
                                         }
                                         else
                                         {
-                                            row2[column.DataField] = row.GetCell(j).ToString();
+                                            newRow[column.DataField] = row.GetCell(j).ToString();
                                         }
                                     }
                                     else
                                     {
-                                        row2[column.DataField] = row.GetCell(j).ToString().Trim();
+                                        newRow[column.DataField] = row.GetCell(j).ToString().Trim();
                                     }
                                     break;
 
@@ -574,15 +574,15 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                                         string s = row.GetCell(j).ToString();
                                         if (!string.IsNullOrWhiteSpace(s))
                                         {
-                                            num = 0M;
-                                            if (decimal.TryParse(s, out num))
+                                            parsedNumber = 0M;
+                                            if (decimal.TryParse(s, out parsedNumber))
                                             {
-                                                row2[column.DataField] = num;
+                                                newRow[column.DataField] = parsedNumber;
                                             }
                                         }
                                         else
                                         {
-                                            row2[column.DataField] = DBNull.Value;
+                                            newRow[column.DataField] = DBNull.Value;
                                         }
                                     }
                                     break;
@@ -590,17 +590,17 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                                 case "System.Int32":
                                     if (row.GetCell(j) != null)
                                     {
-                                        string str2 = row.GetCell(j).ToString();
-                                        if (string.IsNullOrWhiteSpace(str2))
+                                        string cellText = row.GetCell(j).ToString();
+                                        if (string.IsNullOrWhiteSpace(cellText))
                                         {
-                                            row2[column.DataField] = 0;
+                                            newRow[column.DataField] = 0;
                                         }
                                         else
                                         {
                                             int result = 0;
-                                            if (int.TryParse(str2, out result))
+                                            if (int.TryParse(cellText, out result))
                                             {
-                                                row2[column.DataField] = result;
+                                                newRow[column.DataField] = result;
                                             }
                                         }
                                     }
@@ -609,17 +609,17 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                                 default:
                                     if (row.GetCell(j) == null)
                                     {
-                                        row2[column.DataField] = string.Empty;
+                                        newRow[column.DataField] = string.Empty;
                                     }
                                     else
                                     {
-                                        row2[column.DataField] = row.GetCell(j).ToString().Trim();
+                                        newRow[column.DataField] = row.GetCell(j).ToString().Trim();
                                     }
                                     break;
                             }
                         }
                     }
-                    table.Rows.Add(row2);
+                    table.Rows.Add(newRow);
                 }
             }
             return table;
@@ -642,14 +642,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
                     DataColumn column = new DataColumn(pair.Key);
                     table.Columns.Add(column);
                 }
-                foreach (HashObject obj2 in list)
+                foreach (HashObject hashObject in list)
                 {
-                    int num = 0;
+                    int columnIndex = 0;
                     System.Data.DataRow row = table.NewRow();
-                    foreach (KeyValuePair<string, object> pair2 in (Dictionary<string, object>)obj2)
+                    foreach (KeyValuePair<string, object> valuePair in (Dictionary<string, object>)hashObject)
                     {
-                        row[num] = pair2.Value;
-                        num++;
+                        row[columnIndex] = valuePair.Value;
+                        columnIndex++;
                     }
                     table.Rows.Add(row);
                 }
