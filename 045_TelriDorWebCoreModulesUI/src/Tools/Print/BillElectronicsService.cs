@@ -301,26 +301,25 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Print
                             if (bIsReceiver && Mobile.Length >= StartNumber)
                             {
                                 //替换手机号码
-                                string num1 = "";
-                                string num2 = "";
-                                // When the number is shorter than EndNumber, num2 stays empty.
+                                string shownStart = "";
+                                string shownEnd = "";
+                                // When the number is shorter than EndNumber, shownEnd stays empty.
                                 // Everything from StartNumber onward is then replaced by the four
                                 // asterisks. Example: a 6-character value with StartNumber 4 and
                                 // EndNumber 7 keeps characters 1-3 and ends in "****".
                                 if (Mobile.Length >= EndNumber)
                                 {
                                     //号码足够长
-                                    num1 = Mobile.Substring(0, (StartNumber - 1));
-                                    num2 = Mobile.Substring(EndNumber);
+                                    shownStart = Mobile.Substring(0, (StartNumber - 1));
+                                    shownEnd = Mobile.Substring(EndNumber);
                                 }
                                 else
                                 {
-                                    num1 = Mobile.Substring(0, (StartNumber - 1));
-                                    var num3 = Mobile.Substring(StartNumber - 1);
+                                    shownStart = Mobile.Substring(0, (StartNumber - 1));
                                 }
                                 // Exactly four asterisks are always inserted, whatever the width
                                 // of the hidden range.
-                                Mobile = num1 + "****" + num2;
+                                Mobile = shownStart + "****" + shownEnd;
                             }
                             mreceiver.Mobile = Mobile;
 
@@ -330,20 +329,19 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Print
                             if (bIsReceiver && Tel != null && Tel.Length >= StartNumber)
                             {
                                 //替换手机号码
-                                string num1 = "";
-                                string num2 = "";
+                                string shownStart = "";
+                                string shownEnd = "";
                                 if (Tel.Length >= EndNumber)
                                 {
                                     //号码足够长
-                                    num1 = Tel.Substring(0, (StartNumber - 1));
-                                    num2 = Tel.Substring(EndNumber);
+                                    shownStart = Tel.Substring(0, (StartNumber - 1));
+                                    shownEnd = Tel.Substring(EndNumber);
                                 }
                                 else
                                 {
-                                    num1 = Tel.Substring(0, (StartNumber - 1));
-                                    var num3 = Tel.Substring(StartNumber - 1);
+                                    shownStart = Tel.Substring(0, (StartNumber - 1));
                                 }
-                                Tel = num1 + "****" + num2;
+                                Tel = shownStart + "****" + shownEnd;
                             }
                             mreceiver.Tel = Tel;
 
@@ -361,20 +359,19 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Print
                             if (bIsSender && Mobile1.Length >= StartNumber)
                             {
                                 //替换手机号码
-                                string num1 = "";
-                                string num2 = "";
+                                string shownStart = "";
+                                string shownEnd = "";
                                 if (Mobile1.Length >= EndNumber)
                                 {
                                     //号码足够长
-                                    num1 = Mobile1.Substring(0, (StartNumber - 1));
-                                    num2 = Mobile1.Substring(EndNumber);
+                                    shownStart = Mobile1.Substring(0, (StartNumber - 1));
+                                    shownEnd = Mobile1.Substring(EndNumber);
                                 }
                                 else
                                 {
-                                    num1 = Mobile1.Substring(0, (StartNumber - 1));
-                                    var num3 = Mobile1.Substring(StartNumber - 1);
+                                    shownStart = Mobile1.Substring(0, (StartNumber - 1));
                                 }
-                                Mobile1 = num1 + "****" + num2;
+                                Mobile1 = shownStart + "****" + shownEnd;
                             }
                             msender.Mobile = Mobile1;
                             string Tel1 = muBill.GetValue<string>("sendertel");
@@ -383,20 +380,19 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Print
                             if (bIsSender && Tel1 != null && Tel1.Length >= StartNumber)
                             {
                                 //替换手机号码
-                                string num1 = "";
-                                string num2 = "";
+                                string shownStart = "";
+                                string shownEnd = "";
                                 if (Tel1.Length >= EndNumber)
                                 {
                                     //号码足够长
-                                    num1 = Tel1.Substring(0, (StartNumber - 1));
-                                    num2 = Tel1.Substring(EndNumber);
+                                    shownStart = Tel1.Substring(0, (StartNumber - 1));
+                                    shownEnd = Tel1.Substring(EndNumber);
                                 }
                                 else
                                 {
-                                    num1 = Tel1.Substring(0, (StartNumber - 1));
-                                    var num3 = Tel1.Substring(StartNumber - 1);
+                                    shownStart = Tel1.Substring(0, (StartNumber - 1));
                                 }
-                                Tel1 = num1 + "****" + num2;
+                                Tel1 = shownStart + "****" + shownEnd;
                             }
                             msender.Tel = Tel1;
                             ExperssInfo.CommodityInfo mcommo = new ExperssInfo.CommodityInfo();
