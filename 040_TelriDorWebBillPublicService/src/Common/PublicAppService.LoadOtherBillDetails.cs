@@ -245,10 +245,10 @@ namespace TelriDor.Web.BillPublicService.Common
                         item.Discount = 1;
                     }
 
-                    var list123 = GetPtype(item.PID);
-                    if (list123 != null)
+                    var ptypeUnitRows = GetPtype(item.PID);
+                    if (ptypeUnitRows != null)
                     {
-                        var ipname = list123.Where(s => s.GetValue<int>("uid") == item.Uid).FirstOrDefault();
+                        var ipname = ptypeUnitRows.Where(s => s.GetValue<int>("uid") == item.Uid).FirstOrDefault();
                         item.ItemTypeId = ipname.GetValue<int>("itemtypeid", 0);
                         item.IfUseGoodsNum = ipname.GetValue<bool>("ifusegoodsnum");      //是否启用商品号
                         item.IfSerial = ipname.GetValue<bool>("ifserial");      //是否启用序列号
@@ -282,7 +282,7 @@ namespace TelriDor.Web.BillPublicService.Common
                             }
                         }
 
-                        var ipname1 = list123.Where(s => s.GetValue<int>("uid") == item.Muid).FirstOrDefault();
+                        var ipname1 = ptypeUnitRows.Where(s => s.GetValue<int>("uid") == item.Muid).FirstOrDefault();
                         if (ipname1 != null)
                         {
                             // MunitRate is how many base units make one entry unit. For example,
@@ -325,7 +325,7 @@ namespace TelriDor.Web.BillPublicService.Common
 
 
                         //流动单位
-                        var ipnameFloat = list123
+                        var ipnameFloat = ptypeUnitRows
                             .Where(s => s.GetValue<int>("ratetype") == 1).FirstOrDefault();
                         if (ipnameFloat != null)
                         {

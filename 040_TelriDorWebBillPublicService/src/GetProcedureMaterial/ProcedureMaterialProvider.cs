@@ -29,17 +29,17 @@ namespace TelriDor.Web.BillPublicService.GetProcedureMaterial
                 detailEntity.ProcedureMaterial = list;
                 // Zero-quantity processes are left out of the minimum; if all are zero the detail
                 // quantity becomes 0.
-                List<ProcedureMaterialEntity> list2 = list.Where(t => t.Qty != 0M).ToList<ProcedureMaterialEntity>();
-                if ((list2 == null) || (list2.Count == 0))
+                List<ProcedureMaterialEntity> nonZeroMaterials = list.Where(t => t.Qty != 0M).ToList<ProcedureMaterialEntity>();
+                if ((nonZeroMaterials == null) || (nonZeroMaterials.Count == 0))
                 {
-                    detailEntity.Qty = new decimal?(0M);
+                    detailEntity.Qty = 0M;
                 }
                 else
                 {
                     // The detail quantity is capped by the process with the least remaining: for
                     // 5, 0 and 3 it becomes 3.
-                    decimal num = list2.Min<ProcedureMaterialEntity>(t => t.Qty);
-                    detailEntity.Qty = new decimal?(num);
+                    decimal leastQty = nonZeroMaterials.Min<ProcedureMaterialEntity>(t => t.Qty);
+                    detailEntity.Qty = leastQty;
                 }
             }
         }

@@ -133,7 +133,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
 								deleteWithConfirmationInput.Add("@intReturn", 0, new DbType?(System.Data.DbType.Int32), new System.Data.ParameterDirection?(System.Data.ParameterDirection.Output), null, null, null);
 								deleteWithConfirmationInput.Add("@isAllModify", 0);
 								deleteWithConfirmationInput.Add("@strMsg", string.Empty, new DbType?(System.Data.DbType.String), new System.Data.ParameterDirection?(System.Data.ParameterDirection.Output), null, null, null);
-								CustomDapperExtensions.Execute(dbContext, "Gp_RedWordValidateTip", deleteWithConfirmationInput, dbContext.Transaction, null, new System.Data.CommandType?(System.Data.CommandType.StoredProcedure));
+								CustomDapperExtensions.Execute(dbContext, "Gp_RedWordValidateTip", deleteWithConfirmationInput, dbContext.Transaction, null, System.Data.CommandType.StoredProcedure);
 								returnValue1 = deleteWithConfirmationInput.Get<int>("@intReturn");
 								returnMsg1 = deleteWithConfirmationInput.Get<string>("@strMsg");
 								// A confirmation is raised only when the return code is nonzero
@@ -284,7 +284,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
 							redwordInput.Add("@strMsg", string.Empty, new DbType?(System.Data.DbType.String), new System.Data.ParameterDirection?(System.Data.ParameterDirection.Output), null, null, null);
 							// Gp_RedWord may run up to 3600 seconds. As with the validation call,
 							// only a nonzero code with a non-empty message counts as failure.
-							CustomDapperExtensions.Execute(dbContext, "Gp_RedWord", redwordInput, dbContext.Transaction, new int?(3600), new System.Data.CommandType?(System.Data.CommandType.StoredProcedure));
+							CustomDapperExtensions.Execute(dbContext, "Gp_RedWord", redwordInput, dbContext.Transaction, 3600, System.Data.CommandType.StoredProcedure);
 							returnValue1 = redwordInput.Get<int>("@intReturn");
 							returnMsg1 = redwordInput.Get<string>("@strMsg");
 							if (returnValue1 != 0 && !string.IsNullOrEmpty(returnMsg1))
@@ -311,7 +311,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
 					var sqlDbParameters4 = new SqlDbParameters();
 					sqlDbParameters4.Add("@intBillNumberID", redWordParamsInput.BillNumberId);
 					sqlDbParameters4.Add("@intBillType", (int)redWordParamsInput.BillType);
-					var ds2 = CustomDapperExtensions.Select(dbContext, sql4, sqlDbParameters4, dbContext.Transaction, new int?(3600), System.Data.CommandType.Text, true);
+					var ds2 = CustomDapperExtensions.Select(dbContext, sql4, sqlDbParameters4, dbContext.Transaction, 3600, System.Data.CommandType.Text, true);
 					if (ds2 != null)
 					{
 						// With no reversal pair found, only the document itself is deleted, logged
@@ -336,7 +336,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
 									densureInput2.Add("@PostTime", ModifyPostTime(redWordParamsInput.PostTime));
 									densureInput2.Add("@intReturn", -1, new DbType?(System.Data.DbType.Int32), new System.Data.ParameterDirection?(System.Data.ParameterDirection.Output), null, null, null);
 									densureInput2.Add("@Draft", redWordParamsInput.Draft);
-									CustomDapperExtensions.Execute(dbContext, "Web_DelBillAll", densureInput2, dbContext.Transaction, new int?(3600), new System.Data.CommandType?(System.Data.CommandType.StoredProcedure));
+									CustomDapperExtensions.Execute(dbContext, "Web_DelBillAll", densureInput2, dbContext.Transaction, 3600, System.Data.CommandType.StoredProcedure);
 									returnValue1 = densureInput2.Get<int>("@intReturn");
 									// Web_DelBillAll reports success as -1, which is also the
 									// output's initial value. Any other value is turned into a
@@ -361,7 +361,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
 									densureInput2.Add("@PostTime", ModifyPostTime(redWordParamsInput.PostTime));
 									densureInput2.Add("@intReturn", -1, new DbType?(System.Data.DbType.Int32), new System.Data.ParameterDirection?(System.Data.ParameterDirection.Output), null, null, null);
 									densureInput2.Add("@Draft", redWordParamsInput.Draft);
-									CustomDapperExtensions.Execute(dbContext, "Web_DelBillAll", densureInput2, dbContext.Transaction, new int?(3600), new System.Data.CommandType?(System.Data.CommandType.StoredProcedure));
+									CustomDapperExtensions.Execute(dbContext, "Web_DelBillAll", densureInput2, dbContext.Transaction, 3600, System.Data.CommandType.StoredProcedure);
 									returnValue1 = densureInput2.Get<int>("@intReturn");
 									if (returnValue1 != -1)
 									{
@@ -385,7 +385,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
 							densureInput.Add("@PostTime", ModifyPostTime(redWordParamsInput.PostTime));
 							densureInput.Add("@intReturn", -1, new DbType?(System.Data.DbType.Int32), new System.Data.ParameterDirection?(System.Data.ParameterDirection.Output), null, null, null);
 							densureInput.Add("@Draft", redWordParamsInput.Draft);
-							CustomDapperExtensions.Execute(dbContext, "Web_DelBillAll", densureInput, dbContext.Transaction, new int?(3600), new System.Data.CommandType?(System.Data.CommandType.StoredProcedure));
+							CustomDapperExtensions.Execute(dbContext, "Web_DelBillAll", densureInput, dbContext.Transaction, 3600, System.Data.CommandType.StoredProcedure);
 							returnValue1 = densureInput.Get<int>("@intReturn");
 							if (returnValue1 != -1)
 							{

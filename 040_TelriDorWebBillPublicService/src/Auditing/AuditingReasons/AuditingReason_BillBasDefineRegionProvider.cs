@@ -247,7 +247,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
         string GetTextDefineColumnName()
         {
             // ReasonValue1 holds the custom column name; if it is null, ToString throws.
-            return ((object)ReasonEntity.ReasonValue1).ToString();
+            return ReasonEntity.ReasonValue1.ToString();
         }
 
         public override string[] ReasonKey()

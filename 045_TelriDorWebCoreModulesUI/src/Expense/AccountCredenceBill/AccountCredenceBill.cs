@@ -219,7 +219,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.AccountCredenceBill
         public ResultOutput RevokeAuditBill(AccountCredenceBillInput accountCredenceBill)
         {
             RevokeAuditParams revokeAuditParams = new RevokeAuditParams();
-            revokeAuditParams.BillnumberID = new long?(accountCredenceBill.BillNumberId);
+            revokeAuditParams.BillnumberID = accountCredenceBill.BillNumberId;
             revokeAuditParams.BillType = accountCredenceBill.BillType;
             revokeAuditParams.EID = SessionManager.EID;
             return Resolve<IBillAuditingProvider>().RevokeAuditBill(revokeAuditParams);
@@ -233,7 +233,7 @@ namespace TelriDor.Web.CoreModules.UI.Expense.AccountCredenceBill
         public bool IsContainAudit(AccountCredenceBillInput accountCredenceBill)
         {
             RevokeAuditParams revokeAuditParams = new RevokeAuditParams();
-            revokeAuditParams.BillnumberID = new long?(accountCredenceBill.BillNumberId);
+            revokeAuditParams.BillnumberID = accountCredenceBill.BillNumberId;
             revokeAuditParams.BillType = accountCredenceBill.BillType;
             return Resolve<IBillAuditingProvider>().IsContainAudit(revokeAuditParams);
         }
