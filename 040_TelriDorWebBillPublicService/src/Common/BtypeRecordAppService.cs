@@ -156,7 +156,7 @@ namespace TelriDor.Web.BillPublicService.Common
                     Qty = a.Qty
                 }).ToList();
             }
-            else if ((int)billType == 305)//零售提单
+            else if (billType == BillType.RETAILSALE_VCHTYPE)//零售提单
             {
                 return db.Query("[Web_Stat_RetailBillDetailDraftQuery]", new { billnumberId }, db.Transaction, true, null, CommandType.StoredProcedure).Select(a => new BtypeRemenberByPidDto
                 {
@@ -206,7 +206,7 @@ namespace TelriDor.Web.BillPublicService.Common
                     Qty = a.Qty
                 }).ToList();
             }
-            else if ((int)billType == 161)//采购换货
+            else if (billType == BillType.BUYGOODS_EXCHANGE_VCHTYPE)//采购换货
             {
                 // Only rows with InOrOut 0 are counted for a purchase exchange.
                 return db.Query("[Web_Stat_BuyGoodsExchangeBillDetailDraftQuery]", new { billnumberId }, db.Transaction, true, null, CommandType.StoredProcedure).Where(k => k.InOrOut.Equals(0)).Select(a => new BtypeRemenberByPidDto

@@ -515,15 +515,15 @@ namespace TelriDor.Web.BillPublicService.Common
                     // table of the base type.
                     if (dto.TargetBilltype == 1601 || dto.TargetBilltype == 1602)
                     {
-                        billt = (BillType)16;
+                        billt = BillType.PACKET_VCHTYPE;
                     }
                     if (dto.TargetBilltype == 7051 || dto.TargetBilltype == 7052)
                     {
-                        billt = (BillType)705;
+                        billt = BillType.SELFMADE_RECEIVEBILL_VCHTYPE;
                     }
                     if (dto.TargetBilltype == 8041 || dto.TargetBilltype == 8042)
                     {
-                        billt = (BillType)804;
+                        billt = BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE;
                     }
                     SerialProvider provider = new SerialProvider();
                     //序列号相关表的别名，这儿现在是跟单据类型一个枚举，暂时直接这样用了。

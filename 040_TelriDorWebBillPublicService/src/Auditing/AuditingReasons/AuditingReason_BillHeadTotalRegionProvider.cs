@@ -121,29 +121,29 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
             bool isLimite = false;
             // The value is hidden when the bill type belongs to the cost-price group and
             // cost-price permission is off, or to the sale-price group and sale-price permission
-            // is off, or is type 709 without procedure salary permission. The && binds tighter
+            // is off, or is the self-made ticket bill without procedure salary permission. The && binds tighter
             // than ||, so each group pairs only with its own permission.
             if ((Data.BillType == BillType.BUY_VCHTYPE
                 || Data.BillType == BillType.BUYBACK_VCHTYPE
-                || Data.BillType == (BillType)301
+                || Data.BillType == BillType.BUYORDER_VCHTYPE
                 || Data.BillType == BillType.BUY_VCHTYPE
-                || (int)Data.BillType == 161
-                || (int)Data.BillType == 204
-                || (int)Data.BillType == 185
-                || (int)Data.BillType == 706
-                || (int)Data.BillType == 807
+                || Data.BillType == BillType.BUYGOODS_EXCHANGE_VCHTYPE
+                || Data.BillType == BillType.BUYREQUESTBILL_VCHTYPE
+                || Data.BillType == BillType.PRICEQUERY_VCHTYPE
+                || Data.BillType == BillType.SELFMADE_SHAREFEEBILL_VCHTYPE
+                || Data.BillType == BillType.SUBCONTRACT_SHAREFEEBILL_VCHTYPE
                 ) && !Config.LimitSetting.LIMIT_CHECKCOSTPRICE
                 || 
                 ((Data.BillType == BillType.SALE_VCHTYPE
                 || Data.BillType == BillType.SALEBACK_VCHTYPE
-                || (int)Data.BillType == 300
+                || Data.BillType == BillType.SALEORDER_VCHTYPE
                 || Data.BillType == BillType.SALE_VCHTYPE
-                || (int)Data.BillType == 160
-                || (int)Data.BillType == 305
-                || (int)Data.BillType == 215
-                || (int)Data.BillType == 184
+                || Data.BillType == BillType.SALEGOODS_EXCHANGE_VCHTYPE
+                || Data.BillType == BillType.RETAILSALE_VCHTYPE
+                || Data.BillType == BillType.RetailBackBill
+                || Data.BillType == BillType.PRICERESPONSE_VCHTYPE
                 ) && !Config.LimitSetting.LIMIT_CHECKSALEPRICE)
-                || ((int)Data.BillType == 709 && !Config.LimitSetting.LIMIT_CHECKPROCEDURESALARY)
+                || (Data.BillType == BillType.SELFMADE_TICKET_VCHTYPE && !Config.LimitSetting.LIMIT_CHECKPROCEDURESALARY)
                 )
             {
                 isLimite = true;

@@ -123,7 +123,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill
                     var detail = billDetails[i];
                     // The bill type is fixed for every row before the checks, because BodyProcess
                     // and the stock checks below depend on it.
-                    detail.BillType = (BillType)306;
+                    detail.BillType = BillType.StockCheck_VCHTYPE;
                     
                     string sysType = "150";
                     IExcelUserDefineDetailsAgreeOn model = CustomDataDeal(detail, configInfo, sysType, "");
