@@ -115,8 +115,8 @@ namespace TelriDor.Web.CommonModules.BillHelper
                                     where B.BillNumberID=@BillNumberID AND B.BillType=@BillType ", param, dbContext.Transaction);
 
                 // Task procedure-flow quantities are re-summed over all dispatch procedure-flow
-                // rows that came from the same task line. This must follow the reset at line 76 so
-                // the zeroed rows add nothing. ISNULL turns a missing group into 0.
+                // rows that came from the same task line. This must follow the zeroing of the procedure-flow
+                // rows above so the zeroed rows add nothing. ISNULL turns a missing group into 0.
                 dbContext.Execute(@"Update D SET D.HandOverQty=ISNULL(C.HandOverQty,0),
                                       D.QualifiedQty=ISNULL(C.QualifiedQty,0),
                                       D.ConcessionQty=ISNULL(C.ConcessionQty,0),
@@ -134,7 +134,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                                       where B.BillNumberID=@BillNumberID and B.BillType=@BillType", param, dbContext.Transaction);
 
                 // Task product quantities are re-summed over every dispatch row that came from the
-                // task line, so they depend on the dispatch rows already reset at line 84. Float
+                // task line, so they depend on the dispatch product rows already zeroed above. Float
                 // quantities are derived as quantity divided by FloatUnitRate, for example 120 /
                 // 12 = 10 before F_RoundQty. A zero rate keeps the old float value to avoid
                 // dividing by zero.
@@ -184,8 +184,8 @@ namespace TelriDor.Web.CommonModules.BillHelper
                                       ", param, dbContext.Transaction);
 
                 // Dispatch rows touched by this bill are forced to HandOverState 0 whatever other
-                // hand-overs remain. Their scrap totals come from the quantities zeroed at line
-                // 84. Grouping the subquery keeps each dispatch row from being matched once per
+                // hand-overs remain. Their scrap totals come from the dispatch product quantities
+                // zeroed above. Grouping the subquery keeps each dispatch row from being matched once per
                 // hand-over line.
                 dbContext.Execute(@"Update A SET A.SumScrapQty=A.SelfMadeScrapQty+A.MaterialScrapQty,
                                       A.SumScrapFloatQty=A.MaterialScrapFloatQty+A.SelfMadeScrapFloatQty,
@@ -200,7 +200,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
 
                 // The dispatch index is set to 0 when no other hand-over bill refers to it, to 2
                 // when any of its rows is still in state 0 or 2, and to 1 otherwise. This must run
-                // after line 152 so it reads the new row states.
+                // after the dispatch rows' HandOverState is reset above so it reads the new row states.
                 dbContext.Execute(@"update A SET A.IsHandOver=(CASE 
                          WHEN NOT EXISTS(SELECT 1 FROM Bill_SelfMadeHandOverBill WHERE FromBillNumberID = A.BillNumberId AND FromBillType = A.BillType AND BillNumberID<>@BillNumberID) THEN 0
                          WHEN EXISTS(SELECT 1 FROM Bill_SelfMadeDispatchBill WHERE BillNumberID = A.BillNumberId AND BillType = A.BillType AND HandOverState IN (0,2)) THEN 2 ELSE 1 END) 

@@ -460,7 +460,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.Bill.Process
                     return null;
                 }
                 // '/' in the entered value is swapped for 'я', the separator f_split and the
-                // stored combined names use. Line 459 reverses the swap for display.
+                // stored combined names use. The ItemName set below reverses the swap for display.
                 ItemInfo = ItemInfo.Replace('/', 'я');
                 stringBuilder.Length = 0;
                 SqlDbParameters parameters = new SqlDbParameters();
