@@ -67,14 +67,14 @@ namespace TelriDor.Web.BillPublicService.GridConfigProvider
             {
                 // Each round waits up to 3000 ms for the lock and then 200 ms more, so the full
                 // 10001 rounds come to roughly 32 million ms before giving up.
-                int num2 = 10000;
-                int num = 0;
-                while (num <= num2 && !Monitor.TryEnter(MutexObj, TimeSpan.FromMilliseconds(3000)))
+                int maxRounds = 10000;
+                int round = 0;
+                while (round <= maxRounds && !Monitor.TryEnter(MutexObj, TimeSpan.FromMilliseconds(3000)))
                 {
-                    num++;
+                    round++;
                     Task.Delay(200).ConfigureAwait(false).GetAwaiter().GetResult();
                 }
-                if (num > num2)
+                if (round > maxRounds)
                 {
                     throw new Exception("获取锁失败，请稍后再试");
                 }

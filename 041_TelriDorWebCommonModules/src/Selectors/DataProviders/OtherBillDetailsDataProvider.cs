@@ -53,15 +53,15 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
             if (!SessionManager.IsAdmin)
             {
                 // Bill types whose amounts are hidden when the cost-price permission is off.
-                var list1 = new List<int>() { 301, 34, 6, 204, 185, 21, 201, 17, 202, 705, 16, 57 ,1601 ,1602,7051,7052};
+                var costPriceBillTypes = new List<int>() { 301, 34, 6, 204, 185, 21, 201, 17, 202, 705, 16, 57 ,1601 ,1602,7051,7052};
                 // Bill types whose amounts are hidden when the sale-price permission is off.
-                var list2 = new List<int>() { 300, 11, 45, 305, 215, 184 };
+                var salePriceBillTypes = new List<int>() { 300, 11, 45, 305, 215, 184 };
                 foreach (DataRow item in dt.Rows)
                 {
                     // The check depends only on the source bill type, so every row is masked or
                     // none is.
-                    if ((!TelriDor.Web.Config.LimitSetting.LIMIT_CHECKSALEPRICE && list2.Contains(queryParams.SourceBillType))
-                       || (!TelriDor.Web.Config.LimitSetting.LIMIT_CHECKCOSTPRICE && list1.Contains(queryParams.SourceBillType)))
+                    if ((!TelriDor.Web.Config.LimitSetting.LIMIT_CHECKSALEPRICE && salePriceBillTypes.Contains(queryParams.SourceBillType))
+                       || (!TelriDor.Web.Config.LimitSetting.LIMIT_CHECKCOSTPRICE && costPriceBillTypes.Contains(queryParams.SourceBillType)))
                         item["totalmoney"] = "****";
                 }
             }

@@ -154,11 +154,11 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.WholeBill
 
                     foreach (var col in columns.Where(t=>t.IsUserDefine))
                     {
-                        var list1 = UserIndexDefineList.Where(t => t.IsDisplay);
-                        var list2 = UserBillDefineList.Where(t => t.IsDisplay);
+                        var shownIndexDefines = UserIndexDefineList.Where(t => t.IsDisplay);
+                        var shownBillDefines = UserBillDefineList.Where(t => t.IsDisplay);
 
-                        if (list1.FirstOrDefault(t=>t.ColumnName==col.Caption) == null 
-                                                     && list2.FirstOrDefault(t=>"表体"+t.ColumnName == col.Caption) == null)
+                        if (shownIndexDefines.FirstOrDefault(t=>t.ColumnName==col.Caption) == null 
+                                                     && shownBillDefines.FirstOrDefault(t=>"表体"+t.ColumnName == col.Caption) == null)
                         {
                             // Decimal columns get null rather than an empty string, since an empty
                             // string cannot be stored in a decimal column.

@@ -108,9 +108,9 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import.WholeBill
                 foreach (var col in columns.Where(t => t.IsUserDefine))
                 {
 
-                    var obj = UserDefineColumns.Where(t => t.IsDisplay);
-                    var obj2 = UserDefineColumns2.Where(t => t.IsDisplay);
-                    if (obj.FirstOrDefault(t => t.ColumnName == col.Caption) == null && obj2.FirstOrDefault(t => "表体" + t.ColumnName == col.Caption) == null)
+                    var shownHeaderDefines = UserDefineColumns.Where(t => t.IsDisplay);
+                    var shownBodyDefines = UserDefineColumns2.Where(t => t.IsDisplay);
+                    if (shownHeaderDefines.FirstOrDefault(t => t.ColumnName == col.Caption) == null && shownBodyDefines.FirstOrDefault(t => "表体" + t.ColumnName == col.Caption) == null)
                     {
                         if (col.DataType == "System.Decimal")
                         {
