@@ -127,12 +127,12 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
 
             List<GetColumnInfo> list = new List<GetColumnInfo>();
 
-            foreach (var list1 in defaultNodeList)
+            foreach (var nodeList in defaultNodeList)
             {
-                foreach (XmlNode item1 in list1)
+                foreach (XmlNode controlNode in nodeList)
                 {
                     var info = new GetColumnInfo();
-                    var xmlItem = item1 as XmlNode;
+                    var xmlItem = controlNode as XmlNode;
 
                     foreach (XmlAttribute att in xmlItem.Attributes)
                     {
@@ -150,14 +150,14 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
                         // dataAndDisplayField becomes "DataField_DisplayField", which
                         // ConvertToDisPlay compares against grid config data fields. Other
                         // controls use DataField for both names.
-                        if (item1.Attributes.GetNamedItem("DisplayField") != null && (item1 as XmlNode).GetStringValue("Name") == "SelectorEdit")
+                        if (controlNode.Attributes.GetNamedItem("DisplayField") != null && controlNode.GetStringValue("Name") == "SelectorEdit")
                         {
                             if (att.Name == "DisplayField")
                             {
                                 info.dataField = att.Value;
-                                if (item1.Attributes.GetNamedItem("DataField") != null)
+                                if (controlNode.Attributes.GetNamedItem("DataField") != null)
                                 {
-                                    info.dataAndDisplayField = item1.Attributes.GetNamedItem("DataField").Value + "_" + att.Value;
+                                    info.dataAndDisplayField = controlNode.Attributes.GetNamedItem("DataField").Value + "_" + att.Value;
                                 }
                             }
                         }
@@ -244,15 +244,15 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
 
             List<GetColumnInfo> list = new List<GetColumnInfo>();
 
-            foreach (var list1 in defaultNodeList)
+            foreach (var nodeList in defaultNodeList)
             {
-                foreach (XmlNode item1 in list1)
+                foreach (XmlNode controlNode in nodeList)
                 {
                     var info = new GetColumnInfo();
-                    var xmlItem = item1 as XmlNode;
+                    var xmlItem = controlNode as XmlNode;
 
                     //验证 如果有ConfigId
-                    var configIdNode = (item1 as XmlNode).ParentNode.Attributes.GetNamedItem("ConfigID");
+                    var configIdNode = controlNode.ParentNode.Attributes.GetNamedItem("ConfigID");
                     // Only columns whose direct parent grid has this ConfigID are kept. A grid
                     // without a ConfigID attribute is skipped as well, which is how the upper and
                     // lower grids of one page are told apart.
@@ -270,18 +270,18 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
                             info.Name = att.Value;
                         }
 
-                        if (item1.Attributes.GetNamedItem("DisplayField") != null && (item1 as XmlNode).GetStringValue("Name") == "SelectorColumn")
+                        if (controlNode.Attributes.GetNamedItem("DisplayField") != null && controlNode.GetStringValue("Name") == "SelectorColumn")
                         {
                             if (att.Name == "DisplayField")
                             {
                                 info.dataField = att.Value;
-                                if (item1.Attributes.GetNamedItem("DataField") != null)
+                                if (controlNode.Attributes.GetNamedItem("DataField") != null)
                                 {
-                                    info.dataAndDisplayField = item1.Attributes.GetNamedItem("DataField").Value + "_" + att.Value;
+                                    info.dataAndDisplayField = controlNode.Attributes.GetNamedItem("DataField").Value + "_" + att.Value;
                                 }
                             }
                         }
-                        else if (item1.Attributes.GetNamedItem("ColumnKey") != null && (item1 as XmlNode).GetStringValue("Name") == "FxBaseInfoColumn")
+                        else if (controlNode.Attributes.GetNamedItem("ColumnKey") != null && controlNode.GetStringValue("Name") == "FxBaseInfoColumn")
                         {
                             if (att.Name == "ColumnKey")
                             {
