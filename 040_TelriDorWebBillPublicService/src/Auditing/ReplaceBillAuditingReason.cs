@@ -1,4 +1,5 @@
 using TelriDor.Web.Models.Auditing;
+using TelriDor.Web.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,27 +26,27 @@ namespace TelriDor.Web.BillPublicService.Auditing
 
             // The checks run one after another on the already changed text. Once a phrase is
             // replaced it no longer matches, so at most one mapping takes effect per bill type.
-            if (billtype == 160)
+            if (billtype == (int)BillType.SALEGOODS_EXCHANGE_VCHTYPE)
             {
                 reasontitle = reasontitle.Replace("单据明细", "单据入库明细").Replace("下表体", "单据出库");
             }
 
             // Types 161 and 16 share the outbound and inbound wording.
-            if (billtype == 161 || billtype == 16)
+            if (billtype == (int)BillType.BUYGOODS_EXCHANGE_VCHTYPE || billtype == (int)BillType.PACKET_VCHTYPE)
             {
                 reasontitle = reasontitle.Replace("单据明细", "单据出库明细").Replace("下表体", "单据入库");  //其他出库单与领料单修改明细标题
             }
 
-            if (billtype == 703 || billtype == 704 || billtype == 705 || billtype == 802 || billtype == 803 || billtype == 804 || billtype == 805)
+            if (billtype == (int)BillType.SELFMADE_MATERIALBILL_VCHTYPE || billtype == (int)BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE || billtype == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE || billtype == (int)BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE || billtype == (int)BillType.SUBCONTRACT_MATERIALBACKBILL_VCHTYPE || billtype == (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE || billtype == (int)BillType.SUBCONTRACT_BACKBILL_VCHTYPE)
             {
                 reasontitle = reasontitle.Replace("单据明细", "单据产成品明细").Replace("下表体", "单据物料");
             }
 
-            if (billtype == 706 || billtype == 807 || billtype == 205 || billtype == 206)
+            if (billtype == (int)BillType.SELFMADE_SHAREFEEBILL_VCHTYPE || billtype == (int)BillType.SUBCONTRACT_SHAREFEEBILL_VCHTYPE || billtype == (int)BillType.BUYSHAREFEEBILL_VCHTYPE || billtype == (int)BillType.SALESHAREFEEBILL_VCHTYPE)
             {
                 reasontitle = reasontitle.Replace("单据明细", "单据费用明细").Replace("下表体", "单据待分摊");
             }
-            if (billtype == 77)
+            if (billtype == (int)BillType.MONEY_CHANGE_VCHTYPE)
             {
                 reasontitle = reasontitle.Replace("单据明细", "单据转入明细").Replace("下表体", "单据转出明细");
             }

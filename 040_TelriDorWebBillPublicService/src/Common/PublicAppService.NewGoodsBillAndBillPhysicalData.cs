@@ -82,16 +82,16 @@ namespace TelriDor.Web.BillPublicService.Common
 
                 // For these bill types the code is built from the outgoing stock name instead of
                 // the general stock name.
-                if ((int)bill.BillType == 305 || (int)bill.BillType == 6 || (int)bill.BillType == 160
-				  || (int)bill.BillType == 17 || (int)bill.BillType == 21 || (int)bill.BillType == 22)
+                if (bill.BillType == BillType.RETAILSALE_VCHTYPE || bill.BillType == BillType.BUYBACK_VCHTYPE || bill.BillType == BillType.SALEGOODS_EXCHANGE_VCHTYPE
+				  || bill.BillType == BillType.ALLOT_VCHTYPE || bill.BillType == BillType.PRICE_ALLOT_VCHTYPE || bill.BillType == BillType.ALLOT_APPLY_VCHTYPE)
                 {
                     kfullName = bill.KOutFullName;
                 }
 
                 // For these bill types the incoming stock name is used instead; no type appears in
                 // both lists, so at most one override applies.
-                if ((int)bill.BillType == 45 || (int)bill.BillType == 215 || (int)bill.BillType == 161
-                    || (int)bill.BillType == 16)
+                if (bill.BillType == BillType.SALEBACK_VCHTYPE || bill.BillType == BillType.RetailBackBill || bill.BillType == BillType.BUYGOODS_EXCHANGE_VCHTYPE
+                    || bill.BillType == BillType.PACKET_VCHTYPE)
                 {
                     kfullName = bill.KInFullName;
                 }

@@ -94,7 +94,7 @@ namespace TelriDor.Web.BillPublicService.CommonDomain
             string fromID = "from";
             // Bill type 704 links its detail rows through the Task-prefixed columns
             // (Taskbillnumberid and the like) rather than the from-prefixed ones.
-            if ((int)dto.BillType == 704)
+            if (dto.BillType == BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE)
             {
                 fromID = "Task";
             }

@@ -107,18 +107,18 @@ namespace TelriDor.Web.CommonModules.BillHelper
                 if (redWordParamsInput.Draft == 1)
                 {//草稿删除
                     if (LimitSetting.LIMIT_VCHMNG_DRAFT_DELETE || 
-                        (int)redWordParamsInput.BillType == 185 ||(int)redWordParamsInput.BillType==184
-                        || (int)redWordParamsInput.BillType == 710
-                        || (int)redWordParamsInput.BillType == 707
-                        || (int)redWordParamsInput.BillType == 708
-                        || (int)redWordParamsInput.BillType == 709
-                        || (int)redWordParamsInput.BillType == 808
-                        || (int)redWordParamsInput.BillType==108
-                        || (int)redWordParamsInput.BillType==107
-                        || (int)redWordParamsInput.BillType==728
-                        || (int)redWordParamsInput.BillType==727
-                        || (int)redWordParamsInput.BillType==828
-                        || (int)redWordParamsInput.BillType==827)
+                        redWordParamsInput.BillType == BillType.PRICEQUERY_VCHTYPE ||redWordParamsInput.BillType == BillType.PRICERESPONSE_VCHTYPE
+                        || redWordParamsInput.BillType == BillType.SELFMADE_STOCKCHECKBILL_VCHTYPE
+                        || redWordParamsInput.BillType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE
+                        || redWordParamsInput.BillType == BillType.SELFMADE_HANDOVERBILL_VCHTYPE
+                        || redWordParamsInput.BillType == BillType.SELFMADE_TICKET_VCHTYPE
+                        || redWordParamsInput.BillType == BillType.SUBCONTRACT_STOCKCHECKBILL_VCHTYPE
+                        || redWordParamsInput.BillType == BillType.BUY_QCBILL_VCHTYPE
+                        || redWordParamsInput.BillType == BillType.BUY_PQSENDBILL_VCHTYPE
+                        || redWordParamsInput.BillType == BillType.SELFMADE_QCBILL_VCHTYPE
+                        || redWordParamsInput.BillType == BillType.SELFMADE_PQSENDBILL_VCHTYPE
+                        || redWordParamsInput.BillType == BillType.SUBCONTRACT_QCBILL_VCHTYPE
+                        || redWordParamsInput.BillType == BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE)
                     {
                         //判断当前用户是否“允许删除草稿”权限
                         //煤炭模块的单据，直接删除

@@ -71,7 +71,7 @@ namespace TelriDor.Web.CommonModules.LoadOrderBill
         {
             // Type 34 is checked as a raw number before the switch and shares the purchase-order
             // list.
-            if ((int)this.PageParams.BillType == 34)
+            if (this.PageParams.BillType == BillType.BUY_VCHTYPE)
             {
                 return OrderStateListItemsToBuyOrder();
             }

@@ -101,9 +101,9 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
 
             if (Data.BillType != BillType.BUY_VCHTYPE
                     && Data.BillType != BillType.BUYBACK_VCHTYPE
-                    && (int)Data.BillType != (int)301
+                    && Data.BillType != BillType.BUYORDER_VCHTYPE
                     && Data.BillType != BillType.BUY_VCHTYPE
-                    && (int)Data.BillType != (int)161
+                    && Data.BillType != BillType.BUYGOODS_EXCHANGE_VCHTYPE
                     )
                 return true;
 

@@ -165,7 +165,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                     {
                         detail = this.Data.SourceDetails;
                     }
-                    if (ReasonEntity.ReasonKey.ToLower() == "bodynumberdefine" && (int)Data.BillType == 160)
+                    if (ReasonEntity.ReasonKey.ToLower() == "bodynumberdefine" && Data.BillType == BillType.SALEGOODS_EXCHANGE_VCHTYPE)
                     {
                         detail = this.Data.SourceDetails;
                     }

@@ -153,7 +153,7 @@ namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
                     {
                         detail = this.Data.SourceDetails;
                     }
-                    if (ReasonEntity.ReasonKey.ToLower() == "bodytextdefine" && (int)Data.BillType == 160)
+                    if (ReasonEntity.ReasonKey.ToLower() == "bodytextdefine" && Data.BillType == BillType.SALEGOODS_EXCHANGE_VCHTYPE)
                     {
                         detail = this.Data.SourceDetails;
                     }

@@ -322,7 +322,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
 
                     #region 校验，由费用产生的单据不允许直接红冲；由销售费用产生的
                     //费用单
-                    if (redWordParamsInput.BillType == BillType.EXPENSE_VCHTYPE || (int)redWordParamsInput.BillType == 159)
+                    if (redWordParamsInput.BillType == BillType.EXPENSE_VCHTYPE || redWordParamsInput.BillType == BillType.ACCOUNT_CREDENCE_VCHTYPE)
                     {
                         //由事前费用产生的费用单及费用业务凭证无法直接红冲
                         if (deleteService.CheckIfFromFeeBefore(redWordParamsInput.BillNumberId, (int) redWordParamsInput.BillType))
@@ -334,7 +334,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     }
                     //应付增加
                     if (redWordParamsInput.BillType == BillType.PUTMONEY_ADD_VCHTYPE || redWordParamsInput.BillType == BillType.GETMONEY_ADD_VCHTYPE ||
-                        (int)redWordParamsInput.BillType == 128)
+                        redWordParamsInput.BillType == BillType.PUTMONEY_ADD_VCHTYPE)
                     {
                         //由销售费用产生的应付增加，应收增加，付款单不能单独红冲
                         if (deleteService.CheckIfFromSaleFee(redWordParamsInput.BillNumberId, (int) redWordParamsInput.BillType))
@@ -352,8 +352,8 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
 
                     //采购入库单,采购退货单,采购以货换货单的红冲需要特殊处理
                     if (redWordParamsInput.BillType == BillType.BUY_VCHTYPE || redWordParamsInput.BillType == BillType.BUYBACK_VCHTYPE ||
-                        (int) redWordParamsInput.BillType == 161 || redWordParamsInput.BillType == BillType.SALE_VCHTYPE ||
-                        redWordParamsInput.BillType == BillType.SALEBACK_VCHTYPE || (int) redWordParamsInput.BillType == 160)
+                        redWordParamsInput.BillType == BillType.BUYGOODS_EXCHANGE_VCHTYPE || redWordParamsInput.BillType == BillType.SALE_VCHTYPE ||
+                        redWordParamsInput.BillType == BillType.SALEBACK_VCHTYPE || redWordParamsInput.BillType == BillType.SALEGOODS_EXCHANGE_VCHTYPE)
                     {
                         deleteService.RequestAndPriceHandle(redWordParamsInput.BillType, int.Parse(secondBillCode), redWordParamsInput.BillCode, db, ref resMsg, ref resReturn);
                     }
@@ -383,12 +383,12 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     }
                     
                     //调拨单红冲处理串号进价
-                    if((int)redWordParamsInput.BillType == 205)
+                    if(redWordParamsInput.BillType == BillType.BUYSHAREFEEBILL_VCHTYPE)
                     {
                         deleteService.RedSerialLastBuyPrice(redWordParamsInput.BillNumberId, (int)redWordParamsInput.BillType, db);
                     }
 
-                    if ((int)redWordParamsInput.BillType == 206)
+                    if (redWordParamsInput.BillType == BillType.SALESHAREFEEBILL_VCHTYPE)
                     {
                         deleteService.RedSerialSaleFeePrice(redWordParamsInput.BillNumberId, (int)redWordParamsInput.BillType, db);
                     }

@@ -63,7 +63,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             // Type 301 and 采购入库单 use different captions and columns. Every other BillType gets an
             // empty OrderState dropdown.
             item.AddContext("OrderStateTitle", base.pageParams.BillType == BillType.BUY_VCHTYPE ? "单据入库状态" : "单据订购状态");
-            item.AddContext("ShowUnorderQty", ((int)base.pageParams.BillType == 301));
+            item.AddContext("ShowUnorderQty", (base.pageParams.BillType == BillType.BUYORDER_VCHTYPE));
             item.AddContext("ShowUnreachQty", base.pageParams.BillType == BillType.BUY_VCHTYPE);
             item.AddContext("BackAffectsCompleteStatus", UserConfigSetting.BackAffectsCompleteStatus);
             string strBillStyle = ApplicationUtil.CheckBillInfo((int)base.pageParams.OrderBillType, 2, 4);
@@ -117,7 +117,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             // Both branches mark item 3 (未完成) as the default, which lines up with the hard-coded
             // OrderState "3" in the query. Any other BillType returns an empty model with no
             // default.
-            if ((int)base.pageParams.BillType == 301)
+            if (base.pageParams.BillType == BillType.BUYORDER_VCHTYPE)
             {
                 model.AddItem(1, "已引用未完成", false);
                 model.AddItem(2, "已引用完成", false);

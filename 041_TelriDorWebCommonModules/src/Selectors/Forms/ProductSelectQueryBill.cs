@@ -35,7 +35,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             Context["passWordText"] = Config.LimitSetting.LIMIT_CHECKCOSTPRICE == true ? "" : "****";
             Context["salaryprice"] = Config.LimitSetting.LIMIT_CHECKPROCEDURESALARY == true ? "" : "****";
             // Bill type 701 shows a total inbound count; other types show the inbound quantity.
-            Context["sumname"] = (int)pageParams.BillType == 701 ? "入库数合计" : "入库数量";
+            Context["sumname"] = pageParams.BillType == BillType.SELFMADE_TASKBILL_VCHTYPE ? "入库数合计" : "入库数量";
             DataSourceInit(pageParams);
         }
 

@@ -199,45 +199,45 @@ namespace TelriDor.Web.BillPublicService.Common.Dto.AuditDefine
             // The lowercase body keys on cost bills 205, 206, 706 and 807 take precedence over the
             // per-type labels that follow.
             if ((ReasonKey == "bodytextdefine" || ReasonKey == "bodynumberdefine" || ReasonKey == "bodybasdefine")
-                && (billtype == 205 || billtype == 206 || billtype == 706 || billtype == 807))
+                && (billtype == (int)BillType.BUYSHAREFEEBILL_VCHTYPE || billtype == (int)BillType.SALESHAREFEEBILL_VCHTYPE || billtype == (int)BillType.SELFMADE_SHAREFEEBILL_VCHTYPE || billtype == (int)BillType.SUBCONTRACT_SHAREFEEBILL_VCHTYPE))
             {
                 FullnameKey = "\n费用名称：";
             }
             else
             {
-                if (billtype == 36 || billtype == 158 || billtype == 806)
+                if (billtype == (int)BillType.EXPENSE_VCHTYPE || billtype == (int)BillType.EXPENSE_CASH_VCHTYPE || billtype == (int)BillType.SUBCONTRACT_FEEBILL_VCHTYPE)
                 {
                     FullnameKey = "\n费用项目名称：";
                 }
-                else if (billtype == 93)
+                else if (billtype == (int)BillType.OTHER_INCOME_VCHTYPE)
                 {
                     FullnameKey = "\n收入项目名称：";
                 }
-                else if (billtype == 159)
+                else if (billtype == (int)BillType.ACCOUNT_CREDENCE_VCHTYPE)
                 {
                     FullnameKey = "\n业务项目名称：";
                 }
-                else if (billtype == 116 || billtype == 115 || billtype == 128 || billtype == 129)
+                else if (billtype == (int)BillType.GETMONEY_ADD_VCHTYPE || billtype == (int)BillType.GETMONEY_REDUCE_VCHTYPE || billtype == (int)BillType.PUTMONEY_ADD_VCHTYPE || billtype == (int)BillType.PUTMONEY_REDUCE_VCHTYPE)
                 {
                     FullnameKey = "\n单位名称：";
                 }
-                else if (billtype == 4 || billtype == 66)
+                else if (billtype == (int)BillType.GATHERING_VCHTYPE || billtype == (int)BillType.PAYMENT_VCHTYPE)
                 {
                     FullnameKey = "\n账户名称：";
                 }
-                else if (billtype == 189)
+                else if (billtype == (int)BillType.PREGATHER_VCHTYPE)
                 {
                     FullnameKey = "\n收款账户名称：";
                 }
-                else if (billtype == 190)
+                else if (billtype == (int)BillType.PREPAY_VCHTYPE)
                 {
                     FullnameKey = "\n付款账户名称：";
                 }
-                else if (billtype == 312)
+                else if (billtype == (int)BillType.QP_VIP_PLADDMONEY_VCHTYPE)
                 {
                     FullnameKey = "\n会员卡号：";
                 }
-                else if (billtype == 77)
+                else if (billtype == (int)BillType.MONEY_CHANGE_VCHTYPE)
                 {
                     FullnameKey = "\n项目：";
                 }
