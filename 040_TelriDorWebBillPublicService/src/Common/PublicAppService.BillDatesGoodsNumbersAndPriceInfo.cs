@@ -144,11 +144,11 @@ namespace TelriDor.Web.BillPublicService.Common
             // The parameter set must match the stored procedure chosen below. 704/705/710/711 pass
             // WID, 803/804/805/808/809 pass DealBID, and all others pass the stock filters
             // KID/BID/cargoid/wxproperty.
-            if (billTypeId == 704 || billTypeId == 705 || billTypeId == 710 || billTypeId == 711)
+            if (billTypeId == (int)BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE || billTypeId == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE || billTypeId == (int)BillType.SELFMADE_STOCKCHECKBILL_VCHTYPE || billTypeId == (int)BillType.SELFMADE_LOSS_VCHTYPE)
             {
                 dbParams.Add("@WID", param.WID);
             }
-            else if (billTypeId == 803 || billTypeId == 804 || billTypeId == 805 || billTypeId == 808 || billTypeId == 809)
+            else if (billTypeId == (int)BillType.SUBCONTRACT_MATERIALBACKBILL_VCHTYPE || billTypeId == (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE || billTypeId == (int)BillType.SUBCONTRACT_BACKBILL_VCHTYPE || billTypeId == (int)BillType.SUBCONTRACT_STOCKCHECKBILL_VCHTYPE || billTypeId == (int)BillType.SUBCONTRACT_LOSS_VCHTYPE)
             {
                 dbParams.Add("@DealBID", param.DealBID);
             }
@@ -164,18 +164,18 @@ namespace TelriDor.Web.BillPublicService.Common
                 string strSql = "Web_StockGoodsNumber";
                 // Bill types 704/705/710/711 read batches per WID, 803–809 per business unit, and
                 // all others from stock.
-                if (billTypeId == 704 || billTypeId == 705 || billTypeId == 710 || billTypeId == 711)
+                if (billTypeId == (int)BillType.SELFMADE_MATERIALBACKBILL_VCHTYPE || billTypeId == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE || billTypeId == (int)BillType.SELFMADE_STOCKCHECKBILL_VCHTYPE || billTypeId == (int)BillType.SELFMADE_LOSS_VCHTYPE)
                 {
                     strSql = "Web_WtypeGoodsNumber";
                 }
-                else if (billTypeId == 803 || billTypeId == 804 || billTypeId == 805 || billTypeId == 808 || billTypeId == 809)
+                else if (billTypeId == (int)BillType.SUBCONTRACT_MATERIALBACKBILL_VCHTYPE || billTypeId == (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE || billTypeId == (int)BillType.SUBCONTRACT_BACKBILL_VCHTYPE || billTypeId == (int)BillType.SUBCONTRACT_STOCKCHECKBILL_VCHTYPE || billTypeId == (int)BillType.SUBCONTRACT_LOSS_VCHTYPE)
                 {
                     strSql = "Web_BtypeGoodsNumber";
                 }
                 var goodsNumberLists = db.Query<GoodsNumberDto>(strSql, dbParams, null, true, null, CommandType.StoredProcedure);
                 // Only these bill types narrow the list to the requested batch number, so a single
                 // row left after filtering can trigger the expiry check below.
-                if ((billTypeId == 11 || billTypeId == 306 || billTypeId == 17 || billTypeId == 21 || billTypeId == 187 || billTypeId == 188 || billTypeId == 16) && !string.IsNullOrEmpty(param.GoodsNumber))
+                if ((billTypeId == (int)BillType.SALE_VCHTYPE || billTypeId == (int)BillType.StockCheck_VCHTYPE || billTypeId == (int)BillType.ALLOT_VCHTYPE || billTypeId == (int)BillType.PRICE_ALLOT_VCHTYPE || billTypeId == (int)BillType.STYPE_ALLOTOUT_VCHTYPE || billTypeId == (int)BillType.STYPE_ALLOTIN_VCHTYPE || billTypeId == (int)BillType.PACKET_VCHTYPE) && !string.IsNullOrEmpty(param.GoodsNumber))
                 {
                     goodsNumberLists = goodsNumberLists.Select(row => row).Where(row => row.GoodsNumber == param.GoodsNumber);
                 }

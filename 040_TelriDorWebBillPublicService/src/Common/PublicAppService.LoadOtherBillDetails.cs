@@ -66,12 +66,12 @@ namespace TelriDor.Web.BillPublicService.Common
                     // target is multi-warehouse (or 305/215) and the lines are not summed.
                     // Otherwise the warehouse chosen on the new bill header (dto.Kid) overrides
                     // every line.
-                    if (!(IsmulitStock || dto.TargetBilltype == 305 || dto.TargetBilltype == 215) || dto.IsSumproduct)
+                    if (!(IsmulitStock || dto.TargetBilltype == (int)BillType.RETAILSALE_VCHTYPE || dto.TargetBilltype == (int)BillType.RetailBackBill) || dto.IsSumproduct)
                     {
                         // For targets 17, 21 and 22 the header warehouse is the outgoing side. KID
                         // is cleared afterwards so that only Koutid/OutCargoID carry the out
                         // warehouse.
-                        if (dto.TargetBilltype == 17 || dto.TargetBilltype == 21 || dto.TargetBilltype == 22)
+                        if (dto.TargetBilltype == (int)BillType.ALLOT_VCHTYPE || dto.TargetBilltype == (int)BillType.PRICE_ALLOT_VCHTYPE || dto.TargetBilltype == (int)BillType.ALLOT_APPLY_VCHTYPE)
                         {
                             item.Koutid = dto.Kid;
                             item.Koutfullname = dto.Kfullname;
@@ -100,7 +100,7 @@ namespace TelriDor.Web.BillPublicService.Common
                             item.Kinid = dto.Kid;
                             // For target 16, lines with detailtype 2 take the header's out
                             // warehouse (KOutid) instead of Kid.
-                            if (dto.TargetBilltype == 16 && item.detailtype == 2)
+                            if (dto.TargetBilltype == (int)BillType.PACKET_VCHTYPE && item.detailtype == 2)
                             {
                                 item.KID = dto.KOutid;
                                 item.KFullName = dto.KOutfullname;
@@ -135,7 +135,7 @@ namespace TelriDor.Web.BillPublicService.Common
                         // reused when present. Otherwise the warehouse's default cargo is used,
                         // and when the source has no warehouse at all, the header warehouse is
                         // used instead.
-                        if (dto.TargetBilltype == 17 || dto.TargetBilltype == 21 || dto.TargetBilltype == 22)
+                        if (dto.TargetBilltype == (int)BillType.ALLOT_VCHTYPE || dto.TargetBilltype == (int)BillType.PRICE_ALLOT_VCHTYPE || dto.TargetBilltype == (int)BillType.ALLOT_APPLY_VCHTYPE)
                         {
                             item.Koutid = item.KID;
                             item.Koutfullname = item.KFullName;
@@ -209,7 +209,7 @@ namespace TelriDor.Web.BillPublicService.Common
                     }
                     // For 17, 21 and 22, the incoming warehouse always comes from the header
                     // (dto.Kinid), whichever branch ran above.
-                    if (dto.TargetBilltype == 22 || dto.TargetBilltype == 17 || dto.TargetBilltype == 21)
+                    if (dto.TargetBilltype == (int)BillType.ALLOT_APPLY_VCHTYPE || dto.TargetBilltype == (int)BillType.ALLOT_VCHTYPE || dto.TargetBilltype == (int)BillType.PRICE_ALLOT_VCHTYPE)
                     {
                         item.Kinid = dto.Kinid;
                         item.Kinfullname = dto.Kinfullname;
@@ -266,7 +266,7 @@ namespace TelriDor.Web.BillPublicService.Common
 
                             var cargoid = item.KID;
                             var scid = item.CargoID;
-                            if (dto.TargetBilltype == 17 || dto.TargetBilltype == 21)
+                            if (dto.TargetBilltype == (int)BillType.ALLOT_VCHTYPE || dto.TargetBilltype == (int)BillType.PRICE_ALLOT_VCHTYPE)
                             {
                                 cargoid = item.Koutid;
                                 scid = item.OutCargoID;
@@ -276,7 +276,7 @@ namespace TelriDor.Web.BillPublicService.Common
                             item.beforeprice = item.GoodsCostPrice;
                             item.CostPrice = item.GoodsCostPrice;
                             // Target 202 uses the looked-up cost price as the line price.
-                            if (dto.TargetBilltype == 202)
+                            if (dto.TargetBilltype == (int)BillType.OTHEROUTBILL_VCHTYPE)
                             {
                                 item.Price = item.GoodsCostPrice;
                             }
@@ -293,10 +293,10 @@ namespace TelriDor.Web.BillPublicService.Common
                             item.conversionrelationship = $"1{item.Munit}={Convert.ToDecimal(unitrate).ToString("0.########")}{item.Unit}";
                             // Qty is rebuilt from Mqty only for these source and target types. For
                             // other types, Qty stays as the procedure returned it.
-                            if (dto.TargetBilltype == 57 ||
-                                    dto.TargetBilltype == 22 ||
-                                    dto.OriginalBilltype == 22 ||
-                                    dto.OriginalBilltype == 127 ||
+                            if (dto.TargetBilltype == (int)BillType.CHANGE_PRICE_VCHTYPE ||
+                                    dto.TargetBilltype == (int)BillType.ALLOT_APPLY_VCHTYPE ||
+                                    dto.OriginalBilltype == (int)BillType.ALLOT_APPLY_VCHTYPE ||
+                                    dto.OriginalBilltype == (int)BillType.PRODUCE_MOUDLE_VCHTYPE ||
                                     dto.OriginalBilltype == 12701 ||
                                     dto.OriginalBilltype == 12702)
                             {
@@ -362,7 +362,7 @@ namespace TelriDor.Web.BillPublicService.Common
                     }
                     // Target 57 keeps batch, cargo and item data only for costing method 3.
                     // Methods 0 and 2 also zero both quantities.
-                    if (dto.TargetBilltype == 57 && item.CostingMethod != 3)
+                    if (dto.TargetBilltype == (int)BillType.CHANGE_PRICE_VCHTYPE && item.CostingMethod != 3)
                     {
                         item.GoodsNumber = "";
                         item.ProduceDate = "";
@@ -370,35 +370,35 @@ namespace TelriDor.Web.BillPublicService.Common
                         item.ItemId = 0;
                         item.CargoID = 0;
                     }
-                    if (dto.TargetBilltype == 57 && (item.CostingMethod == 0 || item.CostingMethod == 2))
+                    if (dto.TargetBilltype == (int)BillType.CHANGE_PRICE_VCHTYPE && (item.CostingMethod == 0 || item.CostingMethod == 2))
                     {
                         item.Mqty = 0;
                         item.Qty = 0;
                     }
-                    if (dto.TargetBilltype == 127)
+                    if (dto.TargetBilltype == (int)BillType.PRODUCE_MOUDLE_VCHTYPE)
                     {
                         item.stockunitname = item.Munit;
                     }
 
-                    if (dto.TargetBilltype == 204 &&
+                    if (dto.TargetBilltype == (int)BillType.BUYREQUESTBILL_VCHTYPE &&
                         string.IsNullOrWhiteSpace(item.RequestDate))
                     {
                         item.RequestDate = dto.RequestDate;
                     }
-                    if ((dto.TargetBilltype == 185 || dto.TargetBilltype == 184)
+                    if ((dto.TargetBilltype == (int)BillType.PRICEQUERY_VCHTYPE || dto.TargetBilltype == (int)BillType.PRICERESPONSE_VCHTYPE)
                         && string.IsNullOrWhiteSpace(item.StartDate))
                     {
                         item.StartDate = dto.StartDate;
                     }
 
-                    if ((dto.TargetBilltype == 185 || dto.TargetBilltype == 184)
+                    if ((dto.TargetBilltype == (int)BillType.PRICEQUERY_VCHTYPE || dto.TargetBilltype == (int)BillType.PRICERESPONSE_VCHTYPE)
                         && string.IsNullOrWhiteSpace(item.EndDate))
                     {
                         item.EndDate = dto.EndDate;
                     }
                     //优先级数量
-                    if ((dto.TargetBilltype == 185 || dto.TargetBilltype == 184)
-                        && (dto.OriginalBilltype == 185 || dto.OriginalBilltype == 184))
+                    if ((dto.TargetBilltype == (int)BillType.PRICEQUERY_VCHTYPE || dto.TargetBilltype == (int)BillType.PRICERESPONSE_VCHTYPE)
+                        && (dto.OriginalBilltype == (int)BillType.PRICEQUERY_VCHTYPE || dto.OriginalBilltype == (int)BillType.PRICERESPONSE_VCHTYPE))
                     {
                         item.MinMqty = item.Mqty;//最早时间使用的数量以及订单数量初始化
                     }
@@ -438,14 +438,14 @@ namespace TelriDor.Web.BillPublicService.Common
                         if ((!LimitSetting.LIMIT_CHECKCOSTPRICE && !LimitSetting.LIMIT_CHECKSALEPRICE) ||
                             (!LimitSetting.LIMIT_CHECKCOSTPRICE && LimitSetting.LIMIT_CHECKSALEPRICE && cB.Contains(dto.OriginalBilltype) && Cg.Contains(dto.TargetBilltype)) ||
                             (LimitSetting.LIMIT_CHECKCOSTPRICE && !LimitSetting.LIMIT_CHECKSALEPRICE && Cg.Contains(dto.OriginalBilltype) && cB.Contains(dto.TargetBilltype)) ||
-                            (dto.TargetBilltype == 22 && !LimitSetting.LIMIT_CHECKCOSTPRICE && !Cg.Contains(dto.OriginalBilltype)))
+                            (dto.TargetBilltype == (int)BillType.ALLOT_APPLY_VCHTYPE && !LimitSetting.LIMIT_CHECKCOSTPRICE && !Cg.Contains(dto.OriginalBilltype)))
                         {
                             // Targets 202, 17 and 57, and target 16 lines that are incoming
                             // (IsInOut 2 or detailtype 2), keep their price fields. This same
                             // exemption is repeated in the no-import pass below.
-                            if (dto.TargetBilltype != 202 && dto.TargetBilltype != 17 &&
-                                dto.TargetBilltype != 57 && (dto.TargetBilltype != 16 ||
-                                (dto.TargetBilltype == 16 && dto.IsInOut != 2 && !(item.detailtype == 2))))
+                            if (dto.TargetBilltype != (int)BillType.OTHEROUTBILL_VCHTYPE && dto.TargetBilltype != (int)BillType.ALLOT_VCHTYPE &&
+                                dto.TargetBilltype != (int)BillType.CHANGE_PRICE_VCHTYPE && (dto.TargetBilltype != (int)BillType.PACKET_VCHTYPE ||
+                                (dto.TargetBilltype == (int)BillType.PACKET_VCHTYPE && dto.IsInOut != 2 && !(item.detailtype == 2))))
                             {
                                 // Hidden prices become empty strings, unlike the no-import pass,
                                 // which uses null.
@@ -471,9 +471,9 @@ namespace TelriDor.Web.BillPublicService.Common
                 {
                     foreach (var item in list)
                     {
-                        if (dto.TargetBilltype != 202 && dto.TargetBilltype != 17 &&
-                                dto.TargetBilltype != 57 && (dto.TargetBilltype != 16 ||
-                                (dto.TargetBilltype == 16 && dto.IsInOut != 2 && !(item.detailtype == 2))))
+                        if (dto.TargetBilltype != (int)BillType.OTHEROUTBILL_VCHTYPE && dto.TargetBilltype != (int)BillType.ALLOT_VCHTYPE &&
+                                dto.TargetBilltype != (int)BillType.CHANGE_PRICE_VCHTYPE && (dto.TargetBilltype != (int)BillType.PACKET_VCHTYPE ||
+                                (dto.TargetBilltype == (int)BillType.PACKET_VCHTYPE && dto.IsInOut != 2 && !(item.detailtype == 2))))
                         {
                                 item.Mprice = null;
                                 item.Nmprice = null;
@@ -547,7 +547,7 @@ namespace TelriDor.Web.BillPublicService.Common
                                 // Serials are copied for every target except 57. For 57 they are
                                 // copied only when the line uses costing method 3 and
                                 // serialRelation is on.
-                                if ((detaItem.CostingMethod == 3 && UserConfigSetting.serialRelation) || dto.TargetBilltype != 57)
+                                if ((detaItem.CostingMethod == 3 && UserConfigSetting.serialRelation) || dto.TargetBilltype != (int)BillType.CHANGE_PRICE_VCHTYPE)
                                 {
                                     // BillDetailId and BillNumberID can each hold a
                                     // comma-separated list, because a merged line can come from
@@ -562,13 +562,13 @@ namespace TelriDor.Web.BillPublicService.Common
                                     List<SerialDto> biaoti = serialList.Where(sItem => (orderIdlist).Contains(sItem.BillDetailID) && (billnumberidIdlist).Contains(sItem.BillNumberId)).ToList();
                                     //调拨
                                     if (originalbilltype == 1601 || originalbilltype == 7051 || originalbilltype == 8041 ||
-                                        ((originalbilltype == 16 || originalbilltype == 705 || originalbilltype == 804) && detaItem.detailtype == 1))
+                                        ((originalbilltype == (int)BillType.PACKET_VCHTYPE || originalbilltype == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE || originalbilltype == (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE) && detaItem.detailtype == 1))
                                     {
                                         biaoti = biaoti.Where(s => s.InOrOut == 0).ToList();
                                     }
                                     //调拨
                                     if (originalbilltype == 1602 || originalbilltype == 7052 || originalbilltype == 8042 ||
-                                        ((originalbilltype == 16 || originalbilltype == 705 || originalbilltype == 804) && detaItem.detailtype == 2))
+                                        ((originalbilltype == (int)BillType.PACKET_VCHTYPE || originalbilltype == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE || originalbilltype == (int)BillType.SUBCONTRACT_RECEIVEBILL_VCHTYPE) && detaItem.detailtype == 2))
                                     {
                                         biaoti = biaoti.Where(s => s.InOrOut == 1).ToList();
                                     }

@@ -158,7 +158,7 @@ namespace TelriDor.Web.BillPublicService.Common
                 }
 
                 //往来账单位记忆
-                if (UserConfigSetting.BillMemoryBtype && (int)billType != 450)
+                if (UserConfigSetting.BillMemoryBtype && billType != BillType.WLCancelAfterVerification)
                 {
                     billHeader.BID = billparams.BID;
                     billHeader.BFullName = billparams.BFullName;

@@ -170,7 +170,7 @@ namespace TelriDor.Web.BillPublicService.Common
             {
                 newdata.CID = local.CID;
                 // For these bill types the remembered unit and deal unit are not restored.
-                if ((int)billtype != 4 && (int)billtype != 66 && (int)billtype != 185 && (int)billtype != 184)
+                if (billtype != BillType.GATHERING_VCHTYPE && billtype != BillType.PAYMENT_VCHTYPE && billtype != BillType.PRICEQUERY_VCHTYPE && billtype != BillType.PRICERESPONSE_VCHTYPE)
                 {
                     newdata.BID = local.BID;
                     newdata.BFullName = local.BFullName;
@@ -189,7 +189,7 @@ namespace TelriDor.Web.BillPublicService.Common
                 newdata.Rate = local.Rate;
                 // For types 184 and 185 the defaults from NewGoodsBill are kept for discount and
                 // tax.
-                if ((int)billtype != 185 && (int)billtype != 184)
+                if (billtype != BillType.PRICEQUERY_VCHTYPE && billtype != BillType.PRICERESPONSE_VCHTYPE)
                 {
                     newdata.Discount = local.Discount;
                     newdata.Tax = local.Tax;
@@ -206,7 +206,7 @@ namespace TelriDor.Web.BillPublicService.Common
                 // For types 162 and 163 the currency, rate, row and basis always come from the
                 // given currency object, overwriting the remembered values. This step must stay
                 // after the general copy above.
-                if ((int)billtype == 163 || (int)billtype == 162)
+                if (billtype == BillType.INVOICE_BUY_VCHTYPE || billtype == BillType.INVOICE_SALE_VCHTYPE)
                 {
                     newdata.MakeOutMode = local.MakeOutMode;
                     newdata.CID = obj.CID;
@@ -216,7 +216,7 @@ namespace TelriDor.Web.BillPublicService.Common
                 }
                 // For types 184 and 185 only the currency and rate are overwritten by the currency
                 // object.
-                if((int)billtype == 185 || (int)billtype == 184)
+                if(billtype == BillType.PRICEQUERY_VCHTYPE || billtype == BillType.PRICERESPONSE_VCHTYPE)
                 {
                     newdata.CID = obj.CID;
                     newdata.Rate = obj.Rate;
@@ -312,7 +312,7 @@ namespace TelriDor.Web.BillPublicService.Common
             // This overload presets the employee only when editing the employee is allowed, which
             // is the opposite of the condition in the overload above. Type 305 never gets the
             // preset.
-            if ((int)billType!=305 && UserConfigSetting.BillEditEmployee && !UserInfoSetting.IsAdmin)
+            if (billType != BillType.RETAILSALE_VCHTYPE && UserConfigSetting.BillEditEmployee && !UserInfoSetting.IsAdmin)
             {
                 model.EID = SessionManager.EID;
                 model.EFullName = UserInfoSetting.UserName;

@@ -191,7 +191,7 @@ namespace TelriDor.Web.BillPublicService.Common
             bool isPrintDraftPromptSkip = UserConfigSetting.BillPrintDraftSkip(billtype);
             // Retail bills (305) flagged as printed after approval prompt whenever direct print
             // and retail print-order are both on, before any skip setting is checked.
-            if (billtype == 305 && flag == 1 && UserConfigSetting.RetailbillDirectPrint && UserConfigSetting.BillPrintOrder(BillType.RETAILSALE_VCHTYPE))
+            if (billtype == (int)BillType.RETAILSALE_VCHTYPE && flag == 1 && UserConfigSetting.RetailbillDirectPrint && UserConfigSetting.BillPrintOrder(BillType.RETAILSALE_VCHTYPE))
             {
                 return true;
             }

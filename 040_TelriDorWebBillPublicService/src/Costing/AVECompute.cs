@@ -1122,7 +1122,7 @@ namespace TelriDor.Web.BillPublicService.Costing
         {
 
             //单据类型  也可能是【零售退仓单】
-            if (billType == 17)
+            if (billType == (int)BillType.ALLOT_VCHTYPE)
             {
                 if (relativeBillInfo != null)
                 {

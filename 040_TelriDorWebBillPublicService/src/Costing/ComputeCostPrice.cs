@@ -52,7 +52,7 @@ namespace TelriDor.Web.BillPublicService.Costing
             var detail = billList;
             // These bill types, some of them only on their inbound side, always go through the
             // fallback walk in GetCostPrice and never reuse a linked bill's cost.
-            if (detail.BillType == 57 && detail.InOrOut || detail.BillType == 9 || (detail.BillType == 17 && detail.InOrOut) || (detail.BillType == 21 && detail.InOrOut) || detail.BillType == 202 || (detail.BillType == 16 && detail.InOrOut) || detail.BillType == 305 || detail.BillType == 11 || detail.BillType == 183 || (detail.BillType == 703 && detail.InOrOut) || (detail.BillType == 802 && detail.InOrOut))
+            if (detail.BillType == (int)BillType.CHANGE_PRICE_VCHTYPE && detail.InOrOut || detail.BillType == (int)BillType.LOSE_VCHTYPE || (detail.BillType == (int)BillType.ALLOT_VCHTYPE && detail.InOrOut) || (detail.BillType == (int)BillType.PRICE_ALLOT_VCHTYPE && detail.InOrOut) || detail.BillType == (int)BillType.OTHEROUTBILL_VCHTYPE || (detail.BillType == (int)BillType.PACKET_VCHTYPE && detail.InOrOut) || detail.BillType == (int)BillType.RETAILSALE_VCHTYPE || detail.BillType == (int)BillType.SALE_VCHTYPE || detail.BillType == (int)BillType.QP_CENTCHANGE_VCHTYPE || (detail.BillType == (int)BillType.SELFMADE_MATERIALBILL_VCHTYPE && detail.InOrOut) || (detail.BillType == (int)BillType.SUBCONTRACT_MATERIALBILL_VCHTYPE && detail.InOrOut))
             {
                 detail.CostPrice = GetCostPrice(conn, detail.BillNumberID, detail.ID, detail.BillType, detail.BillTime, detail.PostTime, sid, detail.PID, detail.KID, detail.InOrOut, IniData, ptypeinfos, inoutstockInfos, nearByCostPriceAfter, ref costpricesource, costingOption, exceptioncostingstrategy, originalIniData);
                 detail.CostPriceSource = costpricesource;
@@ -62,7 +62,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                 detail.CostTotal = (detail.CostPrice * detail.Qty).ToTotal();
                 detail.CostPrice = detail.CostPrice.ToPrice();
             }
-            else if (detail.BillType == 45 || detail.BillType == 215)
+            else if (detail.BillType == (int)BillType.SALEBACK_VCHTYPE || detail.BillType == (int)BillType.RetailBackBill)
             {
                 // For bill types 45 and 215, when the config option allows it and the line points
                 // at an earlier bill (OldBillID > 0), the cost is taken from the linked outbound
@@ -93,7 +93,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                 detail.CostTotal = (detail.CostPrice * detail.Qty).ToTotal();
                 detail.CostPrice = detail.CostPrice.ToPrice();
             }
-            else if (detail.BillType == 6)
+            else if (detail.BillType == (int)BillType.BUYBACK_VCHTYPE)
             {
                 // For bill type 6, the lookup and the fallback walk both sit inside this config
                 // check. When CostPriceBuyBack is off or OldBillID is 0 or less, CostPrice keeps
@@ -121,7 +121,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                 detail.CostTotal = (detail.CostPrice * detail.Qty).ToTotal();
                 detail.CostPrice = detail.CostPrice.ToPrice();
             }
-            else if (detail.BillType == 160)
+            else if (detail.BillType == (int)BillType.SALEGOODS_EXCHANGE_VCHTYPE)
             {
                 // For bill type 160, the inbound side always uses the fallback walk. The outbound
                 // side follows the same linked-sale rule as types 45 and 215.
@@ -160,7 +160,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     detail.CostPrice = detail.CostPrice.ToPrice();
                 }
             }
-            else if (detail.BillType == 161)
+            else if (detail.BillType == (int)BillType.BUYGOODS_EXCHANGE_VCHTYPE)
             {
                 // For bill type 161, only the inbound side with CostPriceBuyBack on and OldBillID
                 // > 0 is costed here. Every other case of 161 leaves CostPrice and CostTotal
@@ -288,7 +288,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                             // must be zero or more; for 16 and 21, Qty must be positive. Type 16
                             // also requires PacketDiff to be 0, and type 705 requires IsProduct
                             // and IsNormalCost to be 1.
-                            if ((item.BillType == 34 && item.CostPrice >= 0) || (item.BillType == 161 && item.Qty >= 0 && item.CostPrice >= 0) || (item.BillType == 705 && item.CostPrice >= 0 && item.IsProduct == 1 && item.IsNormalCost == 1) || (item.BillType == 16 && item.Qty > 0 && item.CostPrice >= 0 && item.PacketDiff == 0) || (item.BillType == 201 && item.CostPrice >= 0) || (item.BillType == 21 && item.Qty > 0 && item.CostPrice >= 0) || (item.BillType == 14 && item.CostPrice >= 0))
+                            if ((item.BillType == (int)BillType.BUY_VCHTYPE && item.CostPrice >= 0) || (item.BillType == (int)BillType.BUYGOODS_EXCHANGE_VCHTYPE && item.Qty >= 0 && item.CostPrice >= 0) || (item.BillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 1 && item.IsNormalCost == 1) || (item.BillType == (int)BillType.PACKET_VCHTYPE && item.Qty > 0 && item.CostPrice >= 0 && item.PacketDiff == 0) || (item.BillType == (int)BillType.OTHERINBILLL_VCHTYPE && item.CostPrice >= 0) || (item.BillType == (int)BillType.PRICE_ALLOT_VCHTYPE && item.Qty > 0 && item.CostPrice >= 0) || (item.BillType == (int)BillType.GET_VCHTYPE && item.CostPrice >= 0))
                                 if (item.SID == sid && item.KID == kid && item.PID == pid && item.BillTime >= billtime)
                                 {
                                     // Rows from the bill being costed are excluded, matched on
@@ -305,7 +305,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                         // For type 705, the unit cost is (CostTotal + ShareFee) / Qty, rounded
                         // with ToPrice. For example, a total of 100 with a fee of 20 over a Qty of
                         // 4 gives 30.
-                        if (inoutstcokInfo.BillType != 705)
+                        if (inoutstcokInfo.BillType != (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE)
                             nearByCostPrice = inoutstcokInfo.CostPrice;
                         else
                             nearByCostPrice = ((inoutstcokInfo.CostTotal + inoutstcokInfo.ShareFee) / inoutstcokInfo.Qty).ToPrice();
@@ -325,7 +325,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                         inoutstcokInfo = inoutstockInfos
                         .Where(item =>
                         {
-                            if ((item.BillType == 34 && item.CostPrice >= 0) || (item.BillType == 161 && item.Qty >= 0 && item.CostPrice >= 0) || (item.BillType == 705 && item.CostPrice >= 0 && item.IsProduct == 1 && item.IsNormalCost == 1) || (item.BillType == 16 && item.Qty > 0 && item.CostPrice >= 0 && item.PacketDiff == 0) || (item.BillType == 201 && item.CostPrice >= 0) || (item.BillType == 21 && item.Qty > 0 && item.CostPrice >= 0) || (item.BillType == 14 && item.CostPrice >= 0))
+                            if ((item.BillType == (int)BillType.BUY_VCHTYPE && item.CostPrice >= 0) || (item.BillType == (int)BillType.BUYGOODS_EXCHANGE_VCHTYPE && item.Qty >= 0 && item.CostPrice >= 0) || (item.BillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 1 && item.IsNormalCost == 1) || (item.BillType == (int)BillType.PACKET_VCHTYPE && item.Qty > 0 && item.CostPrice >= 0 && item.PacketDiff == 0) || (item.BillType == (int)BillType.OTHERINBILLL_VCHTYPE && item.CostPrice >= 0) || (item.BillType == (int)BillType.PRICE_ALLOT_VCHTYPE && item.Qty > 0 && item.CostPrice >= 0) || (item.BillType == (int)BillType.GET_VCHTYPE && item.CostPrice >= 0))
                                 if (item.SID == sid && item.KID == kid && item.PID == pid && item.BillTime <= billtime)
                                 {
                                     return item.BillNumberID != billnumberid || item.BillType != billtype;
@@ -336,7 +336,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                         .FirstOrDefault();
                         if (inoutstcokInfo != null)
                         {
-                            if (inoutstcokInfo.BillType != 705)
+                            if (inoutstcokInfo.BillType != (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE)
                                 nearByCostPrice = inoutstcokInfo.CostPrice;
                             else
                                 nearByCostPrice = ((inoutstcokInfo.CostTotal + inoutstcokInfo.ShareFee) / inoutstcokInfo.Qty).ToPrice();
@@ -352,7 +352,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     var inoutstcokInfo = inoutstockInfos
                         .Where(item =>
                         {
-                            if ((item.BillType == 34 && item.CostPrice >= 0) || (item.BillType == 161 && item.Qty >= 0 && item.CostPrice >= 0) || (item.BillType == 705 && item.CostPrice >= 0 && item.IsProduct == 1 && item.IsNormalCost == 1) || (item.BillType == 16 && item.Qty > 0 && item.CostPrice >= 0 && item.PacketDiff == 0) || (item.BillType == 201 && item.CostPrice >= 0) || (item.BillType == 21 && item.Qty > 0 && item.CostPrice >= 0) || (item.BillType == 14 && item.CostPrice >= 0))
+                            if ((item.BillType == (int)BillType.BUY_VCHTYPE && item.CostPrice >= 0) || (item.BillType == (int)BillType.BUYGOODS_EXCHANGE_VCHTYPE && item.Qty >= 0 && item.CostPrice >= 0) || (item.BillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 1 && item.IsNormalCost == 1) || (item.BillType == (int)BillType.PACKET_VCHTYPE && item.Qty > 0 && item.CostPrice >= 0 && item.PacketDiff == 0) || (item.BillType == (int)BillType.OTHERINBILLL_VCHTYPE && item.CostPrice >= 0) || (item.BillType == (int)BillType.PRICE_ALLOT_VCHTYPE && item.Qty > 0 && item.CostPrice >= 0) || (item.BillType == (int)BillType.GET_VCHTYPE && item.CostPrice >= 0))
                                 if (item.SID == sid && item.KID == kid && item.PID == pid && item.BillTime <= billtime)
                                 {
                                     return item.BillNumberID != billnumberid || item.BillType != billtype;
@@ -363,7 +363,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                         .FirstOrDefault();
                     if (inoutstcokInfo != null)
                     {
-                        if (inoutstcokInfo.BillType != 705)
+                        if (inoutstcokInfo.BillType != (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE)
                             nearByCostPrice = inoutstcokInfo.CostPrice;
                         else
                             nearByCostPrice = ((inoutstcokInfo.CostTotal + inoutstcokInfo.ShareFee) / inoutstcokInfo.Qty).ToPrice();
@@ -378,7 +378,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                         inoutstcokInfo = inoutstockInfos
                         .Where(item =>
                         {
-                            if ((item.BillType == 34 && item.CostPrice >= 0) || (item.BillType == 161 && item.Qty >= 0 && item.CostPrice >= 0) || (item.BillType == 705 && item.CostPrice >= 0 && item.IsProduct == 1 && item.IsNormalCost == 1) || (item.BillType == 16 && item.Qty > 0 && item.CostPrice >= 0 && item.PacketDiff == 0) || (item.BillType == 201 && item.CostPrice >= 0) || (item.BillType == 21 && item.Qty > 0 && item.CostPrice >= 0) || (item.BillType == 14 && item.CostPrice >= 0))
+                            if ((item.BillType == (int)BillType.BUY_VCHTYPE && item.CostPrice >= 0) || (item.BillType == (int)BillType.BUYGOODS_EXCHANGE_VCHTYPE && item.Qty >= 0 && item.CostPrice >= 0) || (item.BillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 1 && item.IsNormalCost == 1) || (item.BillType == (int)BillType.PACKET_VCHTYPE && item.Qty > 0 && item.CostPrice >= 0 && item.PacketDiff == 0) || (item.BillType == (int)BillType.OTHERINBILLL_VCHTYPE && item.CostPrice >= 0) || (item.BillType == (int)BillType.PRICE_ALLOT_VCHTYPE && item.Qty > 0 && item.CostPrice >= 0) || (item.BillType == (int)BillType.GET_VCHTYPE && item.CostPrice >= 0))
                                 if (item.SID == sid && item.KID == kid && item.PID == pid && item.BillTime >= billtime)
                                 {
                                     return item.BillNumberID != billnumberid || item.BillType != billtype;
@@ -389,7 +389,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                         .FirstOrDefault();
                         if (inoutstcokInfo != null)
                         {
-                            if (inoutstcokInfo.BillType != 705)
+                            if (inoutstcokInfo.BillType != (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE)
                                 nearByCostPrice = inoutstcokInfo.CostPrice;
                             else
                                 nearByCostPrice = ((inoutstcokInfo.CostTotal + inoutstcokInfo.ShareFee) / inoutstcokInfo.Qty).ToPrice();
@@ -408,7 +408,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     var inoutstcokInfo = inoutstockInfos
                         .Where(item =>
                         {
-                            if ((item.BillType == 34 && item.CostPrice >= 0) || (item.BillType == 161 && item.Qty >= 0 && item.CostPrice >= 0) || (item.BillType == 705 && item.CostPrice >= 0 && item.IsProduct == 1 && item.IsNormalCost == 1) || (item.BillType == 16 && item.Qty > 0 && item.CostPrice >= 0 && item.PacketDiff == 0) || (item.BillType == 201 && item.CostPrice >= 0) || (item.BillType == 21 && item.Qty > 0 && item.CostPrice >= 0) || (item.BillType == 14 && item.CostPrice >= 0))
+                            if ((item.BillType == (int)BillType.BUY_VCHTYPE && item.CostPrice >= 0) || (item.BillType == (int)BillType.BUYGOODS_EXCHANGE_VCHTYPE && item.Qty >= 0 && item.CostPrice >= 0) || (item.BillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 1 && item.IsNormalCost == 1) || (item.BillType == (int)BillType.PACKET_VCHTYPE && item.Qty > 0 && item.CostPrice >= 0 && item.PacketDiff == 0) || (item.BillType == (int)BillType.OTHERINBILLL_VCHTYPE && item.CostPrice >= 0) || (item.BillType == (int)BillType.PRICE_ALLOT_VCHTYPE && item.Qty > 0 && item.CostPrice >= 0) || (item.BillType == (int)BillType.GET_VCHTYPE && item.CostPrice >= 0))
                                 if (item.SID == sid && item.KID == kid && item.PID == pid && item.PostTime >= posttime)
                                 {
                                     return item.BillNumberID != billnumberid || item.BillType != billtype;
@@ -419,7 +419,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                         .FirstOrDefault();
                     if (inoutstcokInfo != null)
                     {
-                        if (inoutstcokInfo.BillType != 705)
+                        if (inoutstcokInfo.BillType != (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE)
                             nearByCostPrice = inoutstcokInfo.CostPrice;
                         else
                             nearByCostPrice = ((inoutstcokInfo.CostTotal + inoutstcokInfo.ShareFee) / inoutstcokInfo.Qty).ToPrice();
@@ -434,7 +434,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                         inoutstcokInfo = inoutstockInfos
                         .Where(item =>
                         {
-                            if ((item.BillType == 34 && item.CostPrice >= 0) || (item.BillType == 161 && item.Qty >= 0 && item.CostPrice >= 0) || (item.BillType == 705 && item.CostPrice >= 0 && item.IsProduct == 1 && item.IsNormalCost == 1) || (item.BillType == 16 && item.Qty > 0 && item.CostPrice >= 0 && item.PacketDiff == 0) || (item.BillType == 201 && item.CostPrice >= 0) || (item.BillType == 21 && item.Qty > 0 && item.CostPrice >= 0) || (item.BillType == 14 && item.CostPrice >= 0))
+                            if ((item.BillType == (int)BillType.BUY_VCHTYPE && item.CostPrice >= 0) || (item.BillType == (int)BillType.BUYGOODS_EXCHANGE_VCHTYPE && item.Qty >= 0 && item.CostPrice >= 0) || (item.BillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 1 && item.IsNormalCost == 1) || (item.BillType == (int)BillType.PACKET_VCHTYPE && item.Qty > 0 && item.CostPrice >= 0 && item.PacketDiff == 0) || (item.BillType == (int)BillType.OTHERINBILLL_VCHTYPE && item.CostPrice >= 0) || (item.BillType == (int)BillType.PRICE_ALLOT_VCHTYPE && item.Qty > 0 && item.CostPrice >= 0) || (item.BillType == (int)BillType.GET_VCHTYPE && item.CostPrice >= 0))
                                 if (item.SID == sid && item.KID == kid && item.PID == pid && item.PostTime <= posttime)
                                 {
                                     return item.BillNumberID != billnumberid || item.BillType != billtype;
@@ -446,7 +446,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                         .FirstOrDefault();
                         if (inoutstcokInfo != null)
                         {
-                            if (inoutstcokInfo.BillType != 705)
+                            if (inoutstcokInfo.BillType != (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE)
                                 nearByCostPrice = inoutstcokInfo.CostPrice;
                             else
                                 nearByCostPrice = ((inoutstcokInfo.CostTotal + inoutstcokInfo.ShareFee) / inoutstcokInfo.Qty).ToPrice();
@@ -462,7 +462,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     var inoutstcokInfo = inoutstockInfos
                         .Where(item =>
                         {
-                            if ((item.BillType == 34 && item.CostPrice >= 0) || (item.BillType == 161 && item.Qty >= 0 && item.CostPrice >= 0) || (item.BillType == 705 && item.CostPrice >= 0 && item.IsProduct == 1 && item.IsNormalCost == 1) || (item.BillType == 16 && item.Qty > 0 && item.CostPrice >= 0 && item.PacketDiff == 0) || (item.BillType == 201 && item.CostPrice >= 0) || (item.BillType == 21 && item.Qty > 0 && item.CostPrice >= 0) || (item.BillType == 14 && item.CostPrice >= 0))
+                            if ((item.BillType == (int)BillType.BUY_VCHTYPE && item.CostPrice >= 0) || (item.BillType == (int)BillType.BUYGOODS_EXCHANGE_VCHTYPE && item.Qty >= 0 && item.CostPrice >= 0) || (item.BillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 1 && item.IsNormalCost == 1) || (item.BillType == (int)BillType.PACKET_VCHTYPE && item.Qty > 0 && item.CostPrice >= 0 && item.PacketDiff == 0) || (item.BillType == (int)BillType.OTHERINBILLL_VCHTYPE && item.CostPrice >= 0) || (item.BillType == (int)BillType.PRICE_ALLOT_VCHTYPE && item.Qty > 0 && item.CostPrice >= 0) || (item.BillType == (int)BillType.GET_VCHTYPE && item.CostPrice >= 0))
                                 if (item.SID == sid && item.KID == kid && item.PID == pid && item.PostTime <= posttime)
                                 {
                                     return item.BillNumberID != billnumberid || item.BillType != billtype;
@@ -473,7 +473,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                         .FirstOrDefault();
                     if (inoutstcokInfo != null)
                     {
-                        if (inoutstcokInfo.BillType != 705)
+                        if (inoutstcokInfo.BillType != (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE)
                             nearByCostPrice = inoutstcokInfo.CostPrice;
                         else
                             nearByCostPrice = ((inoutstcokInfo.CostTotal + inoutstcokInfo.ShareFee) / inoutstcokInfo.Qty).ToPrice();
@@ -488,7 +488,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                         inoutstcokInfo = inoutstockInfos
                         .Where(item =>
                         {
-                            if ((item.BillType == 34 && item.CostPrice >= 0) || (item.BillType == 161 && item.Qty >= 0 && item.CostPrice >= 0) || (item.BillType == 705 && item.CostPrice >= 0 && item.IsProduct == 1 && item.IsNormalCost == 1) || (item.BillType == 16 && item.Qty > 0 && item.CostPrice >= 0 && item.PacketDiff == 0) || (item.BillType == 201 && item.CostPrice >= 0) || (item.BillType == 21 && item.Qty > 0 && item.CostPrice >= 0) || (item.BillType == 14 && item.CostPrice >= 0))
+                            if ((item.BillType == (int)BillType.BUY_VCHTYPE && item.CostPrice >= 0) || (item.BillType == (int)BillType.BUYGOODS_EXCHANGE_VCHTYPE && item.Qty >= 0 && item.CostPrice >= 0) || (item.BillType == (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 1 && item.IsNormalCost == 1) || (item.BillType == (int)BillType.PACKET_VCHTYPE && item.Qty > 0 && item.CostPrice >= 0 && item.PacketDiff == 0) || (item.BillType == (int)BillType.OTHERINBILLL_VCHTYPE && item.CostPrice >= 0) || (item.BillType == (int)BillType.PRICE_ALLOT_VCHTYPE && item.Qty > 0 && item.CostPrice >= 0) || (item.BillType == (int)BillType.GET_VCHTYPE && item.CostPrice >= 0))
                                 if (item.SID == sid && item.KID == kid && item.PID == pid && item.PostTime >= posttime)
                                 {
                                     return item.BillNumberID != billnumberid || item.BillType != billtype;
@@ -499,7 +499,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                         .FirstOrDefault();
                         if (inoutstcokInfo != null)
                         {
-                            if (inoutstcokInfo.BillType != 705)
+                            if (inoutstcokInfo.BillType != (int)BillType.SELFMADE_RECEIVEBILL_VCHTYPE)
                                 nearByCostPrice = inoutstcokInfo.CostPrice;
                             else
                                 nearByCostPrice = ((inoutstcokInfo.CostTotal + inoutstcokInfo.ShareFee) / inoutstcokInfo.Qty).ToPrice();
@@ -585,7 +585,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                 if (nearByCostPriceAfter == 1)
                 {
                     var inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 712 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.WID == wid && item.PID == pid && item.BillTime >= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
+                        .Where(item => item.BillType == (int)BillType.SELFMADE_OVERFLOW_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.WID == wid && item.PID == pid && item.BillTime >= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderBy(item => item.BillTime).ThenBy(item => item.BillNumberID).ThenBy(item => item.ID)
                         .FirstOrDefault();
                     if (inoutstcokInfo != null)
@@ -596,7 +596,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     if (nearByCostPrice == -1)
                     {
                         inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 712 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.WID == wid && item.PID == pid && item.BillTime <= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
+                        .Where(item => item.BillType == (int)BillType.SELFMADE_OVERFLOW_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.WID == wid && item.PID == pid && item.BillTime <= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderByDescending(item => item.BillTime).ThenByDescending(item => item.BillNumberID).ThenByDescending(item => item.ID)
                         .FirstOrDefault();
                         if (inoutstcokInfo != null)
@@ -608,7 +608,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                 else
                 {
                     var inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 712 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.WID == wid && item.PID == pid && item.BillTime <= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
+                        .Where(item => item.BillType == (int)BillType.SELFMADE_OVERFLOW_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.WID == wid && item.PID == pid && item.BillTime <= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderByDescending(item => item.BillTime).ThenByDescending(item => item.BillNumberID).ThenByDescending(item => item.ID)
                         .FirstOrDefault();
                     if (inoutstcokInfo != null)
@@ -619,7 +619,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     if (nearByCostPrice == -1)
                     {
                         inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 712 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.WID == wid && item.PID == pid && item.BillTime >= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
+                        .Where(item => item.BillType == (int)BillType.SELFMADE_OVERFLOW_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.WID == wid && item.PID == pid && item.BillTime >= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderBy(item => item.BillTime).ThenBy(item => item.BillNumberID).ThenBy(item => item.ID)
                         .FirstOrDefault();
                         if (inoutstcokInfo != null)
@@ -634,7 +634,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                 if (nearByCostPriceAfter == 1)
                 {
                     var inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 712 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.WID == wid && item.PID == pid && item.PostTime >= posttime && (item.BillNumberID != billnumberid || item.BillType != billtype))
+                        .Where(item => item.BillType == (int)BillType.SELFMADE_OVERFLOW_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.WID == wid && item.PID == pid && item.PostTime >= posttime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderBy(item => item.PostTime).ThenBy(item => item.BillNumberID).ThenBy(item => item.ID)
                         .FirstOrDefault();
                     if (inoutstcokInfo != null)
@@ -645,7 +645,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     if (nearByCostPrice == -1)
                     {
                         inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 712 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.WID == wid && item.PID == pid && item.PostTime <= posttime && (item.BillNumberID != billnumberid || item.BillType != billtype))
+                        .Where(item => item.BillType == (int)BillType.SELFMADE_OVERFLOW_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.WID == wid && item.PID == pid && item.PostTime <= posttime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderByDescending(item => item.PostTime).ThenByDescending(item => item.BillNumberID).ThenByDescending(item => item.ID)
                         .FirstOrDefault();
                         if (inoutstcokInfo != null)
@@ -657,7 +657,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                 else
                 {
                     var inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 712 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.WID == wid && item.PID == pid && item.PostTime <= posttime && (item.BillNumberID != billnumberid || item.BillType != billtype))
+                        .Where(item => item.BillType == (int)BillType.SELFMADE_OVERFLOW_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.WID == wid && item.PID == pid && item.PostTime <= posttime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderByDescending(item => item.PostTime).ThenByDescending(item => item.BillNumberID).ThenByDescending(item => item.ID)
                         .FirstOrDefault();
                     if (inoutstcokInfo != null)
@@ -668,7 +668,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     if (nearByCostPrice == -1)
                     {
                         inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 712 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.WID == wid && item.PID == pid && item.PostTime >= posttime && (item.BillNumberID != billnumberid || item.BillType != billtype))
+                        .Where(item => item.BillType == (int)BillType.SELFMADE_OVERFLOW_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.WID == wid && item.PID == pid && item.PostTime >= posttime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderBy(item => item.PostTime).ThenBy(item => item.BillNumberID).ThenBy(item => item.ID)
                         .FirstOrDefault();
                         if (inoutstcokInfo != null)
@@ -753,7 +753,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                 if (nearByCostPriceAfter == 1)
                 {
                     var inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 810 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.BillTime >= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
+                        .Where(item => item.BillType == (int)BillType.SUBCONTRACT_OVERFLOW_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.BillTime >= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderBy(item => item.BillTime).ThenBy(item => item.BillNumberID).ThenBy(item => item.ID)
                         .FirstOrDefault();
                     if (inoutstcokInfo != null)
@@ -764,7 +764,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     if (nearByCostPrice == -1)
                     {
                         inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 810 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.BillTime <= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
+                        .Where(item => item.BillType == (int)BillType.SUBCONTRACT_OVERFLOW_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.BillTime <= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderByDescending(item => item.BillTime).ThenByDescending(item => item.BillNumberID).ThenByDescending(item => item.ID)
                         .FirstOrDefault();
                         if (inoutstcokInfo != null)
@@ -776,7 +776,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                 else
                 {
                     var inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 810 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.BillTime <= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
+                        .Where(item => item.BillType == (int)BillType.SUBCONTRACT_OVERFLOW_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.BillTime <= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderByDescending(item => item.BillTime).ThenByDescending(item => item.BillNumberID).ThenByDescending(item => item.ID)
                         .FirstOrDefault();
                     if (inoutstcokInfo != null)
@@ -787,7 +787,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     if (nearByCostPrice == -1)
                     {
                         inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 810 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.BillTime >= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
+                        .Where(item => item.BillType == (int)BillType.SUBCONTRACT_OVERFLOW_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.BillTime >= billtime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderBy(item => item.BillTime).ThenBy(item => item.BillNumberID).ThenBy(item => item.ID)
                         .FirstOrDefault();
                         if (inoutstcokInfo != null)
@@ -802,7 +802,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                 if (nearByCostPriceAfter == 1)
                 {
                     var inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 810 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.PostTime >= posttime && (item.BillNumberID != billnumberid || item.BillType != billtype))
+                        .Where(item => item.BillType == (int)BillType.SUBCONTRACT_OVERFLOW_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.PostTime >= posttime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderBy(item => item.PostTime).ThenBy(item => item.BillNumberID).ThenBy(item => item.ID)
                         .FirstOrDefault();
                     if (inoutstcokInfo != null)
@@ -813,7 +813,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     if (nearByCostPrice == -1)
                     {
                         inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 810 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.PostTime <= posttime && (item.BillNumberID != billnumberid || item.BillType != billtype))
+                        .Where(item => item.BillType == (int)BillType.SUBCONTRACT_OVERFLOW_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.PostTime <= posttime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderByDescending(item => item.PostTime).ThenByDescending(item => item.BillNumberID).ThenByDescending(item => item.ID)
                         .FirstOrDefault();
                         if (inoutstcokInfo != null)
@@ -825,7 +825,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                 else
                 {
                     var inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 810 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.PostTime <= posttime && (item.BillNumberID != billnumberid || item.BillType != billtype))
+                        .Where(item => item.BillType == (int)BillType.SUBCONTRACT_OVERFLOW_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.PostTime <= posttime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderByDescending(item => item.PostTime).ThenByDescending(item => item.BillNumberID).ThenByDescending(item => item.ID)
                         .FirstOrDefault();
                     if (inoutstcokInfo != null)
@@ -836,7 +836,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     if (nearByCostPrice == -1)
                     {
                         inoutstcokInfo = inoutstockInfos
-                        .Where(item => item.BillType == 810 && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.PostTime >= posttime && (item.BillNumberID != billnumberid || item.BillType != billtype))
+                        .Where(item => item.BillType == (int)BillType.SUBCONTRACT_OVERFLOW_VCHTYPE && item.CostPrice >= 0 && item.IsProduct == 0 && item.SID == sid && item.DealBID == dealbid && item.PID == pid && item.PostTime >= posttime && (item.BillNumberID != billnumberid || item.BillType != billtype))
                         .OrderBy(item => item.PostTime).ThenBy(item => item.BillNumberID).ThenBy(item => item.ID)
                         .FirstOrDefault();
                         if (inoutstcokInfo != null)

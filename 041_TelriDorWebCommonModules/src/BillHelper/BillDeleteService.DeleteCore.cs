@@ -450,7 +450,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
 		{
 			try
 			{
-				if (billtype == 11 || billtype == 34 || billtype == 16)
+				if (billtype == (int)BillType.SALE_VCHTYPE || billtype == (int)BillType.BUY_VCHTYPE || billtype == (int)BillType.PACKET_VCHTYPE)
 				{
 					Galbenia.Web.Script.IHashObjectList shareFeeAll = this.GetShareFeeAll(billnumberid, billtype, dbContext);
 					if (shareFeeAll != null)
@@ -506,7 +506,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
 						}
 					}
 					//查看是否由关联的销售出库单代客垫付生成了费用
-					if (billtype == 11)
+					if (billtype == (int)BillType.SALE_VCHTYPE)
 					{
 						Galbenia.Web.Script.IHashObjectList billsFromSaleFees = this.GetBillsFromSaleFee((long)billnumberid, billtype, dbContext);
 						if (billsFromSaleFees != null)

@@ -238,7 +238,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
         public int GetDraft(long billnumberid, int billtype, ref int draft)
         {
             // These bill types are always reported as draft (1) without a database lookup.
-            if (billtype == 185 || billtype == 184 || billtype == 204 || billtype == 707 || billtype == 708 || billtype == 709 || billtype == 710 || billtype == 808)
+            if (billtype == (int)BillType.PRICEQUERY_VCHTYPE || billtype == (int)BillType.PRICERESPONSE_VCHTYPE || billtype == (int)BillType.BUYREQUESTBILL_VCHTYPE || billtype == (int)BillType.SELFMADE_DISPATCHBILL_VCHTYPE || billtype == (int)BillType.SELFMADE_HANDOVERBILL_VCHTYPE || billtype == (int)BillType.SELFMADE_TICKET_VCHTYPE || billtype == (int)BillType.SELFMADE_STOCKCHECKBILL_VCHTYPE || billtype == (int)BillType.SUBCONTRACT_STOCKCHECKBILL_VCHTYPE)
             {
                 draft = 1;
                 return draft;

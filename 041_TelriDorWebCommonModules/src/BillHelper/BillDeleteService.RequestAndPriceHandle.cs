@@ -358,7 +358,7 @@ select TOP 1 1 [count] from dbo.Bill_BuyBill a where a.FromBillNumberID=Bill_Buy
                     }
                     #endregion
                 }
-                else if ((int)billtype == 301)
+                else if (billtype == BillType.BUYORDER_VCHTYPE)
                 {
                     #region 采购计划
                     // Type 301 rolls back ordered quantities instead of reached ones, for order
@@ -608,7 +608,7 @@ OrderTaxTotal=case when a.IsStop=0 then Bill_BuyRequestBill.OrderTaxTotal-dbo.F_
                     }
                     #endregion
                 }
-                else if ((int)billtype == 161)
+                else if (billtype == BillType.BUYGOODS_EXCHANGE_VCHTYPE)
                 {
                     #region 采购销售核减单
                     // Type 161 applies the same return logic as purchase returns, but only to
@@ -805,7 +805,7 @@ OrderTaxTotal=case when a.IsStop=0 then Bill_BuyRequestBill.OrderTaxTotal-dbo.F_
                     dbContext.Execute(updatesql, parameters, dbContext.Transaction);
                     #endregion
                 }
-                else if ((int)billtype == 300)
+                else if (billtype == BillType.SALEORDER_VCHTYPE)
                 {
                     #region 采购销售订单
                     // Type 300 undoes ordered quantity on price-reply lines, only for order lines
@@ -879,7 +879,7 @@ OrderFloatQty=case when a.IsStop=0 then Bill_PriceResponseBill.OrderFloatQty-dbo
                     }
                     #endregion
                 }
-                else if ((int)billtype == 160)
+                else if (billtype == BillType.SALEGOODS_EXCHANGE_VCHTYPE)
                 {
                     #region 销售换货单
                     // Type 160 uses only lines with InOrOut=0. This is the opposite filter from

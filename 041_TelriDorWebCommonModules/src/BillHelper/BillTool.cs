@@ -528,11 +528,11 @@ namespace TelriDor.Web.CommonModules.BillHelper
         {
             base.Initialize();
             string title = string.Empty;
-            if (this.pageParams.billType == 11)
+            if (this.pageParams.billType == (int)BillType.SALE_VCHTYPE)
             {
                 title = "销售";
             }
-            if (this.pageParams.billType == 34)
+            if (this.pageParams.billType == (int)BillType.BUY_VCHTYPE)
             {
                 title = "采购";
             }

@@ -878,8 +878,8 @@ namespace TelriDor.Web.CommonModules.BillHelper
                                 sum(isnull(preaptotal,0)) as preaptotal,";
             // For payable types 301 and 34, arapbalance is computed as payable minus receivable.
             // All others use receivable minus payable, so the sign follows the bill's perspective.
-            if (billType == 301 ||
-                billType == 34)
+            if (billType == (int)BillType.BUYORDER_VCHTYPE ||
+                billType == (int)BillType.BUY_VCHTYPE)
             {
                 sql += "sum(isnull(APTotal,0)-isnull(ARTotal,0)+isnull(PreARTotal,0)-isnull(PreAPTotal,0))  as arapbalance ";
             }

@@ -73,7 +73,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             string pricename = Config.BillTypesHelper.IfBuyBill((BillType)billtype) ? "采购单价" : "销售单价";
             List<string> lstPrice = new List<string>();
             // Bill type 21 uses transfer prices instead of the grid price columns.
-            if (billtype == 21)
+            if (billtype == (int)BillType.PRICE_ALLOT_VCHTYPE)
             {
                 lstPrice.Add(string.Format("mprice={0}", "调拨价格"));
                 // The base-unit transfer price is offered only when double units are enabled.
@@ -86,7 +86,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             {
                 int cusomTaxDiscount = Config.UserConfigSetting.Gridtype;
                 // Bill type 305 always uses the discount layout, whatever the user's grid type is.
-                if (billtype == 305)
+                if (billtype == (int)BillType.RETAILSALE_VCHTYPE)
                 {
                     cusomTaxDiscount = 2;
                 }

@@ -30,7 +30,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             Context["billtype"] = pageParams.BillType;
             // For bill type 57, cargo space also requires costing mode 3 or 4; other bill types
             // depend only on the cargo space setting.
-            if (pageParams.BillType == 57)
+            if (pageParams.BillType == (int)BillType.CHANGE_PRICE_VCHTYPE)
             {
                 Context["IfUseCargoSpace"] = UserConfigSetting.mngcargospace && (UserConfigSetting.Costing == 4 || UserConfigSetting.Costing == 3);
             }

@@ -253,7 +253,7 @@ namespace TelriDor.Web.CommonModules.Print
                         returnHashObj["vipcztotalinmoney"] = inmoney;
                         // Bill types 45 and 215 add the amount to the balance; every other type
                         // takes it off. Example: balance 100 and 30 paid on a sale gives 70.
-                        returnHashObj["vipczendmoney"] = info.GetValue<decimal>("vipczmoney") + (billtype != 45 && billtype != 215 ? -inmoney : inmoney);
+                        returnHashObj["vipczendmoney"] = info.GetValue<decimal>("vipczmoney") + (billtype != (int)BillType.SALEBACK_VCHTYPE && billtype != (int)BillType.RetailBackBill ? -inmoney : inmoney);
                     }
                     return returnHashObj;
                 }
@@ -282,7 +282,7 @@ namespace TelriDor.Web.CommonModules.Print
                 if (((nid == "34") || ismulit) && totalinmoney != 0)
                 {
                     returnHashObj["vipcztotalinmoney"] = totalinmoney;
-                    returnHashObj["vipczendmoney"] = venddate + (billtype != 45 && billtype != 215 ? -totalinmoney : totalinmoney);
+                    returnHashObj["vipczendmoney"] = venddate + (billtype != (int)BillType.SALEBACK_VCHTYPE && billtype != (int)BillType.RetailBackBill ? -totalinmoney : totalinmoney);
                 }
             }
             return returnHashObj;

@@ -42,7 +42,7 @@ namespace TelriDor.Web.CommonModules.Selectors
                 ,22=调拨申请单,17=同价调拨单,21=变价调拨单,201=其他入库单,202=其他出库单,57=成本调价单";
             // Types 16 and 127 list the assembly bills as whole bills and show the store field.
             // Every other type gets the split in and out variants.
-            if (pageParams.billtype == 16)
+            if (pageParams.billtype == (int)BillType.PACKET_VCHTYPE)
             {
                 this.Context["IsShow"] = false;
                 this.Context["StoreIsShow"] = true;
@@ -52,7 +52,7 @@ namespace TelriDor.Web.CommonModules.Selectors
                     strBillType = strBillType + ",705=完工验收单,804=委外完工验收单";
                 }
             }
-            else if (pageParams.billtype == 127)
+            else if (pageParams.billtype == (int)BillType.PRODUCE_MOUDLE_VCHTYPE)
             {
                 this.Context["IsShow"] = false;
                 this.Context["StoreIsShow"] = true;
@@ -70,7 +70,7 @@ namespace TelriDor.Web.CommonModules.Selectors
                 this.Context["StoreIsShow"] = false;
                 strBillType = strBillType + ",1601=组装拆卸单-入库,1602=组装拆卸单-出库";
                 // Cost adjustment (57) cannot import from assembly templates.
-                if (pageParams.billtype != 57)
+                if (pageParams.billtype != (int)BillType.CHANGE_PRICE_VCHTYPE)
                     strBillType = strBillType + ",12701=组装拆卸模板-入库,12702=组装拆卸模板-出库";
                 if (SysDataSetting.ProdcutClassify != "0")
                 {

@@ -68,7 +68,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         {
             // Bill type 163 uses a different comma-separated list of bill type codes from every
             // other type.
-            if (this.queryParams.BillType == 163)
+            if (this.queryParams.BillType == (int)BillType.INVOICE_BUY_VCHTYPE)
             {
                 return "6,34,161,804,805";
             }

@@ -124,7 +124,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         /// </summary>
         public override string reportName()
         {
-            if (this.queryParams.BillType == 163)
+            if (this.queryParams.BillType == (int)BillType.INVOICE_BUY_VCHTYPE)
             {
                 return "6,34,161,804,805";
             }

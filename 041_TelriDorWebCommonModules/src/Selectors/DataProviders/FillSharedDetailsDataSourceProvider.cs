@@ -68,7 +68,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         {
             // Bill type 205 uses the shared-detail report layout; every other type uses the
             // generic bill layout.
-            if (queryParams.BillType == 205)
+            if (queryParams.BillType == (int)BillType.BUYSHAREFEEBILL_VCHTYPE)
                 return "shareddetail";
             return "bill";
 
@@ -84,7 +84,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 
         public override string reportName()
         {
-            if (queryParams.BillType == 205)
+            if (queryParams.BillType == (int)BillType.BUYSHAREFEEBILL_VCHTYPE)
                 return "shareddetail";
             return "11,305";
         }

@@ -116,7 +116,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
         {
             // Bill type 205 selects a different report name pair; all other types use the default
             // pair.
-            if (queryParams.BillType == 205) return "34,16";
+            if (queryParams.BillType == (int)BillType.BUYSHAREFEEBILL_VCHTYPE) return "34,16";
             return "11,305";
         }
     }

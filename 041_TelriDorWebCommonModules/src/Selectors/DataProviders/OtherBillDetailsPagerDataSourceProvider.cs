@@ -67,7 +67,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
                                 row["nmtaxprice"] = "****";
                                 // Types 184 and 185 keep their discount and tax totals visible
                                 // while the unit prices stay masked.
-                                if (this.queryParams.BillType != 184 && this.queryParams.BillType != 185)
+                                if (this.queryParams.BillType != (int)BillType.PRICERESPONSE_VCHTYPE && this.queryParams.BillType != (int)BillType.PRICEQUERY_VCHTYPE)
                                 {
                                     row["ndiscounttotal"] = "****";
                                     row["ntaxmoney"] = "****";

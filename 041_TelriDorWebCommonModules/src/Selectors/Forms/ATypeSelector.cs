@@ -23,11 +23,11 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         {
             base.Initialize();
             this.Context["btnAddVisible"] = LimitSetting.LIMIT_FIXED_ALL_ADD && !UserConfigSetting.Finance;
-            if (pageParams.BillType == 201)
+            if (pageParams.BillType == (int)BillType.OTHERINBILLL_VCHTYPE)
             {
                 this.Context["Title"] = "收入信息选择";
             }
-            else if (pageParams.BillType == 202)
+            else if (pageParams.BillType == (int)BillType.OTHEROUTBILL_VCHTYPE)
             {
                 this.Context["Title"] = "支出信息选择";
             }
@@ -170,7 +170,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                 // The finance config flag in Sys_Userconfig picks between two item sets: the full
                 // tree minus excluded user codes, or only the branches under fixed user codes.
                 // Only bill type 4 with a system-row currency for cid also gets user code 2181.
-                if ((int)billtype == 4 || (int)billtype == 66)
+                if (billtype == BillType.GATHERING_VCHTYPE || billtype == BillType.PAYMENT_VCHTYPE)
                 {
                     SqlDbParameters paras = new SqlDbParameters();
                     paras.Add("@billtype", billtype);

@@ -95,7 +95,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             Context["billtype"] = pageParams.BillType;
             Context["billnumberid"] = pageParams.BillNumberId;
 
-            if (pageParams.BillType == 450)
+            if (pageParams.BillType == (int)BillType.WLCancelAfterVerification)
             {
                 pageParams.ChargeOffType = GetChargeOffType(pageParams.BillNumberId);
             }
@@ -103,7 +103,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             Context["readonlybillcode"] = UserConfigSetting.NoBillCode;
             Context["viewAlertDay"] = new List<int>() { 310 }.Contains(pageParams.BillType);
             Context["pay"] = "";
-            Context["isbilldate"] = (pageParams.BillDate >= DateTime.Parse(StypeMonthProcSetting.MonthProcDate) && pageParams.BillType!= 706&&pageParams.BillType!=807);
+            Context["isbilldate"] = (pageParams.BillDate >= DateTime.Parse(StypeMonthProcSetting.MonthProcDate) && pageParams.BillType != (int)BillType.SELFMADE_SHAREFEEBILL_VCHTYPE&&pageParams.BillType != (int)BillType.SUBCONTRACT_SHAREFEEBILL_VCHTYPE);
 
             if (new List<int>() { 12, 46, 11, 85, 45, 160, 148, 149, 141, 93, 167, 168, 172, 116, 115, 181, 212, 213,312,405,450,36,6,34,161,145,151,150,84,170,128,129, 404,804,805,806 }.Contains(pageParams.BillType))
             {
@@ -122,7 +122,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                 Context["pay"] = "收";
             }
             Context["readonlyalertday"] = false;
-            if (new List<int?>() { 0, 1 }.Contains(pageParams.ChargeOffType) && pageParams.BillType == 450)
+            if (new List<int?>() { 0, 1 }.Contains(pageParams.ChargeOffType) && pageParams.BillType == (int)BillType.WLCancelAfterVerification)
             {
                 Context["readonlyalertday"] = true;
             }

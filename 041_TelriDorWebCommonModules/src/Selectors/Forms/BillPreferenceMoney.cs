@@ -21,12 +21,12 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         {
             // Sale bills (type 11) hide the total as "****" unless the operator may view sale
             // prices.
-            if (base.pageParams.BillType == 11)
+            if (base.pageParams.BillType == (int)BillType.SALE_VCHTYPE)
                 if (!TelriDor.Web.Config.LimitSetting.LIMIT_CHECKSALEPRICE)
                     return "****";
             // Type 34 bills are masked the same way, but checked against the cost-price
             // permission.
-            if (base.pageParams.BillType == 34)
+            if (base.pageParams.BillType == (int)BillType.BUY_VCHTYPE)
                 if (!TelriDor.Web.Config.LimitSetting.LIMIT_CHECKCOSTPRICE)
                     return "****";
             // An empty string means the real total is shown.

@@ -23,7 +23,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             Context["accountlimit"] = LimitSetting.LIMIT_ALLOWACCOUNT_VIEW;
             // Bill type 706 uses type values 1 to 4; every other bill type uses 5 to 8, and
             // GetBusinessTypeInfo relies on these ranges.
-            if (pageParams.BillType == 706) 
+            if (pageParams.BillType == (int)BillType.SELFMADE_SHAREFEEBILL_VCHTYPE) 
             {
                 Context["listitems"] = "1=直接人工,2=辅助生产,3=制造费用,4=其他费用";
             }

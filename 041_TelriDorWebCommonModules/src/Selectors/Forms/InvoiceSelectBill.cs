@@ -101,7 +101,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         {
             // 162 and 163 are read as the sales and purchase invoice types; InvoiceWay 1 means by
             // document, any other value by product.
-            if (this.pageParams.BillType == 162)
+            if (this.pageParams.BillType == (int)BillType.INVOICE_SALE_VCHTYPE)
             {
                 if (this.pageParams.InvoiceWay == 1)
                 {
@@ -113,7 +113,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                 }
 
             }
-            else if (this.pageParams.BillType == 163)
+            else if (this.pageParams.BillType == (int)BillType.INVOICE_BUY_VCHTYPE)
             {
                 if (this.pageParams.InvoiceWay == 1)
                 {

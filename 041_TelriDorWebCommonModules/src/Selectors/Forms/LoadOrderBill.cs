@@ -197,7 +197,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         {
             IDictionary<string, string> dict = new Dictionary<string, string>();
             // Order bill type 301 uses column config 380; every other order type uses 372.
-            var configId = (int)pageParams.OrderBillType == 301 ? "380" : "372";
+            var configId = pageParams.OrderBillType == BillType.BUYORDER_VCHTYPE ? "380" : "372";
             dict.Add("510030199", configId);
             return dict;
         }

@@ -24,12 +24,12 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             base.Initialize();
 
             Context["billtype"] = pageParams.BillType;
-            if (pageParams.BillType == 201)
+            if (pageParams.BillType == (int)BillType.OTHERINBILLL_VCHTYPE)
             {
                 Context["atypelabel"] = "入库项目：";
                 Context["inouttype"] = "0";
             }
-            else if (pageParams.BillType == 202)
+            else if (pageParams.BillType == (int)BillType.OTHEROUTBILL_VCHTYPE)
             {
                 Context["atypelabel"] = "出库项目：";
                 Context["inouttype"] = "1"; 

@@ -49,7 +49,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             this.Context["cid"] = this.pageParams.Cid;
 
             //询价单185 报价单184
-            if (this.pageParams.BillType == 185)
+            if (this.pageParams.BillType == (int)BillType.PRICEQUERY_VCHTYPE)
             {
                 // Bill type 185 and any unrecognised bill type get the inquiry layout; only 184
                 // switches captions to the quote layout.
@@ -59,7 +59,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                 this.Context["datetitle"] = "收货时间";
                 this.Context["qtyname"] = "已收货数量";
             }
-            else if (this.pageParams.BillType == 184)
+            else if (this.pageParams.BillType == (int)BillType.PRICERESPONSE_VCHTYPE)
             {
                 this.Context["SelectAskResponsebill"] = "SelectAskResponsebill184";//报价单 
                 this.Context["repname"] = "报价单列表";

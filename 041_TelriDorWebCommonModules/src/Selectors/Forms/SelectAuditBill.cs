@@ -41,14 +41,14 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             // cost-price right.
             Context["passWordText"] = !LimitSetting.LIMIT_CHECKCOSTPRICE && StringExtensions.ListContains("34,6,161", ConType) ? "****" : "";
             Context["showRedword"] = pageParams.ShowRedWord;
-            Context["MoveMoneyVisible"] = pageParams.BillType == 77;//资金转拨单
+            Context["MoveMoneyVisible"] = pageParams.BillType == (int)BillType.MONEY_CHANGE_VCHTYPE;//资金转拨单
             // Bill types 36, 77, 158 and 93 hide the warehouse column; 77 and 158 also hide the
             // counterparty column.
             Context["stockVisible"] = !StringExtensions.ListContains("36,77,158,93", ConType);
             Context["dealbidVisible"] = !StringExtensions.ListContains("77,158", ConType);
-            Context["ThirdPartyPayVisible"] = pageParams.BillType == 77 ? UserConfigSetting.UsedThirdPartyPay : true;//资金转拨单
+            Context["ThirdPartyPayVisible"] = pageParams.BillType == (int)BillType.MONEY_CHANGE_VCHTYPE ? UserConfigSetting.UsedThirdPartyPay : true;//资金转拨单
             Context["SelectAuditBill"] = $"SelectAuditBill{pageParams.BillType }";
-            Context["IsForeignCurrency"] = UserConfigSetting.IsForeignCurrency && pageParams.BillType != 312;
+            Context["IsForeignCurrency"] = UserConfigSetting.IsForeignCurrency && pageParams.BillType != (int)BillType.QP_VIP_PLADDMONEY_VCHTYPE;
         }
 
         protected override void InitializeContext(InitializeContextList item)

@@ -66,8 +66,8 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
         /// </summary>
         public override string InitConfigId(ConfigIdCreatorEntity entity)
         {
-            if (pageParams.BillType == 205) { return "INSHAREDFEE"; }
-            else if (pageParams.BillType == 206) { return "OUTSHAREDFEE"; }
+            if (pageParams.BillType == (int)BillType.BUYSHAREFEEBILL_VCHTYPE) { return "INSHAREDFEE"; }
+            else if (pageParams.BillType == (int)BillType.SALESHAREFEEBILL_VCHTYPE) { return "OUTSHAREDFEE"; }
 
             return "";
         }

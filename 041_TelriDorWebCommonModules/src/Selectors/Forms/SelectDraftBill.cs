@@ -34,7 +34,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             // The data provider is built after StartDate and EndDate are set, so it takes the
             // defaulted range.
             base.Context["FillSelectDraftBillDs"] = new SelectDraftBillDataProvider(pageParams);
-            base.Context["MoveMoneyVisible"] = base.pageParams.BillType == 77;
+            base.Context["MoveMoneyVisible"] = base.pageParams.BillType == (int)BillType.MONEY_CHANGE_VCHTYPE;
 
             base.Context["IsBuyPQSendBill"] = base.pageParams.BillType == (int)BillType.PQ || base.pageParams.BillType == (int)BillType.PQS || base.pageParams.BillType == (int)BillType.WQS;
             base.Context["IsBuyQCBill"] = base.pageParams.BillType == (int)BillType.QC || base.pageParams.BillType == (int)BillType.QCS || base.pageParams.BillType == (int)BillType.WQC;
@@ -51,8 +51,8 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             base.Context["ptypeVisible"] = !"4,66,36,158,181,312,93,77,716,717".ListContains(base.pageParams.BillType.ToString());
             base.Context["dealbVisible"] = !"77,727,728,158".ListContains(base.pageParams.BillType.ToString());
             base.Context["stockVisible"] = !"36,77,158,93".ListContains(base.pageParams.BillType.ToString());
-            base.Context["SelfMadeVisible"] = base.pageParams.BillType == 727 || base.pageParams.BillType == 728;
-            base.Context["RemarksVisible"] = !(base.pageParams.BillType == 181);
+            base.Context["SelfMadeVisible"] = base.pageParams.BillType == (int)BillType.SELFMADE_PQSENDBILL_VCHTYPE || base.pageParams.BillType == (int)BillType.SELFMADE_QCBILL_VCHTYPE;
+            base.Context["RemarksVisible"] = !(base.pageParams.BillType == (int)BillType.QP_VIP_CZMONEY_VCHTYPE);
             
         }
 

@@ -123,7 +123,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             {
                 return SelfMadePQQuery();
             }
-            else if (queryParams.SourceBillType == (int)BillType.SubcontractRequest && queryParams.BillType == 828)
+            else if (queryParams.SourceBillType == (int)BillType.SubcontractRequest && queryParams.BillType == (int)BillType.SUBCONTRACT_QCBILL_VCHTYPE)
             {
                 return SubcontractPQQuery();
             }

@@ -35,13 +35,13 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             // permission.
             Context["passWordText"] = LimitSetting.LIMIT_CHECKCOSTPRICE ? "" : "****";
             // Bill type 16 labels the warehouse column "出库仓库". Every other type uses "仓库".
-            Context["showktype"] = pageParams.BillType == 16 ? "出库仓库" : "仓库";
+            Context["showktype"] = pageParams.BillType == (int)BillType.PACKET_VCHTYPE ? "出库仓库" : "仓库";
             Context["showRedword"] = pageParams.ShowRedWord;
 
             SetContextValue(billtype);
             // The business-unit column shows only for bill types 201 and 202. The third-party pay
             // setting is applied only when that column shows.
-            var isshowdealb = pageParams.BillType == 201 || pageParams.BillType == 202;
+            var isshowdealb = pageParams.BillType == (int)BillType.OTHERINBILLL_VCHTYPE || pageParams.BillType == (int)BillType.OTHEROUTBILL_VCHTYPE;
             Context["isshowdealb"] = isshowdealb;
             Context["BillSettings_UsedThirdPartyPay"] = isshowdealb && UserConfigSetting.UsedThirdPartyPay;
             Context["SelectStockAuditBill"] = "SelectStockAuditBill" + pageParams.BillType;

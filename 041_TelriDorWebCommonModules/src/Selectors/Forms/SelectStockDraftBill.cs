@@ -49,7 +49,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             Context["btypeLx"] = getBtypeLx(strBillStyle);
             // The business-unit column shows only for bill types 201 and 202. The third-party pay
             // flag also needs that column to show.
-            var isshowdealb = pageParams.BillType == 201 || pageParams.BillType == 202;
+            var isshowdealb = pageParams.BillType == (int)BillType.OTHERINBILLL_VCHTYPE || pageParams.BillType == (int)BillType.OTHEROUTBILL_VCHTYPE;
             Context["isshowdealb"] = isshowdealb;
             Context["BillSettings_UsedThirdPartyPay"] = isshowdealb && UserConfigSetting.UsedThirdPartyPay;
 

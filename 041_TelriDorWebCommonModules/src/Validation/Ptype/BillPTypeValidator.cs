@@ -102,7 +102,7 @@ namespace TelriDor.Web.CommonModules.Validation.Ptype
                 return list.AddError(string.Format("单据第{0}行商品 [{1}] 为组合商品！", order, name), order, field);
             }
             // Stop-purchase applies only to these bill types, or to type 161 when inoutflag is 1.
-            if (Array.IndexOf(new[] { 301, 34, 204, 185 }, billtype) != -1 || (billtype == 161 && inoutflag == 1))
+            if (Array.IndexOf(new[] { 301, 34, 204, 185 }, billtype) != -1 || (billtype == (int)BillType.BUYGOODS_EXCHANGE_VCHTYPE && inoutflag == 1))
             {
                 if (ptypentity.Stopbuy)
                 {
@@ -115,7 +115,7 @@ namespace TelriDor.Web.CommonModules.Validation.Ptype
             if (!ptypentity.IsService && !ptypentity.IsCombinationProduct)
             {
                 // Type 16 needs a batch only when inoutflag is 0.
-                if (Array.IndexOf(sbillTypeList, billtype) != -1 || (billtype == 16 && inoutflag == 0))
+                if (Array.IndexOf(sbillTypeList, billtype) != -1 || (billtype == (int)BillType.PACKET_VCHTYPE && inoutflag == 0))
                 {
                     // Drafts may be saved without a batch.
                     if (!draft)
@@ -191,7 +191,7 @@ namespace TelriDor.Web.CommonModules.Validation.Ptype
                 return list.AddError(string.Format("单据第{0}行商品 [{1}] 为组合商品！", item.Order, item.Name), item.Order, item.Field);
             }
 
-            if (Array.IndexOf(new[] { 301, 34, 204, 185 }, billtype) != -1 || (billtype == 161 && inoutflag == 1))
+            if (Array.IndexOf(new[] { 301, 34, 204, 185 }, billtype) != -1 || (billtype == (int)BillType.BUYGOODS_EXCHANGE_VCHTYPE && inoutflag == 1))
             {
                 if (ptypEntities.Any(entity => entity.Stopbuy))
                 {
@@ -206,7 +206,7 @@ namespace TelriDor.Web.CommonModules.Validation.Ptype
             // each line is still filtered to non-service, non-bundle products.
             if (ptypEntities.Any(entity => !entity.IsService && !entity.IsCombinationProduct))
             {
-                if (Array.IndexOf(sbillTypeList, billtype) != -1 || (billtype == 16 && inoutflag == 0))
+                if (Array.IndexOf(sbillTypeList, billtype) != -1 || (billtype == (int)BillType.PACKET_VCHTYPE && inoutflag == 0))
                 {
                     //批号强制指定
                     if (!draft && entities.Any(a => ptypEntities.Where(entityfilter => !entityfilter.IsService && !entityfilter.IsCombinationProduct).Select(b => (long)b.Pid).Contains(a.PID) && (UserConfigSetting.Costing == (int)CostType.Specified || (UserConfigSetting.Costing == (int)CostType.预设 && a.PidCosting == (int)CostType.Specified)) && a.CostPrice != null && (decimal)a.CostPrice == -1m))

@@ -90,9 +90,9 @@ namespace TelriDor.Web.CommonModules.Validation.UserParam
             {
                 // Bill type 707 is left out here so that it reaches its own branch below. That
                 // branch pairs grid 2 with the procedure-flow grid.
-                if (BillTypesHelper.IfManufactureBill(BillType) && (int)BillType != 707)
+                if (BillTypesHelper.IfManufactureBill(BillType) && BillType != BillType.SELFMADE_DISPATCHBILL_VCHTYPE)
                 {
-                    if ((int)BillType == 701)
+                    if (BillType == BillType.SELFMADE_TASKBILL_VCHTYPE)
                     {
                         // Grid 1 maps to classify 0 and grid 2 to classify 1. Bill 701 also checks
                         // grid 4 against the procedure-flow grid.
@@ -122,7 +122,7 @@ namespace TelriDor.Web.CommonModules.Validation.UserParam
                     List<ValidationResult> userDetail1Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 2).WithGridClassifyToShared(1);
                     if (userDetail1Result.HasError()) return userDetail1Result;
                 }
-                else if ((int)BillType == 707)
+                else if (BillType == BillType.SELFMADE_DISPATCHBILL_VCHTYPE)
                 {
                     List<ValidationResult> userDetail2Result = UserParamValidator.Validate(BillType, userParams, userDefineDetail, 1).WithGridClassifyToMade(0);
                     if (userDetail2Result.HasError()) return userDetail2Result;

@@ -34,11 +34,11 @@ namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
             this.Context["billtype"] = billType;
             // 163 lists purchase invoices and 162 sales invoices; any other type leaves the title
             // unset.
-            if (billType == 163)
+            if (billType == (int)BillType.INVOICE_BUY_VCHTYPE)
             {
                 this.Context["title"] = "采购发票列表";
             }
-            else if (billType == 162)
+            else if (billType == (int)BillType.INVOICE_SALE_VCHTYPE)
             {
                 this.Context["title"] = "销售发票列表";
             }

@@ -143,11 +143,11 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCItemsBill
             this.Context["producedate"] = ProduceDate;
             this.Context["validdate"] = ValidDate;
             this.Context["goodsnumber"] = GoodsNumber;
-            this.Context["showbilllog"] = (frombilltype == 34);
+            this.Context["showbilllog"] = (frombilltype == (int)BillType.BUY_VCHTYPE);
 
             this.Context["pid"] = PID;
             this.Context["makername"] = MakerName;
-            this.Context["candel"] = (frombilltype == 34)
+            this.Context["candel"] = (frombilltype == (int)BillType.BUY_VCHTYPE)
                 && (BillNumberID > 0) && LimitSetting.LIMIT_BUYQC_REPORT_DELETE;
 
             var billResult = LoadBill(pageParams);
@@ -160,7 +160,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyQCItemsBill
             this.Context["IfUseProduceDate"] = UserConfigSetting.IfUseProduceDate && PublicAppService.AllowDateGoodsnumberCosting();
             this.Context["IfUseValidDate"] = UserConfigSetting.IfUseValidDate && PublicAppService.AllowDateGoodsnumberCosting();
 
-            if (frombilltype == 108)
+            if (frombilltype == (int)BillType.BUY_QCBILL_VCHTYPE)
             {
                 this.Context["LIMIT_BILL_UPLOADFILES"] = false;
             }

@@ -347,7 +347,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
 
             // Order bills (300, 301) never get serial columns, matching CheckBilltypeColumn, which
             // skips the header serial field for them.
-            if (SerialNumberPrint > 0 && Billtype != 300 && Billtype != 301)
+            if (SerialNumberPrint > 0 && Billtype != (int)BillType.SALEORDER_VCHTYPE && Billtype != (int)BillType.BUYORDER_VCHTYPE)
             {
                 list.Add(new GetColumnInfo { Name = "序列号", dataField = "serial", dataAndDisplayField = "serial" });
                 list.Add(new GetColumnInfo { Name = "序列号备注1", dataField = "serialremarks1", dataAndDisplayField = "serialremarks1" });

@@ -42,11 +42,11 @@ namespace TelriDor.Web.BillPublicService.Common.Dto.AuditDefine
                 detailPart = 0;
                 //调出调拨单
             }
-            else if (billtype == 161 && (key == "BodyTextDefine" || key == "BodyNumberDefine" || key == "BodyBasDefine"))
+            else if (billtype == (int)BillType.BUYGOODS_EXCHANGE_VCHTYPE && (key == "BodyTextDefine" || key == "BodyNumberDefine" || key == "BodyBasDefine"))
             {
                 detailPart = 2;
             }
-            else if ((billtype == 161) && (key == "DownBodyTextDefine" || key == "DownBodyNumberDefine" || key == "DownBodyBasDefine"))
+            else if ((billtype == (int)BillType.BUYGOODS_EXCHANGE_VCHTYPE) && (key == "DownBodyTextDefine" || key == "DownBodyNumberDefine" || key == "DownBodyBasDefine"))
             {
                 detailPart = 1;
             }

@@ -23,7 +23,7 @@ namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
 
             // Process steps are offered only for bill type 701 and only when the process feature
             // is switched on in the user settings.
-            if (pageParams.BillType == 701
+            if (pageParams.BillType == (int)BillType.SELFMADE_TASKBILL_VCHTYPE
                  && UserConfigSetting.allowprocessfunction == true)
             {
                 Context["IsVisible"] = true;
