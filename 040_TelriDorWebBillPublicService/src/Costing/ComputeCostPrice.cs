@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.BillPublicService.Costing
 {

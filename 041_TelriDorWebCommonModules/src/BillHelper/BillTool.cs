@@ -9,6 +9,7 @@ using System;
 using System.Collections;
 using System.Data;
 using System.IO;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.BillHelper
 {

@@ -14,6 +14,7 @@ using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
 using TelriDor.Web.BillPublicService.Common.Dto;
 using TelriDor.Web.BillPublicService;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.BillHelper
 {

@@ -6,6 +6,7 @@ using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Logger;
 using System.Collections.Generic;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.BillHelper
 {

@@ -13,6 +13,7 @@ using TelriDor.DbConnection;
 using System.Data;
 using System;
 using TelriDor.Web.Core;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.BillHelper
 {

@@ -6,6 +6,7 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using System;
 using System.Collections.Generic;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.BillHelper
 {

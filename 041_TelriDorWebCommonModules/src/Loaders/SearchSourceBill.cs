@@ -3,6 +3,7 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using System;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.Loaders
 {

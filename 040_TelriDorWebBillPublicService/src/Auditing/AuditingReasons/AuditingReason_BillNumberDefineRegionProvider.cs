@@ -5,6 +5,7 @@ using TelriDor.Web.Models.Auditing;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
 {

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.BillPublicService.Auditing.AuditingReasons
 {

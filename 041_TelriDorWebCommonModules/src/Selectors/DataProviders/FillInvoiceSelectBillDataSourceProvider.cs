@@ -4,6 +4,7 @@ using Galbenia.Web.Script;
 using TelriDor.DbConnection;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Core.DataProviderQuery;
+using TelriDor.Web.Models;
 
 
 

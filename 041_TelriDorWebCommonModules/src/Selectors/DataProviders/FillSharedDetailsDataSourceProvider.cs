@@ -3,6 +3,7 @@ using TelriDor.Web.Core.DataProviderQuery;
 using System.Data;
 using System;
 using TelriDor.DbConnection;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 {

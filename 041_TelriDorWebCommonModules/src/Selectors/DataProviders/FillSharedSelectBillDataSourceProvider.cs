@@ -4,6 +4,7 @@ using TelriDor.Web.Core.DataProviderQuery;
 using System.Data;
 using TelriDor.DbConnection;
 using TelriDor.Web.Core.Pages;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 {

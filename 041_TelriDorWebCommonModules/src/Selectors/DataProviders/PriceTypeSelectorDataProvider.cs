@@ -8,6 +8,7 @@ using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
 using System.Linq;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 {

@@ -1,6 +1,7 @@
 using Galbenia.Web.Common;
 using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.Core.Pages;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
 {

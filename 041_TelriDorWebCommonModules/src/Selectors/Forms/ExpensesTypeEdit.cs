@@ -8,6 +8,7 @@ using TelriDor.Web.CommonModules.PageParam.Selectors;
 using TelriDor.Web.CommonModules.Selectors.DataProviders;
 using TelriDor.Web.FrameWorks;
 using TelriDor;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
 {

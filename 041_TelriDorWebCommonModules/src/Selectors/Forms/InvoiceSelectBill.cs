@@ -7,6 +7,7 @@ using TelriDor.Web.CommonModules.Selectors.DataProviders;
 using Galbenia.Web.Script.UI;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.BillPublicService;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
 {

@@ -6,6 +6,7 @@ using TelriDor.Web.FrameWorks;
 using System;
 using System.Data;
 using Galbenia.Web.Ajax;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
 {

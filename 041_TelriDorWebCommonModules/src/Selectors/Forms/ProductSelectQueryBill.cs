@@ -8,6 +8,7 @@ using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using Galbenia.Web.Ajax;
 using TelriDor.Web.CommonModules.Selectors.Forms.associatedbill;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
 {

@@ -7,6 +7,7 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.Pages;
 using System;
 using System.Web;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
 {

@@ -10,6 +10,7 @@ using TelriDor.Web.FrameWorks;
 using System;
 using System.Collections.Generic;
 using JalviTec.ORM;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.Selectors.Forms
 {

@@ -12,6 +12,7 @@ using TelriDor.Web.Config;
 using System.Data;
 using TelriDor.Web.CommonModules.Selectors;
 using TelriDor.Web.FrameWorks;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CoreModules.UI.Arap.SaleInvoiceBill
 {

@@ -14,6 +14,7 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Config.BaseInfoCache;
 using TelriDor;
 using TelriDor.Web.FrameWorks;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.BacthPrint
 {

@@ -1,5 +1,6 @@
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Config;
+using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CoreModules.UI.Tools.Excel.Import
 {
