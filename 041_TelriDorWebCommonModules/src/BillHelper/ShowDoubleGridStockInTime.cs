@@ -6,7 +6,6 @@ using TelriDor.Web.Core;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.Logger;
 using System.Collections.Generic;
-using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.BillHelper
 {
@@ -39,7 +38,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             inpageparam.IsAp = pageParams.isap;
             // For bill type 173 the in grid gets empty cargo fields, so it is not narrowed by
             // cargo space.
-            if (pageParams.billtype == (int)BillType.WX_IN_VCHTYPE)
+            if (pageParams.billtype == 173)
             {
                 inpageparam.CargoIDIn = "";
                 inpageparam.CargoFullNameIn = "";
@@ -70,7 +69,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
             outpageparam.IsAp = pageParams.isap;
             // For 174 the out grid drops all cargo fields; for 173 it keeps only the outgoing
             // cargo.
-            if (pageParams.billtype == (int)BillType.WX_OUT_VCHTYPE)
+            if (pageParams.billtype == 174)
             {
                 outpageparam.CargoIDIn = "";
                 outpageparam.CargoFullNameIn = "";
@@ -83,7 +82,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                 outpageparam.outcargoid = pageParams.outcargoid;
                 outpageparam.outcargofullname = pageParams.outcargofullname;
 
-                if (pageParams.billtype == (int)BillType.WX_IN_VCHTYPE)//调拨时 撤销/退回 不用传入库的货位
+                if (pageParams.billtype == 173)//调拨时 撤销/退回 不用传入库的货位
                 {
                     outpageparam.CargoIDIn = "";
                     outpageparam.CargoFullNameIn = "";
@@ -135,7 +134,7 @@ namespace TelriDor.Web.CommonModules.BillHelper
                 Context["isCanSave"] = true;
             }
             //显示货位启用
-            if (pageParams.billtype == (int)BillType.WX_MOVE_VCHTYPE)//货位调拨单存在一行明细因此调入调出货位都显示
+            if (pageParams.billtype == 175)//货位调拨单存在一行明细因此调入调出货位都显示
             {
                 Context["IfUseCargoSpacein"] = false;
                 Context["IfUseCargoSpaceout"] = false;
@@ -148,11 +147,11 @@ namespace TelriDor.Web.CommonModules.BillHelper
 
                 // These overrides come after the config value, so they hide one side even with
                 // cargo management on.
-                if (pageParams.billtype == (int)BillType.WX_IN_VCHTYPE)
+                if (pageParams.billtype == 173)
                 {
                     Context["IfUseCargoSpacein"] = false;
                 }
-                if (pageParams.billtype == (int)BillType.WX_OUT_VCHTYPE)
+                if (pageParams.billtype == 174)
                 {
                     Context["IfUseCargoSpaceout"] = false;
                 }

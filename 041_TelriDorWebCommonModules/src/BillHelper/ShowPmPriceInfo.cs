@@ -13,7 +13,6 @@ using TelriDor.DbConnection;
 using System.Data;
 using System;
 using TelriDor.Web.Core;
-using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.BillHelper
 {
@@ -34,17 +33,17 @@ namespace TelriDor.Web.CommonModules.BillHelper
             Context["showrecsendprice"] = false;
             // Bill types 301 and 300 each turn on one extra price column; all other types leave
             // both off.
-            if (pageParams.BillType == (int)BillType.BUYORDER_VCHTYPE) //出货-受托加工
+            if (pageParams.BillType == 301) //出货-受托加工
             {
                 Context["showrecappraisalprice"] = true;
             }
-            else if (pageParams.BillType == (int)BillType.SALEORDER_VCHTYPE) //入库-受托加工
+            else if (pageParams.BillType == 300) //入库-受托加工
             {
                 Context["showrecsendprice"] = true;
             }
             // This runs after the config-based value, so for 401, 402 and 403 the column stays
             // hidden whatever IfSType holds.
-            if (pageParams.BillType == (int)BillType.SEND_VCHTYPE || pageParams.BillType == (int)BillType.SEND_BACK_VCHTYPE || pageParams.BillType == (int)BillType.APPRAISAL_BACK_VCHTYPE)
+            if (pageParams.BillType == 402 || pageParams.BillType == 403 || pageParams.BillType == 401)
             {
                 Context["ifshowRecprice"] = false;
             }
@@ -52,12 +51,12 @@ namespace TelriDor.Web.CommonModules.BillHelper
             Context["ifshowSaleprice"] = true;
             // Buy and sale visibility are set independently, so 402, 403 and 401 can lose more
             // than one price column.
-            if (pageParams.BillType == (int)BillType.SALE_VCHTYPE || pageParams.BillType == (int)BillType.SALEBACK_VCHTYPE || pageParams.BillType == (int)BillType.SEND_VCHTYPE || pageParams.BillType == (int)BillType.SEND_BACK_VCHTYPE) //进货单、进货退货单、组装单、拆卸单 不显示进价
+            if (pageParams.BillType == 11 || pageParams.BillType == 45 || pageParams.BillType == 402 || pageParams.BillType == 403) //进货单、进货退货单、组装单、拆卸单 不显示进价
             {
                 Context["ifshowBuyprice"] = false;
             }
 
-            if (pageParams.BillType == (int)BillType.BUY_VCHTYPE || pageParams.BillType == (int)BillType.BUYBACK_VCHTYPE || pageParams.BillType == (int)BillType.APPRAISAL_VCHTYPE || pageParams.BillType == (int)BillType.APPRAISAL_BACK_VCHTYPE) //销售单、销售退货单 不显示售价
+            if (pageParams.BillType == 34 || pageParams.BillType == 6 || pageParams.BillType == 400 || pageParams.BillType == 401) //销售单、销售退货单 不显示售价
             {
                 Context["ifshowSaleprice"] = false;
             }

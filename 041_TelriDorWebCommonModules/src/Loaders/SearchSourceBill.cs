@@ -3,7 +3,6 @@ using TelriDor.Web.Config;
 using TelriDor.Web.Core.DataProviderQuery;
 using TelriDor.Web.Core.Pages;
 using System;
-using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.Loaders
 {
@@ -22,7 +21,7 @@ namespace TelriDor.Web.CommonModules.Loaders
             this.pageParams.IfComplete = 1;
             this.pageParams.BillNumberIds = "0";
             // Target type 419 uses outbound captions; every other type gets inbound captions.
-            if (this.pageParams.BillType == (int)BillType.LIMIT_STORAGE_STOCKOUTBILL_QUERY)
+            if (this.pageParams.BillType == 419)
             {
                 this.Context["Tname"] = "出库类型：";
                 this.Context["Kname"] = "出库仓库：";

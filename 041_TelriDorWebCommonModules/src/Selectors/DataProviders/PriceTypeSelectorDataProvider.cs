@@ -8,7 +8,6 @@ using TelriDor.Web.BillPublicService.Common.Dto.PrePrice;
 using TelriDor.Web.FrameWorks;
 using TelriDor.Web.Config;
 using System.Linq;
-using TelriDor.Web.Models;
 
 namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 {
@@ -94,7 +93,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
                 {
                     // Bill type 184 skips the row before it is added, so the stock cost price
                     // never appears on that bill type.
-                    if (queryParams.BillType == (int)BillType.PRICERESPONSE_VCHTYPE)//商品零售单没有库存成本价
+                    if (queryParams.BillType == 184)//商品零售单没有库存成本价
                         continue;
                     decimal stockCostPrice = GetStockCostPrice(queryParams.PID, queryParams.KID);
                     stockCostPrice = (stockCostPrice * (queryParams.MUnitRate ?? 1)).ToPrice();
@@ -165,7 +164,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
                 if (item.GetValue<string>("field") == "goodscostprice")// 库存成本价
                 {
                     // Bill types 185 and 204 skip the stock cost price row before it is added.
-                    if (queryParams.BillType == (int)BillType.PRICEQUERY_VCHTYPE || queryParams.BillType == (int)BillType.BUYREQUESTBILL_VCHTYPE)//商品采购单 商品合并采购单没有库存成本价
+                    if (queryParams.BillType == 185 || queryParams.BillType == 204)//商品采购单 商品合并采购单没有库存成本价
                         continue;
                     decimal stockCostPrice = GetStockCostPrice(queryParams.PID, queryParams.KID);
                     // Same conversion as the sale list: unit ratio (default 1), rounding, then

@@ -144,7 +144,7 @@ namespace TelriDor.Web.CommonModules.Selectors.DataProviders
 
             // Stock-count setup (419) gets its own list of bill types. Every other caller gets the
             // list in the else branch.
-            if (this.queryParams.BillType == (int)BillType.LIMIT_STORAGE_STOCKOUTBILL_QUERY)//盘点配置
+            if (this.queryParams.BillType == 419)//盘点配置
             {
                 string strBillTypes = string.Empty;
                 // The values are joined into an IN (...) list in SQL text. Each added fragment

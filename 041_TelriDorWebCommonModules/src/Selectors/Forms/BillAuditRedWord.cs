@@ -41,7 +41,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
             BillDeleteService deleteService = new BillDeleteService();
             // Per the inline note, these codes are the purchase receipt, purchase order, retail
             // and sales bills, which are checked for costs shared from them as a source.
-            if (billtype == (int)BillType.BUY_VCHTYPE || billtype == (int)BillType.PACKET_VCHTYPE || billtype == (int)BillType.RETAILSALE_VCHTYPE || billtype == (int)BillType.SALE_VCHTYPE)//采购入库单，采购订单，零售单，销售单
+            if (billtype == 34 || billtype == 16 || billtype == 305 || billtype == 11)//采购入库单，采购订单，零售单，销售单
             {
                 // A non-null result means at least one linking bill exists, and the first row's
                 // billcode is reported to the caller.
@@ -56,7 +56,7 @@ namespace TelriDor.Web.CommonModules.Selectors.Forms
                     };
                 }
             }
-            else if (billtype == (int)BillType.EXPENSE_VCHTYPE || billtype == (int)BillType.EXPENSE_CASH_VCHTYPE)//费用单/应付增加单
+            else if (billtype == 36 || billtype == 158)//费用单/应付增加单
             {
                 // Per the inline note, fee bills and payable-increase bills are checked for links
                 // through the fee side instead.

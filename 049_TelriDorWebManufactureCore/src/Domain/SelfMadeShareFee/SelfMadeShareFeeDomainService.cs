@@ -78,7 +78,7 @@ namespace TelriDor.Web.Manufacture.Core.Domain.SelfMadeShareFee
         item.BillNumberID = item.ReceiveBillNumberId;
         item.BillType = 705;
         item.ID = item.ReceiveBillId;
-        queryBillUserDefineDetailsDto.BillType = BillType.SELFMADE_RECEIVEBILL_VCHTYPE;//出库
+        queryBillUserDefineDetailsDto.BillType = (BillType)705;//出库
         // Throws FormatException if any comma-separated part is not an integer, and an empty
         // string also fails here.
         queryBillUserDefineDetailsDto.Ids = ids.Split(',').Select(t => int.Parse(t)).ToList();//用Id来过滤相应数据

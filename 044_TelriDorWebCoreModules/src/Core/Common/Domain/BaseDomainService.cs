@@ -284,8 +284,8 @@ namespace TelriDor.Web.CoreModules.Core.Common.Domain
                 // A bill type can be in both lists, and then both adjustments run: pending first,
                 // then executed.
                 if (billtype == BillType.SALE_VCHTYPE || billtype == BillType.BUY_VCHTYPE || billtype == BillType.COMBINATION_SALEBILL_VCHTYPE ||
-                    billtype == BillType.COMMISSION_BUY_SEND_VCHTYPE || billtype == BillType.COMMISSION_SALE_SEND_VCHTYPE || billtype == BillType.APPRAISAL_VCHTYPE ||
-                    billtype == BillType.SEND_VCHTYPE)
+                    billtype == (BillType)144 || billtype == (BillType)140 || billtype == (BillType)400 ||
+                    billtype == (BillType)402)
                 {
                     // The quantity executed against the source order is applied with makestyle
                     // "+".
