@@ -34,6 +34,7 @@ using TelriDorSession = TelriDor.TelriDorSession;
 using SaleBackBillPage = TelriDor.Web.CoreModules.UI.Sale.SaleBackBill.SaleBackBill;
 using BuyQCItemsBillPage = TelriDor.Web.CoreModules.UI.Buy.BuyQCItemsBill.BuyQCItemsBill;
 using TelriDor.Web.CoreModules.UI.Expense.InComeBill;
+using TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill;
 
 namespace Enterprise.Tests.TelriDorCoreModules
 {
@@ -46,7 +47,8 @@ namespace Enterprise.Tests.TelriDorCoreModules
     /// <summary>
     /// The purchase and sale pages of the core modules (045 Buy, Sale): a sale return page's save through its
     /// web method and its full-modify check's query, behind the login, up to the account database, and the save's
-    /// permission check; the quality-check report's delete right, and the other-income bill's page opened bare.
+    /// permission check; the quality-check report's delete right, the other-income bill's page opened bare, and the
+    /// transfer bill's posting right.
     /// </summary>
     // alone: it boots the modules into the shared container
     [Collection("ContentRoot")]
@@ -147,6 +149,16 @@ namespace Enterprise.Tests.TelriDorCoreModules
             // no page parameters: no opening-bill flag and no bill to visit, so the entry right decides, which the
             // account database does not give this user
             Assert.False(new InComeBillLimitValidator().Invoke(new DefaultLimitData { LimitEnum = InComeBillPagePowerItem.SeePage }));
+        }
+
+        [Fact]
+        public void ATransferBillsPassIsCheckedAgainstTheUsersPostingRight()
+        {
+            Boot();
+            LogIn();
+            // the Pass web method's method authority (Pass) goes to the page's permission check, which asks for the
+            // transfer posting right, which the account database does not give this user
+            Assert.False(new MoveMoneyBillLimitValidator().Invoke(new DefaultLimitData { LimitEnum = MoveMoneyBillPagePowerItem.Pass }));
         }
     }
 }

@@ -50,6 +50,10 @@ namespace TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill
             {
                 return LimitSetting.LIMIT_TRANSFER_MODIFY;
             }
+            else if (item == MoveMoneyBillPagePowerItem.Pass)
+            {
+                return LimitSetting.LIMIT_TRANSFER_PASS;
+            }
             else if (item == MoveMoneyBillPagePowerItem.Load)
             {
                 return LimitSetting.LIMIT_TRANSFER_LOAD;
