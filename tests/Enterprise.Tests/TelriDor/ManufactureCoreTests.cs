@@ -12,6 +12,7 @@ using TelriDor.Web.Core.Import.Model.WholeInfo;
 using TelriDor.Web.Core.Import.Model.WholeInfo.SelfMade;
 using TelriDor.Web.FrameWorks.Application;
 using TelriDor.Web.FrameWorks.Modules;
+using TelriDor.Web.Core.Operator;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 using TelriDor.Web.Manufacture;
 using TelriDor.Web.Manufacture.Core;
@@ -21,6 +22,8 @@ using TelriDor.Web.Manufacture.Core.Application.SelfMadeTask.Dtos;
 using TelriDor.Web.Manufacture.Core.Domain.SelfMadePQSend;
 using TelriDor.Web.Manufacture.Core.Domain.MRPCosting;
 using TelriDor.Web.Manufacture.Core.Domain.MRPCosting.Entity;
+using TelriDor.Web.Manufacture.SelfMade.SelfMadeTask;
+using TelriDor.Web.Manufacture.Subcontract.SubcontractTask;
 using Galbenia.Web;
 using Xunit;
 using Enterprise.Tests.TelriDorBasicConfig;
@@ -31,7 +34,7 @@ namespace Enterprise.Tests.TelriDorManufactureCore
     /// <summary>
     /// The manufacture core (049): its module as the program installs it, its mapping profile's row order, the
     /// MRP computation that the MRP page calls (material requirement from the rows it posts), and the task bills'
-    /// import.
+    /// import, with the import right that 048's task bill pages check.
     /// </summary>
     // alone: it boots the modules into the shared container
     [Collection("ContentRoot")]
@@ -157,6 +160,16 @@ namespace Enterprise.Tests.TelriDorManufactureCore
             Assert.Equal(2, headers.Count);
             Assert.Equal("甲", headers[0].BillDIY_Ud1);
             Assert.Null(headers[1]);
+        }
+
+        [Fact]
+        public void TheTaskBillPagesImportIsCheckedAgainstTheUsersImportRight()
+        {
+            using var login = BasicConfigBoot.LoggedIn();
+            // outside the opening bills, the self-made and the subcontract task bill pages ask for their import
+            // rights, which the account database does not give this user
+            Assert.False(new SelfMadeTaskBillLimitValidator().Invoke(new DefaultLimitData { LimitEnum = SelfMadeTaskBillPagePowerItem.Import, PageParams = new SelfMadeTaskBillPageParams() }));
+            Assert.False(new SubcontractTaskBillLimitValidator().Invoke(new DefaultLimitData { LimitEnum = SubcontractTaskBillPagePowerItem.Import, PageParams = new SubcontractTaskBillPageParams() }));
         }
 
         [Fact]

@@ -60,6 +60,10 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeTask
             {
                 return LimitSetting.LIMIT_SELFMADETASK_BILL_EXPORT;
             }
+            else if (p == SelfMadeTaskBillPagePowerItem.Import)
+            {
+                return LimitSetting.LIMIT_SELFMADETASK_BILL_IMPORT;
+            }
 
             //刷新时未捕获
             return true;

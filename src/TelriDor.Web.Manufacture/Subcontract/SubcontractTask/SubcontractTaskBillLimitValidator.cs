@@ -50,6 +50,8 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractTask
                     return LimitSetting.LIMIT_SUBCONTRACTTASKBILL_BILL_PRINT;
                 case SubcontractTaskBillPagePowerItem.Export:
                     return LimitSetting.LIMIT_SUBCONTRACTTASKBILL_BILL_EXPORT;
+                case SubcontractTaskBillPagePowerItem.Import:
+                    return LimitSetting.LIMIT_SUBCONTRACTTASKBILL_BILL_IMPORT;
                 // Actions without a case here are always allowed.
                 default:
                     return true;
