@@ -194,11 +194,12 @@ namespace TelriDor.Web.YunAiApi
             #region 记录请求日志
 
             userInfo = tokenInfo.ToString().ToObject<TokenUserInfoDto>();
+            int operateType = Regex.IsMatch(requestParameter.SqlStatement, @"\b(delete|update|insert|merge|truncate|alter|drop|create)\b", RegexOptions.IgnoreCase) ? 0 : 1;
             //保存调用日志
             SqlDbParameters sqlDbParameters = new SqlDbParameters
             {
                 { "@OperateEID", userInfo.UserId},
-                { "@OperateType", Regex.IsMatch(requestParameter.SqlStatement, @"\b(delete|update|insert)\b", RegexOptions.IgnoreCase) ? 0: 1}, //查询的是1，增删改的是0
+                { "@OperateType", operateType}, //查询的是1，增删改及改表结构的是0
                 { "@HeadParameter", new { appId, accessToken, timestamp, signature, nonce }.ToJsonString() },
                 { "@SqlStatement", requestParameter.SqlStatement  },
                 { "@CustomParameter", requestParameter.CustomParams.ToJsonString() }
@@ -223,6 +224,12 @@ namespace TelriDor.Web.YunAiApi
             }
 
             #endregion 记录请求日志
+
+            //只取数据：增删改及改表结构的语句记下日志后拒绝
+            if (operateType == 0)
+            {
+                message = "只允许查询语句";
+            }
 
             return false;
         }
