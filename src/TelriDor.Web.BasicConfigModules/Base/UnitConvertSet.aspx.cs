@@ -120,6 +120,9 @@ namespace TelriDor.Web.BasicConfigModules.Base
                     }
                     dbParameters.Add("@newptypeid", pageParams.GetValue<string>("newptypeid") ?? "");
                     dbParameters.Add("@currBtypeId", currBtypeId ?? "");
+                    // nofloat asks for the fixed-rate units alone (RateType 0, as the moreunitdata list keeps):
+                    // the page writes that condition itself, and no text of the request goes into the SQL
+                    string noFloatString = string.IsNullOrWhiteSpace(pageParams.GetValue<string>("nofloat", "")) ? "" : " and put.RateType = 0 ";
                     if (btypeFlag != -1 && !string.IsNullOrEmpty(sqlPtypeTrackTableName))
                     {
                         this.Context["list"] = dbContext.Select(string.Format(@"  select DISTINCT pu.UserCode,pu.FullName,put.RateType,put.uid,case when put.isbaseunitid = 1 then 1 else null end as isdefaultunit,put.EntryCode,isnull(put.UnitRate,1) as oldrate,
@@ -155,7 +158,7 @@ namespace TelriDor.Web.BasicConfigModules.Base
                                                                         {6}
                                                                         left join " + sqlPtypeTrackTableName + @"  pt on put.pid = pt.pid and put.Uid = pt.uid and pt.bid = @currBtypeId and pt.sid = @sidText and pt.cid = '{5}'  and pt.btypeflag = {12}
                                                                         left join Bas_VipGoods s ON 1=1 and s.UID = p.saleunitid
-                                                                        where p.pid=@newptypeid and put.isuse=1 {2} {11}-- and  put.uid={1}", pageParams.GetValue<string>("newptypeid"), pageParams.GetValue<int>("unitid", 1), pageParams.GetValue<string>("nofloat", ""), currBtypeId, pageParams.GetValue<string>("sid", "1"), pageParams.GetValue<int>("cid", 0), spPriceString, pageParams.GetValue<string>("billdate", DateTime.Now.ToString()),
+                                                                        where p.pid=@newptypeid and put.isuse=1 {2} {11}-- and  put.uid={1}", pageParams.GetValue<string>("newptypeid"), pageParams.GetValue<int>("unitid", 1), noFloatString, currBtypeId, pageParams.GetValue<string>("sid", "1"), pageParams.GetValue<int>("cid", 0), spPriceString, pageParams.GetValue<string>("billdate", DateTime.Now.ToString()),
                                                                         pageParams.GetValue<string>("kid", ""), pageParams.GetValue<string>("eid", ""), disCodeString, sqlUnit, btypeFlag), dbParameters, null, null, System.Data.CommandType.Text, true);
                     }
                     else
@@ -194,7 +197,7 @@ namespace TelriDor.Web.BasicConfigModules.Base
                                                                         {6}
                                                                         left join Bas_VipGoods s ON 1=1  and s.uid = p.saleunitid
                                                                         LEFT JOIN dbo.Bas_PType_Unit_Assist ua ON ua.PID = put.PID AND ua.UId = put.UID
-                                                                        where p.pid=@newptypeid and ua.IsUse=1 {2} {11} --and  put.UID={1} ", pageParams.GetValue<string>("newptypeid"), pageParams.GetValue<int>("unitid", 1), pageParams.GetValue<string>("nofloat", ""), currBtypeId, pageParams.GetValue<string>("sid", "1"), pageParams.GetValue<int>("cid", 0), spPriceString, pageParams.GetValue<string>("billdate", DateTime.Now.ToString()),
+                                                                        where p.pid=@newptypeid and ua.IsUse=1 {2} {11} --and  put.UID={1} ", pageParams.GetValue<string>("newptypeid"), pageParams.GetValue<int>("unitid", 1), noFloatString, currBtypeId, pageParams.GetValue<string>("sid", "1"), pageParams.GetValue<int>("cid", 0), spPriceString, pageParams.GetValue<string>("billdate", DateTime.Now.ToString()),
                                                                         pageParams.GetValue<string>("kid", ""), pageParams.GetValue<string>("eid", ""), disCodeString, sqlUnit, btypeFlag), dbParameters, null, null, System.Data.CommandType.Text, true);
                     }
                 }
