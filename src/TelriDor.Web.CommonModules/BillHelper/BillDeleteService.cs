@@ -35,7 +35,8 @@ namespace TelriDor.Web.CommonModules.BillHelper
         public BillResultOutput DoDeleteBillApp(string redWordParamsInput,int EID)
         {
             var input = Newtonsoft.Json.JsonConvert.DeserializeObject<BillAuditDeletePageParam>(redWordParamsInput);
-            var response = this.DoDeleteBillAction(input, EID);
+            // The EID argument is not used; the session operator deletes the bill.
+            var response = this.DoDeleteBillAction(input, SessionManager.EID);
             if (response.Result.Type == MsgType.WithOk)
             {
                 BillOperationLogHandler.RecordBillOperationLog(input.BillNumberId, (int)input.BillType, BillTypeOfTable.GetIndexTable(input.BillType), true, BillOperationType.ReverseAudit);
@@ -55,6 +56,9 @@ namespace TelriDor.Web.CommonModules.BillHelper
             {
                 throw new NullReferenceException("redWordParamsInput");
             }
+            // A web call's EID is not used either: the bill is deleted under the session operator, the
+            // one DoDeleteBill and the internal calls pass.
+            EID = SessionManager.EID;
             if (redWordParamsInput.IsIni == 1)
             {//期初单据删除
                 if(LimitSetting.LIMIT_INI_BILL_DELETE)
