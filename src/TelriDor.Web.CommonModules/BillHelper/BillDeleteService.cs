@@ -35,9 +35,10 @@ namespace TelriDor.Web.CommonModules.BillHelper
         public BillResultOutput DoDeleteBillApp(string redWordParamsInput,int EID)
         {
             var input = Newtonsoft.Json.JsonConvert.DeserializeObject<BillAuditDeletePageParam>(redWordParamsInput);
-            // The EID argument is not used; the session operator deletes the bill.
+            // The EID argument is not used; the session operator deletes the bill. A refused or failed
+            // delete answers its errors alone (no Result).
             var response = this.DoDeleteBillAction(input, SessionManager.EID);
-            if (response.Result.Type == MsgType.WithOk)
+            if (response.Result != null && response.Result.Type == MsgType.WithOk)
             {
                 BillOperationLogHandler.RecordBillOperationLog(input.BillNumberId, (int)input.BillType, BillTypeOfTable.GetIndexTable(input.BillType), true, BillOperationType.ReverseAudit);
             }

@@ -121,6 +121,8 @@ namespace Enterprise.Tests.TelriDorCommonModules
                 // an opening bill needs its own right, off for this user
                 bill.IsIni = 1;
                 Assert.Equal("没有“允许删除期初单据”的权限，不能删除期初单据！", delete.DoDeleteBillAction(bill, 5).Errors[0].ErrorMessage);
+                // the app's delete answers the same refusal
+                Assert.Equal("没有“允许删除期初单据”的权限，不能删除期初单据！", delete.DoDeleteBillApp(Newtonsoft.Json.JsonConvert.SerializeObject(bill), 5).Errors[0].ErrorMessage);
             }
             finally
             {
