@@ -42,6 +42,21 @@ namespace Enterprise.Tests.TelriDorWeb
         }
 
         /// <summary>
+        /// the accounting plug-in's user put into the session as its LoginService does (its own test login answers
+        /// only in its test mode, AcConfig:IsAcTest, which the ERP leaves off)
+        /// </summary>
+        [WebMethod]
+        public string AcLogIn()
+        {
+            var user = new global::Ac.Model.System.LoginUserModel { UserID = 1, AccountID = 10, UserCode = "User__1", ConnectionString = "Data Source=localhost;User ID=sa;Password=YOUR_PASSWORD;Initial Catalog=S3_Demo;Persist Security Info=True;" };
+            System.Web.HttpContext.Current.Session[global::Ac.Core.Session.S3SessionSettings.SessionTenantIdKey] = user.AccountID;
+            System.Web.HttpContext.Current.Session[global::Ac.Core.Session.S3SessionSettings.SessionUserKey] = user.UserID;
+            System.Web.HttpContext.Current.Session[global::Ac.Core.Session.S3SessionSettings.SessionConnectionKey] = user.ConnectionString;
+            System.Web.HttpContext.Current.Session[global::Ac.Core.Session.S3SessionSettings.SessionUserInfo] = user;
+            return "in";
+        }
+
+        /// <summary>
         /// a test's end: the login checker put back and the user taken off the online list, whose count the licence
         /// checks of later tests read
         /// </summary>
@@ -222,7 +237,9 @@ namespace Enterprise.Tests.TelriDorWeb
             {
                 PlugInManager.PluginInit();
 
-                Assert.Equal("\"用户id：1 登陆\"", await Call("/FxAc/Test/tenant.gspx.ajax/Login", "{\"data\":{\"userid\":1}}"));
+                // the plug-in's test login takes no credentials: outside its test mode it logs no one in
+                Assert.Contains("测试登录只在测试模式下可用", await Call("/FxAc/Test/tenant.gspx.ajax/Login", "{\"data\":{\"userid\":1}}"));
+                Assert.Equal("\"in\"", await Call("/Tests/TelriDorWeb/LoginTestPage.gspx.ajax/AcLogIn", "{}"));
                 Assert.Contains("establishing a connection to SQL Server", await Call("/FxAc/Pages/Accounting/VoucherNoSort.gspx.ajax/Processing", "{\"par\":{}}"));
                 // the SDK's services answer: the sale bill's address, and the asset bills' payable bill goes to the ERP's save
                 Assert.Contains("<h2>BillUrl</h2>[FxCoreUI]/Sale/SaleBill/SaleBill.gspx<", await own.GetStringAsync("/FxAc/Pages/Accounting/VoucherBusinessBillList.gspx?BillType=11"));

@@ -7,6 +7,7 @@ using Ac.Core;
 using Ac.Core.Session;
 using Ac.Model.System;
 using Galbenia.Web.Ajax;
+using Galbenia.Web.Configuration;
 using Galbenia.Web.Script;
 
 namespace Ac.Web.Ui.Test
@@ -26,6 +27,11 @@ namespace Ac.Web.Ui.Test
         [WebMethod]
         public string Login(IHashObject data )
         {
+            // 不验证身份直接登录，只在测试模式（AcConfig:IsAcTest）下可用
+            if (!GalbeniaWebSection.AppSettings.GetBool("AcConfig:IsAcTest"))
+            {
+                throw new Exception("测试登录只在测试模式下可用");
+            }
             var index = data.GetValue<int>("userid", 0);
             SetOpManageInfo(InitData()[index-1]);
             return "用户id：" + index + " 登陆";
