@@ -46,5 +46,14 @@ namespace Enterprise.Tests.AcWeb
             Assert.Contains("您没有新增权限", refused);
             Assert.Contains("establishing a connection to SQL Server", allowed);
         }
+
+        [Fact]
+        public async Task NewImpairmentProvisionSaveNeedsTheAddRight()
+        {
+            var (refused, allowed) = await PostAsClerkAndSystem("Pages/Asset/Business/ImpairmentProvisionEdit.gspx.ajax/Save", "{\"par\":{\"AsId\":1}}");
+
+            Assert.Contains("您没有新增权限", refused);
+            Assert.Contains("establishing a connection to SQL Server", allowed);
+        }
     }
 }

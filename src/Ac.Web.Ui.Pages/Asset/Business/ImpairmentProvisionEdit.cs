@@ -82,6 +82,10 @@ namespace Ac.Web.Ui.Pages.Asset.Business
         [WebMethod]
         public ObjResult<Ac_Bill_Asset_Impairment_Provision_Dto> Save(Ac_Bill_Asset_Impairment_Provision_Dto par)
         {
+            if (!UserPermission.Limit_AssetImpairmentProvision_Add)
+            {
+                return new ObjResult<Ac_Bill_Asset_Impairment_Provision_Dto>("您没有新增权限！");
+            }
             IImpairmentProvisionEditService service = IocManager.Resolve<IImpairmentProvisionEditService>();
             var result = service.Save(par);
             if (result.data)
