@@ -69,6 +69,10 @@ namespace Ac.Web.Ui.Pages.Accounting
         /// <param name="isPreview">是否 预览</param> 
         public ObjResult<List<string>> BatchCreate(int billType, VoucherSummaryType summaryType, long[] billNumberId, bool isPreview)
         {
+            if (!UserPermission.BusinessBillVoucherImportProcess)
+            {
+                return this.NoPermissionResult<List<string>>();
+            }
             if (billType < 0)
             {
                 return new ObjResult<List<string>>("单据类型错误");
@@ -114,6 +118,10 @@ namespace Ac.Web.Ui.Pages.Accounting
         /// <param name="billNumberId">单据详情id</param>
         public ObjResult<bool> BatchDelete(int billType, long[] billNumberId)
         {
+            if (!UserPermission.BusinessBillVoucherImportProcess)
+            {
+                return this.NoPermissionResult<bool>();
+            }
             var sql = $@" SELECT b.Id INTO #TempId FROM Ac_Bill_Voucher_Relation  A 
                                 JOIN Ac_Bill_Voucher_Index B ON A.VoucherId = B.Id
                                 WHERE a.BillType = {billType} AND a.SourceType = 1 AND a.BillNumberId IN ({string.Join(",", billNumberId)}) AND B.BillState = 0 AND b.ReviewedState = 0 AND B.SignState = 0 ;

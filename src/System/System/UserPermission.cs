@@ -27,6 +27,7 @@ namespace System
             return LoginUserInfo.UserID == SystemUserId;
         }
 
+        public static bool BusinessBillVoucherImportProcess { get { return Has(Limit.BusinessBillVoucherImportProcess); } }
         public static bool Limit_Account_Add { get { return Has(Limit.Limit_Account_Add); } }
         public static bool Limit_Account_Classify { get { return Has(Limit.Limit_Account_Classify); } }
         public static bool Limit_Account_Delete { get { return Has(Limit.Limit_Account_Delete); } }

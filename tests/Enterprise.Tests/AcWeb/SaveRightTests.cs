@@ -4,8 +4,8 @@ using Xunit;
 namespace Enterprise.Tests.AcWeb
 {
     /// <summary>
-    /// Saves that a page offers only with a right: a clerk (user 3, no rights) calling the Ajax
-    /// method is refused before anything is read or written; the system user goes on to the database.
+    /// Saves and other writes that a page offers only with a right: a clerk (user 3, no rights) calling
+    /// the Ajax method is refused before anything is read or written; the system user goes on to the database.
     /// </summary>
     public partial class AcWebPageTests
     {
@@ -53,6 +53,18 @@ namespace Enterprise.Tests.AcWeb
             var (refused, allowed) = await PostAsClerkAndSystem("Pages/Asset/Business/ImpairmentProvisionEdit.gspx.ajax/Save", "{\"par\":{\"AsId\":1}}");
 
             Assert.Contains("您没有新增权限", refused);
+            Assert.Contains("establishing a connection to SQL Server", allowed);
+        }
+
+        // the business-bill import's vouchers need the import right
+        [Theory]
+        [InlineData("Pages/Accounting/BusinessBillVoucherImport.gspx.ajax/BatchCreate", "{\"billType\":34,\"summaryType\":0,\"billNumberId\":[1],\"isPreview\":false}")]
+        [InlineData("Pages/Accounting/BusinessBillVoucherImport.gspx.ajax/BatchDelete", "{\"billType\":34,\"billNumberId\":[1]}")]
+        public async Task VoucherWritesNeedTheirRight(string pageMethod, string json)
+        {
+            var (refused, allowed) = await PostAsClerkAndSystem(pageMethod, json);
+
+            Assert.Contains("无权限进行该操作", refused);
             Assert.Contains("establishing a connection to SQL Server", allowed);
         }
     }
