@@ -25,6 +25,10 @@ namespace Ac.Web.Ui.Pages.CashFlow
         [WebMethod]
         public ObjResult<bool> SaveFlowData(Ac_Bill_Voucher_Distribution_Dto par)
         {
+            if (!UserPermission.Limit_Flow_Data_Distribution_Update)
+            {
+                return this.NoPermissionResult<bool>();
+            }
             string sql = string.Empty;
             if (par.Total == default(decimal))
             {
@@ -52,6 +56,10 @@ namespace Ac.Web.Ui.Pages.CashFlow
         [WebMethod]
         public ObjResult<decimal> DistributionStateProcess(long voucherId)
         {
+            if (!UserPermission.Limit_Flow_Data_Distribution_Update)
+            {
+                return this.NoPermissionResult<decimal>();
+            }
             string sql = @" DECLARE @VoucherTotal  NUMERIC(28,10),@DistributionTotal  NUMERIC(28,10),@Value NUMERIC(28,10)
                             SELECT @VoucherTotal = SUM(billdetail.borrowtotal - billdetail.loantotal)
                             FROM ac_bill_voucher_index bill

@@ -30,6 +30,10 @@ namespace Ac.Web.Ui.Pages.CashFlow
         [WebMethod]
         public ObjResult<bool> VoucherLock(long[] voucherIds, bool isLock)
         {
+            if (!UserPermission.Limit_Flow_Data_Distribution_Update)
+            {
+                return this.NoPermissionResult<bool>();
+            }
             return IocManager.Resolve<IFlowDataDistributionListService>().VoucherLock(voucherIds, isLock);
         }
 
@@ -46,6 +50,10 @@ namespace Ac.Web.Ui.Pages.CashFlow
         [WebMethod]
         public ObjResult<bool> BatchAutoDistribution(long[] voucherIds)
         {
+            if (!UserPermission.Limit_Flow_Data_Distribution_Update)
+            {
+                return this.NoPermissionResult<bool>();
+            }
             var autoDist = new FlowAtuoDistributionService();
             autoDist.Execute(true, voucherIds);
             return new ObjResult<bool>(true);

@@ -56,10 +56,14 @@ namespace Enterprise.Tests.AcWeb
             Assert.Contains("establishing a connection to SQL Server", allowed);
         }
 
-        // the business-bill import's vouchers need the import right
+        // the business-bill import's vouchers need the import right; the cash flow distribution's
+        // changes need its update right
         [Theory]
         [InlineData("Pages/Accounting/BusinessBillVoucherImport.gspx.ajax/BatchCreate", "{\"billType\":34,\"summaryType\":0,\"billNumberId\":[1],\"isPreview\":false}")]
         [InlineData("Pages/Accounting/BusinessBillVoucherImport.gspx.ajax/BatchDelete", "{\"billType\":34,\"billNumberId\":[1]}")]
+        [InlineData("Pages/CashFlow/FlowDataDistributionEdit.gspx.ajax/SaveFlowData", "{\"par\":{\"VoucherId\":1,\"ProjectId\":1,\"Total\":5}}")]
+        [InlineData("Pages/CashFlow/FlowDataDistributionEdit.gspx.ajax/DistributionStateProcess", "{\"voucherId\":1}")]
+        [InlineData("Pages/CashFlow/FlowDataDistributionList.gspx.ajax/VoucherLock", "{\"voucherIds\":[1],\"isLock\":true}")]
         public async Task VoucherWritesNeedTheirRight(string pageMethod, string json)
         {
             var (refused, allowed) = await PostAsClerkAndSystem(pageMethod, json);
