@@ -110,6 +110,13 @@ namespace Ac.Web.Ui.Pages.Sys
             {
                 return;
             }
+            // 与列表一致：未关联单据的附件只给上传者本人；凭证的附件要有打开凭证的权限
+            if (model.UploadId != LoginUserInfo.UserID && (model.BusinessId <= 0 || (model.BusinessType == (int)FileBusinessType.Voucher
+                && !UserPermission.Limit_VoucherFind && !UserPermission.Limit_Voucher_Add && !UserPermission.Limit_Voucher_Update)))
+            {
+                this.RedirectToNoPermissionPage();
+                return;
+            }
             HttpContext.Current.Response.ClearHeaders();
             HttpContext.Current.Response.ClearContent();
             HttpContext.Current.Response.Buffer = false;
@@ -132,6 +139,12 @@ namespace Ac.Web.Ui.Pages.Sys
             if (par.Id <= 0)
             {
                 return ObjResult<bool>.Error("附件不存在！");
+            }
+            // 与页面的删除按钮一致：凭证的附件，已关联凭证的要有修改权限，未关联的要有新增权限
+            Ac_Sys_Attachment_Db model = DbManger.GetModelById<Ac_Sys_Attachment_Db>(par.Id);
+            if (model != null && (model.BusinessType != (int)FileBusinessType.Voucher || !(model.BusinessId > 0 ? UserPermission.Limit_Voucher_Update : UserPermission.Limit_Voucher_Add)))
+            {
+                return this.NoPermissionResult<bool>();
             }
             return new ObjResult<bool>(DbManger.Deleteable<Ac_Sys_Attachment_Db>(par.Id) > 0);
         }
