@@ -35,6 +35,8 @@ namespace TelriDor.Web.BasicConfigModules.ExpressSet
                     return LimitSetting.LIMIT_EXPRESSCMP_BASE_MODIFY;
                 case ExpCmpLimit.Print:
                     return LimitSetting.LIMIT_EXPRESSCMP_BASE_PRINT;
+                case ExpCmpLimit.Stop:
+                    return LimitSetting.LIMIT_EXPRESSCMP_BASE_STOP;
             }
 
             // Any value with no matching case is allowed.

@@ -3,6 +3,7 @@
 using TelriDor.Web.Config;
 using Galbenia.Web.Script;
 using TelriDor.Web.Core.DataProviderQuery;
+using TelriDor.Web.Core.Operator.Power;
 using TelriDor.Web.Core.Pages;
 using TelriDor.Web.FrameWorks;
 using JalviTec.ORM;
@@ -17,6 +18,8 @@ namespace TelriDor.Web.BasicConfigModules.ExpressSet {
     /// <summary>
     /// 快递管理列表
     /// </summary>
+    [NeedLogin]
+    [AuthorityProvider(typeof (ExpCmpLimitValidator), ExpCmpLimit.SeePage)]
     public class ExpressCMPManagement : ParamsPagerController<ExpressPageParam> {
         public override void Initialize() {
             base.Initialize();
@@ -32,6 +35,7 @@ namespace TelriDor.Web.BasicConfigModules.ExpressSet {
         #region Ajax 方法
 
         [WebMethod]
+        [MethodAuthority(ExpCmpLimit.Stop)]
         public string StopOr(string id, int del) {
             using (var conn = IocInstance.Resolve<IDbContextFactory>().Create()) {
                 var parameters = new SqlDbParameters();
@@ -44,6 +48,7 @@ namespace TelriDor.Web.BasicConfigModules.ExpressSet {
         }
 
         [WebMethod]
+        [MethodAuthority(ExpCmpLimit.Delete)]
         public int Delete(string id) {
             using (var conn = IocInstance.Resolve<IDbContextFactory>().Create()) {
                 var parameters = new SqlDbParameters();
@@ -55,6 +60,7 @@ where isnull(b.bid,0)=0 and isnull(bs.ID,0)=0";
         }
 
         [WebMethod]
+        [MethodAuthority(ExpCmpLimit.Delete)]
         public int DeleteAll() {
             using (var conn = IocInstance.Resolve<IDbContextFactory>().Create()) {
                 var parameters = new SqlDbParameters();
@@ -65,6 +71,7 @@ where e.deleted=1 and isnull(b.bid,0)=0 and isnull(bs.ID,0)=0 ";
         }
 
         [WebMethod]
+        [MethodAuthority(ExpCmpLimit.Modify)]
         public string Default(int id) {
             using (var conn = IocInstance.Resolve<IDbContextFactory>().Create()) {
                 var parameters = new SqlDbParameters();

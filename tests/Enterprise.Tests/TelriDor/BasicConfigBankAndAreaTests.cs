@@ -6,16 +6,19 @@ using TelriDor.Web.BasicConfigModules.Base.Bank;
 using TelriDor.Web.BasicConfigModules.Base.Bank.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.BankAccount;
 using TelriDor.Web.BasicConfigModules.Base.BankAccount.Dtos;
+using TelriDor.Web.BasicConfigModules.ExpressSet;
+using TelriDor.Web.Core.Operator;
 using Xunit;
 using static Enterprise.Tests.TelriDorBasicConfig.BasicConfigBoot;
 using HashObject = Galbenia.Web.Script.HashObject;
+using IocManager = Galbenia.Dependency.IocManager;
 
 namespace Enterprise.Tests.TelriDorBasicConfig
 {
     /// <summary>
     /// The basic-data pages of 037's Base folder: a bank's save and the bank account list's query through
     /// their pages behind the login, up to the SQL they send; the rules the bank account's closing and the
-    /// area's save check before the database.
+    /// area's save check before the database; the rights the courier company list's changes ask for.
     /// </summary>
     // alone: it boots the modules into the shared container and sets the current request
     [Collection("ContentRoot")]
@@ -70,6 +73,21 @@ namespace Enterprise.Tests.TelriDorBasicConfig
             using var login = LoggedIn();
             var refused = new AreaList().Save(new SaveAreaInput { ARID = -1, UserCode = "01" });
             Assert.Equal((-1, "名称不能为空!"), (refused.Id, refused.Message));
+        }
+
+        [Fact]
+        public void TheCourierCompanyListsChangesAreCheckedAgainstTheUsersRights()
+        {
+            using var login = LoggedIn();
+            var rights = IocManager.Instance.Resolve<ILimitValidatorManager>();
+            var page = new ExpressCMPManagement();
+            LimitValidatorStatus Ask(string method, params object[] args) => rights.InvokeMethod(page, typeof(ExpressCMPManagement).GetMethod(method), args);
+            // the stop, delete and default web methods ask the stop, delete and modify rights, which the account
+            // database does not give this user, before a company is changed
+            Assert.Equal(LimitValidatorStatus.NonAuthority, Ask("StopOr", "1,2", 1));
+            Assert.Equal(LimitValidatorStatus.NonAuthority, Ask("Delete", "1,2"));
+            Assert.Equal(LimitValidatorStatus.NonAuthority, Ask("DeleteAll"));
+            Assert.Equal(LimitValidatorStatus.NonAuthority, Ask("Default", 1));
         }
     }
 }

@@ -170,6 +170,25 @@ namespace Enterprise.Tests.TelriDorWeb
         }
 
         [Fact]
+        public async Task TheCourierCompanyListsChangesAskForTheLogin()
+        {
+            global::Galbenia.Web.Script.Settings.ILoginChecker = new CustomLoginChecker(); // as IocStartup registers it
+            using var own = new HttpClient { BaseAddress = client.BaseAddress }; // a session of its own, not logged in
+            try
+            {
+                foreach (var (method, args) in new[] { ("StopOr", "{\"id\":\"1\",\"del\":1}"), ("Delete", "{\"id\":\"1\"}"), ("DeleteAll", "{}"), ("Default", "{\"id\":1}") })
+                {
+                    var response = await own.PostAsync("/FxBasic/ExpressSet/ExpressCMPManagement.gspx.ajax/" + method, new StringContent(args, Encoding.UTF8, "application/json"));
+                    Assert.Contains("会话已失效", Regex.Unescape(await response.Content.ReadAsStringAsync()));
+                }
+            }
+            finally
+            {
+                LoginTestPage.LogOut();
+            }
+        }
+
+        [Fact]
         public async Task BillPagesBehindTheLoginReachTheirServices()
         {
             global::Galbenia.Web.Script.Settings.ILoginChecker = new CustomLoginChecker(); // as IocStartup registers it
