@@ -33,6 +33,8 @@ using NullLogger = TelriDor.NullLogger;
 using TelriDorSession = TelriDor.TelriDorSession;
 using SaleBackBillPage = TelriDor.Web.CoreModules.UI.Sale.SaleBackBill.SaleBackBill;
 using BuyQCItemsBillPage = TelriDor.Web.CoreModules.UI.Buy.BuyQCItemsBill.BuyQCItemsBill;
+using BuyPQSendBillPage = TelriDor.Web.CoreModules.UI.Buy.BuyPQSendBill.BuyPQSendBill;
+using TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill.Dtos;
 using TelriDor.Web.CoreModules.UI.Expense.InComeBill;
 using TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill;
 
@@ -47,8 +49,8 @@ namespace Enterprise.Tests.TelriDorCoreModules
     /// <summary>
     /// The purchase and sale pages of the core modules (045 Buy, Sale): a sale return page's save through its
     /// web method and its full-modify check's query, behind the login, up to the account database, and the save's
-    /// permission check; the quality-check report's delete right, the other-income bill's page opened bare, and the
-    /// transfer bill's posting right.
+    /// permission check; the quality-check report's delete right, the inspection send bill's audit right, the
+    /// other-income bill's page opened bare, and the transfer bill's posting right.
     /// </summary>
     // alone: it boots the modules into the shared container
     [Collection("ContentRoot")]
@@ -138,6 +140,19 @@ namespace Enterprise.Tests.TelriDorCoreModules
             var delete = typeof(BuyQCItemsBillPage).GetMethod("DeleteBill");
             var status = IocManager.Instance.Resolve<ILimitValidatorManager>()
                 .InvokeMethod(new BuyQCItemsBillPage(), delete, new object[] { 9L, (int)BillType.BUY_VCHTYPE });
+            Assert.Equal(LimitValidatorStatus.NonAuthority, status);
+        }
+
+        [Fact]
+        public void AnInspectionSendBillsAuditIsCheckedAgainstTheUsersSaveRight()
+        {
+            Boot();
+            LogIn();
+            // the Audit web method saves the bill as Save does, under the same method authority (SaveDraft): a new
+            // bill asks the entry right, which the account database does not give this user
+            var audit = typeof(BuyPQSendBillPage).GetMethod("Audit");
+            var status = IocManager.Instance.Resolve<ILimitValidatorManager>()
+                .InvokeMethod(new BuyPQSendBillPage(), audit, new object[] { new BuyPQSendBillInput { BillNumberID = -1 } });
             Assert.Equal(LimitValidatorStatus.NonAuthority, status);
         }
 

@@ -254,6 +254,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyPQSendBill
         /// <param name="input"></param>
         /// <returns></returns>
         [WebMethod]
+        [MethodAuthority(BuyPQSendBillPagePowerItem.SaveDraft, null)]
         [BillOperationLog(BillOperationType.Pass)]
         public BillResultOutput Audit(BuyPQSendBillInput input)
         {
