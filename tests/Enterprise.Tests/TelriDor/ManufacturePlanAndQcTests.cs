@@ -18,12 +18,14 @@ using TelriDor.Web;
 using TelriDor.Web.Core.Config;
 using TelriDor.Web.Core.Billings;
 using TelriDor.Web.Core.Connection;
+using TelriDor.Web.Core.Operator;
 using TelriDor.Web.CoreModules.Application;
 using TelriDor.Web.CoreModules.Core;
 using TelriDor.Web.FrameWorks.Application;
 using TelriDor.Web.FrameWorks.Modules;
 using TelriDor.Web.Manufacture.Core;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadePlan;
+using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeQC;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeQCReject.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
@@ -32,13 +34,16 @@ using TelriDor.Web.Models;
 using Xunit;
 using Enterprise.Tests.TelriDorBasicConfig;
 using IocManager = Galbenia.Dependency.IocManager;
+using SelfMadePQSendBillPage = TelriDor.Web.Manufacture.SelfMade.SelfMadePQSendBill.SelfMadePQSendBill;
+using SelfMadeQCBillPage = TelriDor.Web.Manufacture.SelfMade.SelfMadeQCBill.SelfMadeQCBill;
 
 namespace Enterprise.Tests.TelriDorManufacture
 {
     /// <summary>
     /// The self-made plan and QC bills (049 Application/SelfMadePlan, SelfMadeQC): a plan's save and a
     /// QC bill's save through their managers up to the database they send to, behind the login: the
-    /// user is put into the session as LoginService does once its licence check has passed.
+    /// user is put into the session as LoginService does once its licence check has passed; the rights the
+    /// inspection send and QC bill pages' audits ask for.
     /// </summary>
     // alone: it boots the modules into the shared container and sets the current request
     [Collection("ContentRoot")]
@@ -105,6 +110,19 @@ namespace Enterprise.Tests.TelriDorManufacture
             Assert.Equal(new[] { 2m, 2m }, new[] { input.Details[0].TrashQty, input.Details[1].TrashQty });
             Assert.Equal((decimal?)8m, input.FailQty);
             Assert.Equal((decimal?)7m, input.QualifiedQty);
+        }
+
+        [Fact]
+        public void TheInspectionSendAndQCBillsAuditsAreCheckedAgainstTheUsersSaveRights()
+        {
+            using var login = BasicConfigBoot.LoggedIn();
+            var rights = IocManager.Instance.Resolve<ILimitValidatorManager>();
+            // each page's Audit web method saves the bill as its Save does, under the same method authority
+            // (SaveDraft): a new bill asks the entry right, which the account database does not give this user
+            Assert.Equal(LimitValidatorStatus.NonAuthority, rights.InvokeMethod(new SelfMadePQSendBillPage(),
+                typeof(SelfMadePQSendBillPage).GetMethod("Audit"), new object[] { new SelfMadePQSendBill_SaveDto { BillNumberID = -1 } }));
+            Assert.Equal(LimitValidatorStatus.NonAuthority, rights.InvokeMethod(new SelfMadeQCBillPage(),
+                typeof(SelfMadeQCBillPage).GetMethod("Audit"), new object[] { new SelfMadeQCBill_SaveDto { BillNumberID = -1 } }));
         }
 
         [Fact]

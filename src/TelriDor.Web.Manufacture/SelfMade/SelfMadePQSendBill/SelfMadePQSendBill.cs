@@ -255,6 +255,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadePQSendBill
         /// <param name="input">参数对象</param>
         /// <returns>返回单据审核信息结果</returns>
         [WebMethod]
+        [MethodAuthority(SelfMadePQSendBillPagePowerItem.SaveDraft)]
         [BillOperationLog(BillOperationType.AuditedPass)]
         public BillResultOutput Audit(SelfMadePQSendBill_SaveDto input)
         {

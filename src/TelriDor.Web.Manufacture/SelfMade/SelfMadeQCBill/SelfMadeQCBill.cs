@@ -123,6 +123,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCBill
         }
 
         [WebMethod]
+        [MethodAuthority(SelfMadeQCBillPagePowerItem.SaveDraft)]
         [BillOperationLog(operationtype: BillOperationType.AuditedPass)]
         public BillResultOutput Audit(SelfMadeQCBill_SaveDto input)
         {
