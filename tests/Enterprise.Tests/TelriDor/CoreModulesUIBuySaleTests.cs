@@ -49,7 +49,7 @@ namespace Enterprise.Tests.TelriDorCoreModules
     /// <summary>
     /// The purchase and sale pages of the core modules (045 Buy, Sale): a sale return page's save through its
     /// web method and its full-modify check's query, behind the login, up to the account database, and the save's
-    /// permission check; the quality-check report's delete right, the inspection send bill's audit right, the
+    /// permission check; the quality-check report's delete right, the inspection send bill's audit rights, the
     /// other-income bill's page opened bare, and the transfer bill's posting right.
     /// </summary>
     // alone: it boots the modules into the shared container
@@ -144,15 +144,19 @@ namespace Enterprise.Tests.TelriDorCoreModules
         }
 
         [Fact]
-        public void AnInspectionSendBillsAuditIsCheckedAgainstTheUsersSaveRight()
+        public void AnInspectionSendBillsAuditAndReverseAuditAreCheckedAgainstTheUsersSaveAndModifyRights()
         {
             Boot();
             LogIn();
+            var rights = IocManager.Instance.Resolve<ILimitValidatorManager>();
             // the Audit web method saves the bill as Save does, under the same method authority (SaveDraft): a new
             // bill asks the entry right, which the account database does not give this user
             var audit = typeof(BuyPQSendBillPage).GetMethod("Audit");
-            var status = IocManager.Instance.Resolve<ILimitValidatorManager>()
-                .InvokeMethod(new BuyPQSendBillPage(), audit, new object[] { new BuyPQSendBillInput { BillNumberID = -1 } });
+            var status = rights.InvokeMethod(new BuyPQSendBillPage(), audit, new object[] { new BuyPQSendBillInput { BillNumberID = -1 } });
+            Assert.Equal(LimitValidatorStatus.NonAuthority, status);
+            // the reverse audit asks the modify right, as the purchase QC bill's does
+            var reverse = typeof(BuyPQSendBillPage).GetMethod("ReverseAudit");
+            status = rights.InvokeMethod(new BuyPQSendBillPage(), reverse, new object[] { 9L, BillType.BUY_PQSENDBILL_VCHTYPE });
             Assert.Equal(LimitValidatorStatus.NonAuthority, status);
         }
 

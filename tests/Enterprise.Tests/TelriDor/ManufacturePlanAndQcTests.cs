@@ -43,7 +43,7 @@ namespace Enterprise.Tests.TelriDorManufacture
     /// The self-made plan and QC bills (049 Application/SelfMadePlan, SelfMadeQC): a plan's save and a
     /// QC bill's save through their managers up to the database they send to, behind the login: the
     /// user is put into the session as LoginService does once its licence check has passed; the rights the
-    /// inspection send and QC bill pages' audits ask for.
+    /// inspection send and QC bill pages' audits and reverse audits ask for.
     /// </summary>
     // alone: it boots the modules into the shared container and sets the current request
     [Collection("ContentRoot")]
@@ -113,7 +113,7 @@ namespace Enterprise.Tests.TelriDorManufacture
         }
 
         [Fact]
-        public void TheInspectionSendAndQCBillsAuditsAreCheckedAgainstTheUsersSaveRights()
+        public void TheInspectionSendAndQCBillsAuditsAreCheckedAgainstTheUsersSaveAndModifyRights()
         {
             using var login = BasicConfigBoot.LoggedIn();
             var rights = IocManager.Instance.Resolve<ILimitValidatorManager>();
@@ -123,6 +123,11 @@ namespace Enterprise.Tests.TelriDorManufacture
                 typeof(SelfMadePQSendBillPage).GetMethod("Audit"), new object[] { new SelfMadePQSendBill_SaveDto { BillNumberID = -1 } }));
             Assert.Equal(LimitValidatorStatus.NonAuthority, rights.InvokeMethod(new SelfMadeQCBillPage(),
                 typeof(SelfMadeQCBillPage).GetMethod("Audit"), new object[] { new SelfMadeQCBill_SaveDto { BillNumberID = -1 } }));
+            // each reverse audit asks the modify right, as the purchase QC bill's does
+            Assert.Equal(LimitValidatorStatus.NonAuthority, rights.InvokeMethod(new SelfMadePQSendBillPage(),
+                typeof(SelfMadePQSendBillPage).GetMethod("ReverseAudit"), new object[] { 9L, BillType.SELFMADE_PQSENDBILL_VCHTYPE }));
+            Assert.Equal(LimitValidatorStatus.NonAuthority, rights.InvokeMethod(new SelfMadeQCBillPage(),
+                typeof(SelfMadeQCBillPage).GetMethod("ReverseAudit"), new object[] { 9L, BillType.SELFMADE_QCBILL_VCHTYPE }));
         }
 
         [Fact]

@@ -281,6 +281,7 @@ namespace TelriDor.Web.CoreModules.UI.Buy.BuyPQSendBill
         /// <param name="billnumberid"></param>
         /// <returns></returns>
         [WebMethod]
+        [MethodAuthority(BuyPQSendBillPagePowerItem.Modify)]
         public ResultOutput ReverseAudit(long billnumberid, BillType billType)
         {
             return BuyPQSendBillAppService.ReverseAudit(billnumberid, billType);

@@ -285,6 +285,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadePQSendBill
         /// <param name="billType">单据类型</param>
         /// <returns>返回单据审核信息结果</returns>
         [WebMethod]
+        [MethodAuthority(SelfMadePQSendBillPagePowerItem.Modify)]
         public ResultOutput ReverseAudit(long billnumberid, BillType billType)
         {
             return SelfMadePQSendBillAppService.ReverseAudit(billnumberid, billType);

@@ -146,6 +146,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCBill
         }
 
         [WebMethod]
+        [MethodAuthority(SelfMadeQCBillPagePowerItem.Modify)]
         public ResultOutput ReverseAudit(long billnumberid, BillType billType)
         {
             return qcBillAppService.ReverseAudit(billnumberid, billType);
