@@ -43,7 +43,7 @@ namespace Enterprise.Tests.TelriDorManufacture
     /// The self-made plan and QC bills (049 Application/SelfMadePlan, SelfMadeQC): a plan's save and a
     /// QC bill's save through their managers up to the database they send to, behind the login: the
     /// user is put into the session as LoginService does once its licence check has passed; the rights the
-    /// inspection send and QC bill pages' audits and reverse audits ask for.
+    /// inspection send and QC bill pages' audits and reverse audits ask for; the QC page's bill type.
     /// </summary>
     // alone: it boots the modules into the shared container and sets the current request
     [Collection("ContentRoot")]
@@ -110,6 +110,17 @@ namespace Enterprise.Tests.TelriDorManufacture
             Assert.Equal(new[] { 2m, 2m }, new[] { input.Details[0].TrashQty, input.Details[1].TrashQty });
             Assert.Equal((decimal?)8m, input.FailQty);
             Assert.Equal((decimal?)7m, input.QualifiedQty);
+        }
+
+        [Fact]
+        public void TheQCBillPagesBillTypeNamesTheServiceThatSavesItsBills()
+        {
+            using var login = BasicConfigBoot.LoggedIn();
+            // the page's new and loaded bills carry its bill type, by whose name the self-made bill manager finds the
+            // service that saves them: the QC bill's own, not the inspection send bill's
+            var billType = new SelfMadeQCBillPage().BillTypes;
+            using var saver = IocManager.Instance.ResolveAsDisposable<ISaveBillAppProvider<SelfMadeQCBill_SaveDto>>(billType.ToString());
+            Assert.IsType<SelfMadeQCBillAppService>(saver.Object);
         }
 
         [Fact]

@@ -35,7 +35,7 @@ namespace TelriDor.Web.Manufacture.SelfMade.SelfMadeQCBill
 
         public BillType BillTypes
         {
-            get { return BillType.SELFMADE_PQSENDBILL_VCHTYPE; }
+            get { return BillType.SELFMADE_QCBILL_VCHTYPE; }
         }
         public ISelfMadeQCBillAppService qcBillAppService { get; }
         public override void Initialize()
