@@ -240,6 +240,12 @@ namespace TelriDor.Web.Debugs
                 return resultOutput.ToError("缓存类型或键值不能为空");
             }
 
+            // only the keys of the current company and account, as RemoveUserCacheAll reaches them
+            if (!cachekey.StartsWith(IocInstance.Resolve<ICacheDefineManager>().ToCacheStartsWithKey(cachename, SessionManager.CompanyID, SessionManager.TenantId) + "_"))
+            {
+                return resultOutput.ToError("缓存不存在");
+            }
+
             IocInstance.Log.Info("清除当前用户所有缓存,开始");
 
             ICache cachData = IocInstance.Resolve<ICacheManager>().GetCache(cachename);

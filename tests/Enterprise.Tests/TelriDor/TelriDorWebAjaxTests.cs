@@ -236,6 +236,27 @@ namespace Enterprise.Tests.TelriDorWeb
             }
         }
 
+        [Fact]
+        public async Task TheDebugCacheListShowsTheCachedRowsOfTheUsersOwnAccountAlone()
+        {
+            var cache = IocManager.Instance.Resolve<global::Galbenia.Web.Caches.ICacheManager>().GetCache("CacheListTest");
+            cache.Set("cachelisttest_7_3_5_obj", "rows of account 3"); // the test login's company, account and user
+            cache.Set("cachelisttest_8_9_1_obj", "rows of account 9"); // another company's account
+            global::Galbenia.Web.Script.Settings.ILoginChecker = new CustomLoginChecker(); // as IocStartup registers it
+            using var own = new HttpClient { BaseAddress = client.BaseAddress }; // a session of its own
+            async Task<string> Call(string path, string json) => Regex.Unescape(await (await own.PostAsync(path, new StringContent(json, Encoding.UTF8, "application/json"))).Content.ReadAsStringAsync());
+            try
+            {
+                Assert.Equal("\"in\"", await Call("/Tests/TelriDorWeb/LoginTestPage.gspx.ajax/LogIn", "{}"));
+                Assert.Contains("rows of account 3", await Call("/Program/Debugs/CacheList.gspx.ajax/GetCache", "{\"row\":{\"cachename\":\"CacheListTest\",\"cachekey\":\"cachelisttest_7_3_5_obj\"}}"));
+                Assert.DoesNotContain("rows of account 9", await Call("/Program/Debugs/CacheList.gspx.ajax/GetCache", "{\"row\":{\"cachename\":\"CacheListTest\",\"cachekey\":\"cachelisttest_8_9_1_obj\"}}"));
+            }
+            finally
+            {
+                LoginTestPage.LogOut();
+            }
+        }
+
         // The program's first start: the load list it ships names the accounting app, which PluginInit loads from its
         // plug-in folder; the app takes its edition from the program's settings and, inside the ERP, reaches the
         // ERP's SDK (054)
