@@ -37,6 +37,7 @@ using BuyPQSendBillPage = TelriDor.Web.CoreModules.UI.Buy.BuyPQSendBill.BuyPQSen
 using TelriDor.Web.CoreModules.Application.Application.Buy.BuyPQSendBill.Dtos;
 using TelriDor.Web.CoreModules.UI.Expense.InComeBill;
 using TelriDor.Web.CoreModules.UI.Expense.MoveMoneyBill;
+using TelriDor.Web.CoreModules.UI.Sale.SaleBill;
 
 namespace Enterprise.Tests.TelriDorCoreModules
 {
@@ -50,7 +51,7 @@ namespace Enterprise.Tests.TelriDorCoreModules
     /// The purchase and sale pages of the core modules (045 Buy, Sale): a sale return page's save through its
     /// web method and its full-modify check's query, behind the login, up to the account database, and the save's
     /// permission check; the quality-check report's delete right, the inspection send bill's audit rights, the
-    /// other-income bill's page opened bare, and the transfer bill's posting right.
+    /// other-income bill's page opened bare, the transfer bill's posting right and the sale bill's import right.
     /// </summary>
     // alone: it boots the modules into the shared container
     [Collection("ContentRoot")]
@@ -178,6 +179,16 @@ namespace Enterprise.Tests.TelriDorCoreModules
             // the Pass web method's method authority (Pass) goes to the page's permission check, which asks for the
             // transfer posting right, which the account database does not give this user
             Assert.False(new MoveMoneyBillLimitValidator().Invoke(new DefaultLimitData { LimitEnum = MoveMoneyBillPagePowerItem.Pass }));
+        }
+
+        [Fact]
+        public void ASaleBillsImportIsCheckedAgainstTheUsersImportRight()
+        {
+            Boot();
+            LogIn();
+            // outside the opening bills, the sale bill page's import asks for the sale bill import right, which the
+            // account database does not give this user
+            Assert.False(new SaleBillLimitValidator().Invoke(new DefaultLimitData { LimitEnum = SaleBillPagePowerItem.Import, PageParams = new SaleBillPageParams() }));
         }
     }
 }

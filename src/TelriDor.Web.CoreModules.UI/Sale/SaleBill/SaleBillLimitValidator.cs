@@ -43,6 +43,8 @@ namespace TelriDor.Web.CoreModules.UI.Sale.SaleBill
                 return LimitSetting.LIMIT_SALE_DELETE;
             else if (item == SaleBillPagePowerItem.Print)
                 return LimitSetting.LIMIT_SALE_PRINT;
+            else if (item == SaleBillPagePowerItem.Import)
+                return LimitSetting.LIMIT_SALE_IMPORT;
             else if (item == SaleBillPagePowerItem.Export)
                 return LimitSetting.LIMIT_SALE_EXPORT;
             else
