@@ -29,6 +29,7 @@ using TelriDor.Web.Manufacture.Core.Application.SelfMadePQSend;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeQC;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeQCReject.Dtos;
 using TelriDor.Web.Manufacture.Core.Application.SelfMadeReceive.Dtos.Save;
+using TelriDor.Web.Manufacture.Core.Application.SubcontractPQSend.Dtos.Save;
 using TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeQCBill.SearchSelfMadeQCBill;
 using TelriDor.Web.Models;
 using Xunit;
@@ -36,6 +37,7 @@ using Enterprise.Tests.TelriDorBasicConfig;
 using IocManager = Galbenia.Dependency.IocManager;
 using SelfMadePQSendBillPage = TelriDor.Web.Manufacture.SelfMade.SelfMadePQSendBill.SelfMadePQSendBill;
 using SelfMadeQCBillPage = TelriDor.Web.Manufacture.SelfMade.SelfMadeQCBill.SelfMadeQCBill;
+using SubcontractPQSendBillPage = TelriDor.Web.Manufacture.Subcontract.SubcontractPQSendBill.SubcontractPQSendBill;
 
 namespace Enterprise.Tests.TelriDorManufacture
 {
@@ -43,7 +45,8 @@ namespace Enterprise.Tests.TelriDorManufacture
     /// The self-made plan and QC bills (049 Application/SelfMadePlan, SelfMadeQC): a plan's save and a
     /// QC bill's save through their managers up to the database they send to, behind the login: the
     /// user is put into the session as LoginService does once its licence check has passed; the rights the
-    /// inspection send and QC bill pages' audits and reverse audits ask for; the QC page's bill type.
+    /// self-made and subcontract inspection send and QC bill pages' audits and reverse audits ask for; the QC
+    /// page's bill type.
     /// </summary>
     // alone: it boots the modules into the shared container and sets the current request
     [Collection("ContentRoot")]
@@ -139,6 +142,11 @@ namespace Enterprise.Tests.TelriDorManufacture
                 typeof(SelfMadePQSendBillPage).GetMethod("ReverseAudit"), new object[] { 9L, BillType.SELFMADE_PQSENDBILL_VCHTYPE }));
             Assert.Equal(LimitValidatorStatus.NonAuthority, rights.InvokeMethod(new SelfMadeQCBillPage(),
                 typeof(SelfMadeQCBillPage).GetMethod("ReverseAudit"), new object[] { 9L, BillType.SELFMADE_QCBILL_VCHTYPE }));
+            // the subcontract inspection send bill's audit and reverse audit ask the same rights of its own page
+            Assert.Equal(LimitValidatorStatus.NonAuthority, rights.InvokeMethod(new SubcontractPQSendBillPage(),
+                typeof(SubcontractPQSendBillPage).GetMethod("Audit"), new object[] { new SubcontractPQSendBill_SaveDto { BillNumberID = -1 } }));
+            Assert.Equal(LimitValidatorStatus.NonAuthority, rights.InvokeMethod(new SubcontractPQSendBillPage(),
+                typeof(SubcontractPQSendBillPage).GetMethod("ReverseAudit"), new object[] { 9L, BillType.SUBCONTRACT_PQSENDBILL_VCHTYPE }));
         }
 
         [Fact]

@@ -229,6 +229,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPQSendBill
 		}
 
 		[WebMethod]
+		[MethodAuthority(SubcontractPQSendBillPagePowerItem.SaveDraft)]
 		[BillOperationLog(BillOperationType.AuditedPass)]
 		public BillResultOutput Audit(SubcontractPQSendBill_SaveDto input)
 		{
@@ -252,6 +253,7 @@ namespace TelriDor.Web.Manufacture.Subcontract.SubcontractPQSendBill
 		}
 
 		[WebMethod]
+		[MethodAuthority(SubcontractPQSendBillPagePowerItem.Modify)]
 		public ResultOutput ReverseAudit(long billnumberid, BillType billType)
 		{
 			return this.SubcontractPQSendBillAppService.ReverseAudit(billnumberid, billType);
