@@ -93,7 +93,7 @@ namespace TelriDor.Web.Manufacture.Reports.SelfMadeReports.SelfMadeReceive
             using (IDbContext context = IocInstance.Resolve<IDbContextFactory>("").Create())
             {
                 var param = new SqlDbParameters();
-                param.Add("@eid", EID);
+                param.Add("@eid", SessionManager.EID);
                 param.Add("@StartDate", pageParamObject.StartDate);
                 param.Add("@EndDate", pageParamObject.EndDate);
                 param.Add("@BillCode", pageParamObject.BillCode);
