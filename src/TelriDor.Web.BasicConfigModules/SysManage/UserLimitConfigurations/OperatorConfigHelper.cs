@@ -27,13 +27,13 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
             ResultInfo       ri  = new ResultInfo();
             try
             {
-                // 原密码校验通过后才修改
+                // 原密码校验通过后才修改（管理员修改他人密码不校验原密码，同页面）
                 int eid = dto.EID;
                 int index = -1;
                 using (IDbContext db = IocInstance.Resolve<IDbContextFactory>().Create())
                 {
                     string md5pass = (dto.OrgPwd ?? string.Empty).GetMd5();
-                    if (!IsPasswordCorrect(eid, md5pass))
+                    if ((!SessionManager.IsAdmin || eid == SessionManager.EID) && !IsPasswordCorrect(eid, md5pass))
                     {
                         ri.Error("原密码错误！");
                         return ri;
