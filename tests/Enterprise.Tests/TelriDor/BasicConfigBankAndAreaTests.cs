@@ -1,6 +1,7 @@
 using System;
 using System.Data.Common;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Area;
+using TelriDor.Web.BasicConfigModules.Base.AC_Currency;
 using TelriDor.Web.BasicConfigModules.Base.Area;
 using TelriDor.Web.BasicConfigModules.Base.Bank;
 using TelriDor.Web.BasicConfigModules.Base.Bank.Dtos;
@@ -18,7 +19,8 @@ namespace Enterprise.Tests.TelriDorBasicConfig
     /// <summary>
     /// The basic-data pages of 037's Base folder: a bank's save and the bank account list's query through
     /// their pages behind the login, up to the SQL they send; the rules the bank account's closing and the
-    /// area's save check before the database; the rights the courier company list's changes ask for.
+    /// area's save check before the database; the rights the courier company list's and the currencies' changes
+    /// ask for.
     /// </summary>
     // alone: it boots the modules into the shared container and sets the current request
     [Collection("ContentRoot")]
@@ -88,6 +90,19 @@ namespace Enterprise.Tests.TelriDorBasicConfig
             Assert.Equal(LimitValidatorStatus.NonAuthority, Ask("Delete", "1,2"));
             Assert.Equal(LimitValidatorStatus.NonAuthority, Ask("DeleteAll"));
             Assert.Equal(LimitValidatorStatus.NonAuthority, Ask("Default", 1));
+        }
+
+        [Fact]
+        public void TheCurrenciesChangesAreCheckedAgainstTheUsersRights()
+        {
+            using var login = LoggedIn();
+            // a new currency, a change of one and a delete (type 3) ask the add, modify and delete rights, which the
+            // account database does not give this user, before GP_SaveCurrency is run
+            foreach (var data in new[] { new HashObject { ["cid"] = 0, ["type"] = 1 }, new HashObject { ["cid"] = 2, ["type"] = 2 }, new HashObject { ["cid"] = 2, ["type"] = 3 } })
+            {
+                Assert.Equal("没有操作权限", new Ac_CurrencyAdd().Save(data));
+                Assert.Throws<UnauthorizedAccessException>(() => new Ac_CurrencyManner().DoUpdate(data));
+            }
         }
     }
 }

@@ -50,6 +50,11 @@ namespace TelriDor.Web.BasicConfigModules.Base.AC_Currency
         [WebMethod]
         public string Save(HashObject data)
         {
+            // type 3 deletes, as the list's DeleteAll sends it; else a cid above 0 is a change, as the title says, and 0 a new currency
+            if (!(data.GetValue<int>("type") == 3 ? TelriDor.Web.Config.LimitSetting.LIMIT_CURRENCY_BASE_DELETE : data.GetValue<int>("cid") > 0 ? TelriDor.Web.Config.LimitSetting.LIMIT_CURRENCY_BASE_MODIFY : TelriDor.Web.Config.LimitSetting.LIMIT_CURRENCY_BASE_ADD))
+            {
+                return "没有操作权限";
+            }
             using (var cc = TelriDor.Web.FrameWorks.IocInstance.Resolve<IDbContextFactory>("").Create())
             {
                 SqlDbParameters param = new SqlDbParameters();

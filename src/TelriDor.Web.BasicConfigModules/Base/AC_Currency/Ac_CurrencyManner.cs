@@ -56,6 +56,11 @@ namespace TelriDor.Web.BasicConfigModules.Base.AC_Currency
         [WebMethod]
         public void DoUpdate(IHashObject data)
         {
+            // as Ac_CurrencyAdd.Save: type 3 deletes, else a cid above 0 is a change and 0 a new currency
+            if (!(data.GetValue<int>("type") == 3 ? TelriDor.Web.Config.LimitSetting.LIMIT_CURRENCY_BASE_DELETE : data.GetValue<int>("cid") > 0 ? TelriDor.Web.Config.LimitSetting.LIMIT_CURRENCY_BASE_MODIFY : TelriDor.Web.Config.LimitSetting.LIMIT_CURRENCY_BASE_ADD))
+            {
+                throw new UnauthorizedAccessException("没有操作权限");
+            }
             using (var cc = TelriDor.Web.FrameWorks.IocInstance.Resolve<IDbContextFactory>("").Create())
             {
                 SqlDbParameters param = new SqlDbParameters();
