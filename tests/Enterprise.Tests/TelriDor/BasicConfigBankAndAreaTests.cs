@@ -7,6 +7,8 @@ using TelriDor.Web.BasicConfigModules.Base.Bank;
 using TelriDor.Web.BasicConfigModules.Base.Bank.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.BankAccount;
 using TelriDor.Web.BasicConfigModules.Base.BankAccount.Dtos;
+using TelriDor.Web.BasicConfigModules.Base.Carriage;
+using TelriDor.Web.BasicConfigModules.Base.Carriage.Dtos;
 using TelriDor.Web.BasicConfigModules.ExpressSet;
 using TelriDor.Web.Core.Operator;
 using Xunit;
@@ -19,8 +21,8 @@ namespace Enterprise.Tests.TelriDorBasicConfig
     /// <summary>
     /// The basic-data pages of 037's Base folder: a bank's save and the bank account list's query through
     /// their pages behind the login, up to the SQL they send; the rules the bank account's closing and the
-    /// area's save check before the database; the rights the courier company list's and the currencies' changes
-    /// ask for.
+    /// area's save check before the database; the rights the courier company list's, the currencies' and the
+    /// carriage units' changes ask for.
     /// </summary>
     // alone: it boots the modules into the shared container and sets the current request
     [Collection("ContentRoot")]
@@ -103,6 +105,15 @@ namespace Enterprise.Tests.TelriDorBasicConfig
                 Assert.Equal("没有操作权限", new Ac_CurrencyAdd().Save(data));
                 Assert.Throws<UnauthorizedAccessException>(() => new Ac_CurrencyManner().DoUpdate(data));
             }
+        }
+
+        [Fact]
+        public void TheCarriageUnitsChangesAreCheckedAgainstTheUsersRights()
+        {
+            using var login = LoggedIn();
+            // a new unit and a change of one ("m") ask the add and modify rights, which this user lacks
+            Assert.Throws<UnauthorizedAccessException>(() => new CarriageUnitListEdit().AddOrEdit(new CarriageUnitDto { UserCode = "C01", FullName = "顺丰" }));
+            Assert.Throws<UnauthorizedAccessException>(() => new CarriageUnitListEdit().AddOrEdit(new CarriageUnitDto { ID = "1", OpType = "m", UserCode = "C01", FullName = "顺丰" }));
         }
     }
 }

@@ -1,5 +1,6 @@
 namespace TelriDor.Web.BasicConfigModules.Base.Carriage
 {
+    using System;
     using Galbenia.Dependency;
     using Galbenia.Web.Ajax;
     using Galbenia.Web.Script;
@@ -41,6 +42,12 @@ namespace TelriDor.Web.BasicConfigModules.Base.Carriage
         [WebMethod]
         public int AddOrEdit(CarriageUnitDto dto)
         {
+            // optype "m" changes a unit, as Initialize reads it; any other adds one
+            if (!(dto.OpType == "m" ? LimitSetting.LIMIT_COMMON_EXPANDCOM_CARRIAGE_MODIFY : LimitSetting.LIMIT_COMMON_EXPANDCOM_CARRIAGE_ADD))
+            {
+                throw new UnauthorizedAccessException();
+            }
+
             using (var wrapper = this.Dependencies.GetService<ICarriageUnitService>())
             {
                 return wrapper.Object.EditOrAdd(dto);
