@@ -278,7 +278,8 @@ namespace TelriDor.Web.BasicConfigModules.Base.Common
         }
         private string getDBName(System.Web.HttpRequest Request)
         {
-            Int64 accountid = GetDBID();
+            // a logged-in caller sees its own account's pictures; the link's accountid serves a caller with no login
+            Int64 accountid = SessionManager.AccountId() > 0 ? SessionManager.AccountId() : GetDBID();
             if (accountid <= 0)
             {
                 return string.Empty;
