@@ -168,7 +168,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Common
                     else if (style == "attachfile")
                     {
                         get = dbcontext.ExecuteFirstRowSQL("select top 1 data as pic,filetype AS type,filepath,storagetype from Bill_AttachFiles where ID=@pid", new { pid });
-                        if (get["storagetype"].ToString() == "1")
+                        if (get != null && get["storagetype"].ToString() == "1")
                         {
                             string path = get["filepath"].ToString();
                             FileStream sr = System.IO.File.OpenRead(Path.Combine(System.Web.HttpContext.Current.Server.MapPath(Galbenia.Web.Common.WebUtils.AppRootPath), path));
@@ -181,7 +181,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Common
                     else if (style == "attachfilebas")
                     {
                         get = dbcontext.ExecuteFirstRowSQL("select top 1 data as pic,filetype AS type,filepath,storagetype from Bas_AttachFiles where ID=@pid", new { pid });
-                        if (get["storagetype"].ToString() == "1")
+                        if (get != null && get["storagetype"].ToString() == "1")
                         {
                             string path = get["filepath"].ToString();
                             FileStream sr = System.IO.File.OpenRead(Path.Combine(System.Web.HttpContext.Current.Server.MapPath(Galbenia.Web.Common.WebUtils.AppRootPath), path));
