@@ -240,7 +240,7 @@ namespace TelriDor.Web.Debugs
                 return resultOutput.ToError("缓存类型或键值不能为空");
             }
 
-            // only the keys of the current company and account, as RemoveUserCacheAll reaches them
+            // 只取当前公司和账套的缓存键，同 RemoveUserCacheAll 的范围
             if (!cachekey.StartsWith(IocInstance.Resolve<ICacheDefineManager>().ToCacheStartsWithKey(cachename, SessionManager.CompanyID, SessionManager.TenantId) + "_"))
             {
                 return resultOutput.ToError("缓存不存在");

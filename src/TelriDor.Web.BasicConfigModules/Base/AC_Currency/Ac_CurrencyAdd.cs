@@ -47,11 +47,18 @@ namespace TelriDor.Web.BasicConfigModules.Base.AC_Currency
             this.Context["basistype"] = this.pageParams.BasisType;
         }
 
+        /// <summary>
+        /// 保存货币所需的权限：type 3 删除（列表的 DeleteAll 这样传），cid 大于 0 修改，否则新增
+        /// </summary>
+        internal static bool HasSaveRight(IHashObject data)
+        {
+            return data.GetValue<int>("type") == 3 ? TelriDor.Web.Config.LimitSetting.LIMIT_CURRENCY_BASE_DELETE : data.GetValue<int>("cid") > 0 ? TelriDor.Web.Config.LimitSetting.LIMIT_CURRENCY_BASE_MODIFY : TelriDor.Web.Config.LimitSetting.LIMIT_CURRENCY_BASE_ADD;
+        }
+
         [WebMethod]
         public string Save(HashObject data)
         {
-            // type 3 deletes, as the list's DeleteAll sends it; else a cid above 0 is a change, as the title says, and 0 a new currency
-            if (!(data.GetValue<int>("type") == 3 ? TelriDor.Web.Config.LimitSetting.LIMIT_CURRENCY_BASE_DELETE : data.GetValue<int>("cid") > 0 ? TelriDor.Web.Config.LimitSetting.LIMIT_CURRENCY_BASE_MODIFY : TelriDor.Web.Config.LimitSetting.LIMIT_CURRENCY_BASE_ADD))
+            if (!HasSaveRight(data))
             {
                 return "没有操作权限";
             }

@@ -56,8 +56,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.AC_Currency
         [WebMethod]
         public void DoUpdate(IHashObject data)
         {
-            // as Ac_CurrencyAdd.Save: type 3 deletes, else a cid above 0 is a change and 0 a new currency
-            if (!(data.GetValue<int>("type") == 3 ? TelriDor.Web.Config.LimitSetting.LIMIT_CURRENCY_BASE_DELETE : data.GetValue<int>("cid") > 0 ? TelriDor.Web.Config.LimitSetting.LIMIT_CURRENCY_BASE_MODIFY : TelriDor.Web.Config.LimitSetting.LIMIT_CURRENCY_BASE_ADD))
+            if (!Ac_CurrencyAdd.HasSaveRight(data))
             {
                 throw new UnauthorizedAccessException("没有操作权限");
             }

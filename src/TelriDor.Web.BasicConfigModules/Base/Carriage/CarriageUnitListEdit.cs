@@ -42,7 +42,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Carriage
         [WebMethod]
         public int AddOrEdit(CarriageUnitDto dto)
         {
-            // optype "m" changes a unit, as Initialize reads it; any other adds one
+            // optype 为 m 是修改（同 Initialize），否则是新增
             if (!(dto.OpType == "m" ? LimitSetting.LIMIT_COMMON_EXPANDCOM_CARRIAGE_MODIFY : LimitSetting.LIMIT_COMMON_EXPANDCOM_CARRIAGE_ADD))
             {
                 throw new UnauthorizedAccessException();

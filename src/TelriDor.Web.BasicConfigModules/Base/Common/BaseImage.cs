@@ -278,7 +278,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.Common
         }
         private string getDBName(System.Web.HttpRequest Request)
         {
-            // a logged-in caller sees its own account's pictures; the link's accountid serves a caller with no login
+            // 已登录的取当前账套的图片，未登录的才用链接的 accountid
             Int64 accountid = SessionManager.AccountId() > 0 ? SessionManager.AccountId() : GetDBID();
             if (accountid <= 0)
             {
