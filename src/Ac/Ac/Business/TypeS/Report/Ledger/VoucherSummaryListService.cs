@@ -142,7 +142,7 @@ namespace Ac.Business.TypeS.Report.Ledger
             dto.ReportData = dicAllAtype.Values.GroupJoin(list_index, item => item.Id, data => data.Aid,
                      (item, table1) => new { item, table1 })
                 .SelectMany(a => a.table1.DefaultIfEmpty(new VoucherSummaryListDto()), (a, data) => new { a, data })
-                .Where(a => this.par.DisplayEndLevelAccount ? a.a.item.SonNum == 0 : a.a.item.SonNum >= 0)
+                .Where(a => this.par.DisplayEndLevelAccount ? a.a.item.SonNum == 0 : a.a.item.Leveal <= this.par.ATypeGradeEnd)
                 .OrderBy(a => a.a.item.UserCode)
                 .Select(a => new VoucherSummaryListDto
                 {
@@ -177,7 +177,8 @@ namespace Ac.Business.TypeS.Report.Ledger
 
             // An AccountType of 0 means no account-type filter.
             sqlBuilder.AppendIf(this.par.AccountType != 0, $" AND [Type] = {(int)this.par.AccountType}");
-            sqlBuilder.Append($"{(this.par.DisplayEndLevelAccount ? " AND SonNum = 0 " : string.Empty)} AND Leveal >= {this.par.ATypeGradeStart} AND Leveal <= {this.par.ATypeGradeEnd} ");
+            // 显示上级科目时，结束级次以下的末级科目也要取出，用于汇总上级科目；结束级次在显示时再过滤
+            sqlBuilder.Append($"{(this.par.DisplayEndLevelAccount ? $" AND SonNum = 0 AND Leveal <= {this.par.ATypeGradeEnd} " : string.Empty)} AND Leveal >= {this.par.ATypeGradeStart} ");
             sqlBuilder.AppendIf(!StringExtension.IsNullOrEmpty(this.par.UserCodeStart), " AND UserCode >= @UserCodeStart");
             // The upper bound is exclusive, but it is compared with UserCodeEnd after EndAddOne,
             // so codes up to the given end code are included.
@@ -195,7 +196,7 @@ namespace Ac.Business.TypeS.Report.Ledger
                 foreach (AccountInfo item in list.Where(p => p.SonNum > 0))
                 {
                     // Leaves are matched to a parent by a TypeId prefix. Only leaves that were
-                    // loaded by the same level and code filters are included.
+                    // loaded by the same start level and code filters are included, at any depth.
                     item.ChildNodeIds = list.Where(p => p.SonNum == 0  && p.TypeId.StartsWith(item.TypeId)).Select(p => p.Id).ToArray();
                 }
             }
