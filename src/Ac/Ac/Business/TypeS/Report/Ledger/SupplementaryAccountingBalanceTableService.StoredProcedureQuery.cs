@@ -93,12 +93,6 @@ namespace Ac.Business.TypeS.Report.Ledger
                // sortId keeps counting in the second loop, so numbers continue from where this
                // loop stops.
                p.SortId = sortId++;
-               p.YearBorrowTotal = 0;
-               p.YearBorrowTotalY = 0;
-               p.YearBorrowQty = 0;
-               p.YearLoanTotal = 0;
-               p.YearLoanTotalY = 0;
-               p.YearLoanQty = 0;
                if (reqQry.ByMonth)
                {
                    p.BeginQty = p.YearLoanQty - p.YearBorrowQty;
@@ -126,6 +120,12 @@ namespace Ac.Business.TypeS.Report.Ledger
                        p.BorrowTotalY = p.YearBorrowTotalY - p.YearLoanTotalY;
                    }
                }
+               p.YearBorrowTotal = 0;
+               p.YearBorrowTotalY = 0;
+               p.YearBorrowQty = 0;
+               p.YearLoanTotal = 0;
+               p.YearLoanTotalY = 0;
+               p.YearLoanQty = 0;
                // After the opening period, the saved BeginQty replaces the value set above. The
                // first entry with the same full key is used.
                if (ymB > reqQry.dataArTime.OpenTime.AsInt())
