@@ -1,7 +1,7 @@
 namespace Ac.Model.Accounting.VoucherCreate
 {
     /// <summary>
-    /// Business bill totals keyed by account and auxiliary Ids. Rate and Total are int here.
+    /// Business bill totals keyed by account and auxiliary Ids. Rate and Total are decimal, as in LineData.
     /// </summary>
     public class VoucherBusinessBillDto
     {
@@ -9,7 +9,7 @@ namespace Ac.Model.Accounting.VoucherCreate
 
         public int Cid { get; set; }
 
-        public int Rate { get; set; }
+        public decimal Rate { get; set; }
 
         public int DealBid { get; set; }
 
@@ -19,6 +19,6 @@ namespace Ac.Model.Accounting.VoucherCreate
 
         public int Pid { get; set; }
 
-        public int Total { get; set; }
+        public decimal Total { get; set; }
     }
 }
