@@ -166,7 +166,12 @@ namespace Ac.Web.Ui.Pages.BasicSet
                 {
                     if (change.ContainsKey(itemlen.Key))
                     {
-                        newCode += itemlen.Value.PadLeft(itemlen.Value.Length + change[itemlen.Key], '0');
+                        //码长缩短时去掉前面的0，去掉的位不全是0时不能缩短
+                        if (change[itemlen.Key] < 0 && itemlen.Value.Substring(0, -change[itemlen.Key]).Trim('0').Length > 0)
+                        {
+                            throw new Exception($"科目编号{item.UserCode}的第{itemlen.Key}级编码{itemlen.Value}不能缩短为{itemlen.Value.Length + change[itemlen.Key]}位！");
+                        }
+                        newCode += itemlen.Value.PadLeft(itemlen.Value.Length + change[itemlen.Key], '0').Substring(Math.Max(0, -change[itemlen.Key]));
                     }
                     else
                     {
