@@ -258,7 +258,10 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
                                         {
                                             tablename = tablename + " SELECT PicID,Pic,TableID,UpTime FROM " + dt_Basic.Rows[i]["TableName"].ToString();
                                         }
-                                        tablename = tablename + " UNION ALL  SELECT PicID,Pic,TableID,UpTime FROM " + dt_Basic.Rows[i]["TableName"].ToString();
+                                        else
+                                        {
+                                            tablename = tablename + " UNION ALL  SELECT PicID,Pic,TableID,UpTime FROM " + dt_Basic.Rows[i]["TableName"].ToString();
+                                        }
                                     }
                                     tablename = tablename + " )";
                                 }
@@ -531,7 +534,10 @@ namespace TelriDor.VelraLia.Invoker.BaseInfo
                                         {
                                             tablename = tablename + " SELECT PicID,Pic,TableID,UpTime FROM " + dt_Basic.Rows[i]["TableName"].ToString();
                                         }
-                                        tablename = tablename + " UNION ALL  SELECT PicID,Pic,TableID,UpTime FROM " + dt_Basic.Rows[i]["TableName"].ToString();
+                                        else
+                                        {
+                                            tablename = tablename + " UNION ALL  SELECT PicID,Pic,TableID,UpTime FROM " + dt_Basic.Rows[i]["TableName"].ToString();
+                                        }
                                     }
                                     tablename = tablename + " )";
                                 }
