@@ -357,7 +357,7 @@ namespace TelriDor.VelraLia.Invoker.MainBill
                 }
                 if (billResultOutput.Result.Type == MsgType.WithBillConfirm && billResultOutput.Result.Message.Contains("会造成库存数量为负"))
                 {
-                    saleBill.CheckIndex = -1;
+                    saleBill.CheckIndex = billResultOutput.Result.SkipOrder;
                     if (model.Draft)
                     {
                         billResultOutput = saleBillAppService.Save(saleBill);

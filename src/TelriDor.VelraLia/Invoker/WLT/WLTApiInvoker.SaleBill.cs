@@ -503,11 +503,11 @@ namespace TelriDor.VelraLia.Invoker.WLT
                 //预命令处理  库存数量为负时强制保存
                 if (result.Result.Type == MsgType.WithBillConfirm && result.Result.Message.Contains("会造成库存数量为负"))   //提示是否保存
                 {
-                    // The retry reuses the same dto, and CheckIndex goes back to -1 before it is
-                    // sent again. The SkipVirtualStock flag on the dto is unchanged, so whether
-                    // the second call gets past the check depends on the service. There is only
-                    // one retry, and its result flows on to the audit step.
-                    dto.CheckIndex = -1;     //主要为了防止预命令失效
+                    // The retry reuses the same dto, with CheckIndex set to the row the question
+                    // was raised on, so that row is not asked about again. The SkipVirtualStock
+                    // flag on the dto is unchanged. There is only one retry, and its result flows
+                    // on to the audit step.
+                    dto.CheckIndex = result.Result.SkipOrder;     //主要为了防止预命令失效
 
                     if (model.Draft)  //草稿
                     {
