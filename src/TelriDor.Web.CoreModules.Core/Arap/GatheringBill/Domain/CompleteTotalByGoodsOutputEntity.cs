@@ -30,10 +30,10 @@ namespace TelriDor.Web.CoreModules.Core.Arap.GatheringBill.Domain
         public decimal CompleteTotal { get; set; }
         public decimal NCompleteTotal { get; set; }
         /// <summary>
-        /// UnCompleteQty is an int while Qty and CompleteQTY are decimal, so any fractional part is
-        /// lost when a value is put into it.
+        /// UnCompleteQty is a decimal, as Qty and CompleteQTY are, so any fractional part is kept
+        /// when a value is put into it.
         /// </summary>
-        public int UnCompleteQty { get; set; }
+        public decimal UnCompleteQty { get; set; }
         public decimal NUnCompleteTotal { get; set; }
         public int RedWord { get; set; }
         public int BillType { get; set; }

@@ -117,10 +117,10 @@ namespace TelriDor.Web.CoreModules.Core.Arap.PaymentBill.Domain
         public decimal CompleteTotal { get; set; }
         public decimal NCompleteTotal { get; set; }
         /// <summary>
-        /// An int here, while CompleteQTY and the input's UnCompleteQTY are decimal. Fractional
-        /// quantities do not survive assignment into this field.
+        /// A decimal here, as CompleteQTY and the input's UnCompleteQTY are. Fractional
+        /// quantities survive assignment into this field.
         /// </summary>
-        public int UnCompleteQty { get; set; }
+        public decimal UnCompleteQty { get; set; }
         public decimal NUnCompleteTotal { get; set; }
         public int RedWord { get; set; }
         public int BillType { get; set; }
