@@ -18,6 +18,7 @@ using TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Sale.SaleGoodsExchangeBill.Dtos.Validation;
 using TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos;
 using TelriDor.Web.CoreModules.Application.Sale.SaleOrderBill.Dtos.Validation;
+using TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBackBill.Domain;
 using TelriDor.Web.CoreModules.Core.Sale.RetailBill.Domain;
 using TelriDor.Web.CoreModules.Core.Sale.RetailBill.Validation;
 using TelriDor.Web.CoreModules.Core.Sale.SaleBackBill.Domain;
@@ -195,6 +196,37 @@ namespace Enterprise.Tests.TelriDorCoreModules
             Assert.Null(Check(null));
             // the upper grid holds another product only
             Assert.Equal("单据下表体第1行商品[P1] 在上表体中没有对应商品！", Assert.Single(Check(5)).ErrorMessage);
+        }
+
+        // a database that takes every call and answers nothing, noting the commands it is given
+        private class Nothing : IInterceptor
+        {
+            public readonly List<object> Commands = new List<object>();
+            public void Intercept(IInvocation invocation)
+            {
+                if (invocation.Method.Name == "set_CommandText") Commands.Add(invocation.Arguments[0]);
+                var type = invocation.Method.ReturnType;
+                invocation.ReturnValue = type == typeof(string) ? "" : type.IsInterface ? new ProxyGenerator().CreateInterfaceProxyWithoutTarget(type, this)
+                    : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+            }
+        }
+
+        [Fact]
+        public void ACombinedSaleReturnPostedWithoutSaveRightsWritesItsLines()
+        {
+            var database = new Nothing();
+            var context = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IDbContext>(database);
+            var back = Boot().Resolve<ICombinationSaleBackBillDomainService>(new { dbContextFacotry = Answering<IDbContextFactory>(() => context) });
+
+            // with no rights cached, the post rewrites only the bill's lines; the rest of the post meets a database that answers nothing
+            Record.Exception(() => back.Pass(new CombinationSaleBackBillEntity
+            {
+                BillNumberId = 9, BillType = BillType.COMBINATION_SALEBACKBILL_VCHTYPE, BillCode = "ZT-1",
+                DetailsCombination = new List<CombinationSaleBackBillDetailCombinationEntity> { new CombinationSaleBackBillDetailCombinationEntity { PID = 5, Qty = 1 } },
+                Details = new List<CombinationSaleBackBillDetailEntity> { new CombinationSaleBackBillDetailEntity { PID = 6, Qty = 1 } },
+            }));
+            Assert.Contains("Gp_InsertCombinationSaleBackBillDT", database.Commands);
+            Assert.Contains("Gp_InsertCombinationSaleBackBillDetailDT", database.Commands);
         }
     }
 }

@@ -209,8 +209,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.RetailBackBill.Domain
                     // recounted. The index row already stored is left unchanged.
                     if (!LimitSetting.LIMIT_RETAIL_BACK_BILL && !LimitSetting.LIMIT_RETAIL_BACK_MODIFY)
                     {
-                        BillDetailDTSave();
                         BaseUtil = new BaseDomainService(DbContext);
+                        BillDetailDTSave();
                         BaseUtil.BillDealQTY(false, retailBackBillEntity.BillNumberId, retailBackBillEntity.BillType);
                     }
 

@@ -275,8 +275,8 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
 
                     if (!LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_BILL && !LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_BILL)
                     {
-                        BillDetailDTSave();
                         BaseUtil = new BaseDomainService(DbContext);
+                        BillDetailDTSave();
                         BaseUtil.BillDealQTY(saleGoodsExchangeBillEntity.IsIni,
                             saleGoodsExchangeBillEntity.BillNumberId, saleGoodsExchangeBillEntity.BillType);
                     }

@@ -243,9 +243,9 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBack
                     // rewritten and quantities recalculated before posting.
                     if (!LimitSetting.LIMIT_COMBINATION_SALE_BACK_BILL && !LimitSetting.LIMIT_COMBINATION_SALE_BACK_MODIFY)
                     {
-                        BillDetailDTSave();
-
                         BaseUtil = new BaseDomainService(DbContext);
+
+                        BillDetailDTSave();
                         BaseUtil.BillDealQTY(CombinationSaleBackBillEntity.IsIni, CombinationSaleBackBillEntity.BillNumberId, CombinationSaleBackBillEntity.BillType);
                     }
 

@@ -197,9 +197,9 @@ namespace TelriDor.Web.CoreModules.Core.Sale.CombinationBill.CombinationSaleBack
                 // recomputed, and the index is left as stored. BaseUtil is created here because
                 // SaveCore did not run.
                 if (!Config.LimitSetting.LIMIT_COMBINATION_SALE_BACK_BILL && !Config.LimitSetting.LIMIT_COMBINATION_SALE_BACK_MODIFY) {
-                    this.BillDetailDTSave();
-
                     this.BaseUtil = new BaseDomainService(this.IDbContext);
+
+                    this.BillDetailDTSave();
 
                     this.BaseUtil.BillDealQTY(this.CombinationSaleBackBillEntity.IsIni, this.CombinationSaleBackBillEntity.BillNumberId, this.CombinationSaleBackBillEntity.BillType);
 
