@@ -265,15 +265,15 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
                 DbContext.BeginTransaction();
                 try
                 {
-                    // With the limit setting on, the full save path runs, including validation.
-                    // With it off, only the lines are rewritten and the quantities recalculated,
+                    // With either limit setting on, the full save path runs, including validation.
+                    // With both off, only the lines are rewritten and the quantities recalculated,
                     // so the header is not saved again.
-                    if (LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_BILL || LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_BILL)
+                    if (LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_BILL || LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_MODIFY)
                     {
                         SaveCore();
                     }
 
-                    if (!LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_BILL && !LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_BILL)
+                    if (!LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_BILL && !LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_MODIFY)
                     {
                         BaseUtil = new BaseDomainService(DbContext);
                         BillDetailDTSave();

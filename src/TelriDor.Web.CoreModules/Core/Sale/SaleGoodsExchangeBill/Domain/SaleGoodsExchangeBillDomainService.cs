@@ -347,12 +347,12 @@ namespace TelriDor.Web.CoreModules.Core.Sale.SaleGoodsExchangeBill.Domain
                     // only the details.
                     this.BaseUtil = new BaseDomainService(IDbContext);
 
-                    if (LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_BILL || LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_BILL)
+                    if (LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_BILL || LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_MODIFY)
                     {
                         this.SaveCore();
                     }
 
-                    if (!LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_BILL && !LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_BILL)
+                    if (!LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_BILL && !LimitSetting.LIMIT_SALE_GOODS_EXCHANGE_MODIFY)
                     {
                         // The index is not rewritten on this path. Only the detail rows and the
                         // quantity effects are refreshed.
