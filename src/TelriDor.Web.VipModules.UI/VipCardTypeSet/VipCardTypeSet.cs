@@ -40,10 +40,8 @@ namespace TelriDor.Web.VipModules.UI.VipCardTypeSet
                 parameter.Add("@nid", nid);
                 try
                 {
-                    // The result is the return value of Execute on a SELECT COUNT, so its meaning
-                    // depends on the data context's Execute rather than on the counted value
-                    // itself.
-                    count = cnn.Execute("SELECT count(VipCardTypeID) FROM bas_vipcard WHERE VipCardTypeID = @nid and deleted<>'1'", parameter, commandType: CommandType.Text);
+                    // 取 SELECT COUNT 数出的卡数
+                    count = cnn.ExecuteScalar<int>("SELECT count(VipCardTypeID) FROM bas_vipcard WHERE VipCardTypeID = @nid and deleted<>'1'", parameter, commandType: CommandType.Text);
                 }
                 catch (System.Exception e)
                 {
