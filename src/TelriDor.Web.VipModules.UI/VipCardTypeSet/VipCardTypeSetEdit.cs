@@ -20,10 +20,9 @@ namespace TelriDor.Web.VipModules.UI.VipCardTypeSet
     public class VipCardTypeSetEdit : ParamsPagerController<VipCardTypeSetEditPageParams>
     {
         /// <summary>
-        /// Static, so one value is shared by every request and user of this page type; GetIfLower
-        /// and IfAppropriate read whatever the latest Initialize stored.
+        /// 所编辑的会员类型ID，新增时为-1；与 Initialize 一样取自本次请求的页面参数，各页面互不影响
         /// </summary>
-        private static string _vipcardtypeid = string.Empty;
+        private string _vipcardtypeid => pageParams.Ntype?.ToLower() == "m" ? pageParams.VipCardTypeid ?? "-1" : "-1";
         protected IIocManager Manger = IocManager.Instance;
 
         public override void Initialize()
@@ -109,8 +108,6 @@ namespace TelriDor.Web.VipModules.UI.VipCardTypeSet
                 hashObject["ifbirthday"] = false;
                 hashObject["ifsalesintegral"] = false;
             }
-            // On edit this is the requested type id, on add it is -1.
-            _vipcardtypeid = hashObject.GetValue("VipCardTypeid", "-1");
             Context["data"] = hashObject;
             Context["IsUpgradePoint"] = UserConfigSetting.UpgradePoint;
         }
@@ -208,8 +205,7 @@ namespace TelriDor.Web.VipModules.UI.VipCardTypeSet
         public bool IfAppropriate(int index, string cent)
         {
             var strSql = string.Empty;
-            // Never equal to the empty string after Initialize, which stores "-1" or an id, so the
-            // second query is the one used.
+            // 页面参数给出 -1 或所编辑的ID，所以用的是第二个查询
             if (_vipcardtypeid == string.Empty)
             {
                 // Both branches return 'true' when the neighbouring levels have no standardcent
