@@ -321,9 +321,8 @@ namespace TelriDor
                 //这个问题是QueryString["x"]="" 不是null 所以没有返回默认值的
                 if (HttpContext.Current.Request.QueryString[key] == null)
                 {
-                    // The value parameter is never used: a missing, empty or unparseable value
-                    // always gives null.
-                    return default(DateTime?);
+                    // 缺少、为空或无法解析时都返回调用方给的默认值
+                    return value;
                 }
                 else
                 {
@@ -333,12 +332,12 @@ namespace TelriDor
                         // depend on server settings.
                         return Convert.ToDateTime(HttpContext.Current.Request.QueryString[key]);
                     }
-                    return default(DateTime?);
+                    return value;
                 }
             }
             catch
             {
-                return default(DateTime?);
+                return value;
             }
         }
         /// <summary>
@@ -353,9 +352,8 @@ namespace TelriDor
                 //这个问题是QueryString["x"]="" 不是null 所以没有返回默认值的
                 if (HttpContext.Current.Request.Form[key] == null)
                 {
-                    // As with the query string version, the supplied default is ignored and every
-                    // failure gives null.
-                    return default(DateTime?);
+                    // 与 QueryString 版本一样，取不到日期时返回调用方给的默认值
+                    return value;
                 }
                 else
                 {
@@ -363,12 +361,12 @@ namespace TelriDor
                     {
                         return Convert.ToDateTime(HttpContext.Current.Request.Form[key]);
                     }
-                    return default(DateTime?);
+                    return value;
                 }
             }
             catch
             {
-                return default(DateTime?);
+                return value;
             }
         }
         public static object ChangeType(this object obj, Type conversionType)

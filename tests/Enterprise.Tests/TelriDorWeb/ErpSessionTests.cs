@@ -20,6 +20,7 @@ using TelriDor.Web.Logins.Validation;
 using Xunit;
 using IocManager = Galbenia.Dependency.IocManager;
 using LoginUserInfo = TelriDor.Web.LoginUserInfo;
+using ObjectExtensions = TelriDor.ObjectExtensions;
 
 namespace Enterprise.Tests.TelriDorWeb
 {
@@ -114,6 +115,20 @@ namespace Enterprise.Tests.TelriDorWeb
             var unknown = new CacheManageList().RemoveCache("NoSuchCache");
 
             Assert.Equal(("ERROR", "找不到对应的缓存ID"), (unknown.Code, unknown.Msg));
+        }
+
+        [Fact]
+        public void ARequestDateThatIsMissingEmptyOrNoDateGivesTheCallersDefault()
+        {
+            var context = NewRequest();
+            context.Request.QueryString = new QueryString("?empty=&bad=notadate&good=2024-05-06");
+            var fallback = new DateTime(2024, 1, 2);
+
+            Assert.Equal(fallback, ObjectExtensions.RequestQueryStringParamDateTime("missing", fallback));
+            Assert.Equal(fallback, ObjectExtensions.RequestQueryStringParamDateTime("empty", fallback));
+            Assert.Equal(fallback, ObjectExtensions.RequestQueryStringParamDateTime("bad", fallback));
+            Assert.Equal(new DateTime(2024, 5, 6), ObjectExtensions.RequestQueryStringParamDateTime("good", fallback));
+            Assert.Equal(fallback, ObjectExtensions.RequestFromParamDateTime("missing", fallback));
         }
 
         [Theory]
