@@ -23,6 +23,7 @@ using TelriDor.Web.OpManage.AccountManagement.AccountManage.Service;
 using TelriDor.Web.OpManage.DogManagement;
 using TelriDor.Web.OpManage.ModflyOperatorPassword.Dto;
 using TelriDor.Web.OpManage.ModflyOperatorPassword.Dto.Validation;
+using TelriDor.Web.OpManage.SystemRelated.AutoBackUp.Service;
 using TelriDor.Web.OpManage.SystemRelated.EditProductInfo.Dto;
 using TelriDor.Web.OpManage.SystemRelated.EditProductInfo.Service;
 using Xunit;
@@ -131,6 +132,16 @@ namespace Enterprise.Tests.TelriDorOpManage
             var result = new SysProductInfoService().DoLoginLogoSave(new LogoImgDto { loginlogoimage = new System.Web.HttpPostedFile(file) });
 
             Assert.Equal("不支持的文件类型（仅支持jpg,png格式）", result.Msg);
+        }
+
+        [Fact]
+        public void ABackupPlanTheServerDoesNotCreateOrDeleteIsAFailure()
+        {
+            Boot();
+            var job = new BackUpJob(MasterFactory()) { JobName = "nightly", Path = "/tmp", Dbs = "erp_3", Ext = "bak" };
+
+            Assert.False(new AutoBackUpDataService(MasterFactory()).AddJob(job));
+            Assert.ThrowsAny<System.Data.Common.DbException>(() => job.Del());
         }
 
         [Fact]

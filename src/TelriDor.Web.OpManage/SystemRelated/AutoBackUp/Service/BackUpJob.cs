@@ -133,6 +133,7 @@ namespace TelriDor.Web.OpManage.SystemRelated.AutoBackUp.Service
             catch (Exception ex)
             {
                 Logger.Error(ex.Message);
+                throw;
             }
         }
 
@@ -176,6 +177,7 @@ namespace TelriDor.Web.OpManage.SystemRelated.AutoBackUp.Service
             catch (Exception ex)
             {
                 Logger.Error(ex.Message);
+                throw;
             }
         }
 
@@ -313,6 +315,7 @@ namespace TelriDor.Web.OpManage.SystemRelated.AutoBackUp.Service
             catch (Exception ex)
             {
                 Logger.Error(ex.Message);
+                throw;
             }
         }
 
