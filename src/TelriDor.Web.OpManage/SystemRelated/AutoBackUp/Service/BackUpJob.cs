@@ -192,7 +192,7 @@ namespace TelriDor.Web.OpManage.SystemRelated.AutoBackUp.Service
                 using (var db = this.DbContextFacotry.Create())
                 {
                     StringBuilder strSQL = new StringBuilder();
-                    strSQL.Append("SELECT jobid,name,path,dbs,ext,n,h,m,s,isdel,crtsubdir FROM");
+                    strSQL.Append("SELECT jobid,name,path,dbs,ext,n,h,m,s,isdel,crtsubdir FROM ");
                     strSQL.AppendLine(ConnectionUtils.GetFxMasterDBName+"..grasp_job WHERE del<>1 AND jobid=@jobid");
                     var dbParameters = new SqlDbParameters();
                     dbParameters.Add("@jobid", JobId);
