@@ -413,8 +413,7 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniStock.Edit
         [WebMethod]
         public bool AllowNegativeStock(int KID)
         {
-            // Passes KID to GoodsNumProduct, which elsewhere on this page receives a product id.
-            return ServiceUtils.GoodsNumProduct(KID);
+            return ServiceUtils.AllowNegativeStock(KID);
         }
 
         /// <summary>
