@@ -12,6 +12,7 @@ using TelriDor.Web.Models;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.DependencyInjection;
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
@@ -26,7 +27,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.DefineCon
     public class DefineConfig : ParamsPagerController
     {
         //缓存编辑时保存出来的进度条
-        private static Dictionary<string, ProressOutput> progress = new Dictionary<string, ProressOutput>();
+        private static ConcurrentDictionary<string, ProressOutput> progress = new ConcurrentDictionary<string, ProressOutput>();
         public override void Initialize()
         {
             base.Initialize();
@@ -142,7 +143,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.DefineCon
                                 // but with 7 or more items it passes 100 before the final
                                 // assignment sets it to exactly 100.
                                 proressOutput.ProressNum = 15;
-                                progress.Add(Key, proressOutput);
+                                progress.TryAdd(Key, proressOutput);
                             }
                             else
                             {
@@ -238,7 +239,7 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.BillConfigurations.DefineCon
                 // completion gets the "still processing" placeholder.
                 if (progressOutput.ProressNum == 100)
                 {
-                    progress.Remove(key);
+                    progress.TryRemove(key, out _);
                     return progressOutput;
                 }
                 else
