@@ -71,9 +71,15 @@ namespace TelriDor.Web.BasicConfigModules.SysManage.UserLimitConfigurations
                     }
 
                     // Cached rights are cleared only after the commit, so the cache is never
-                    // reloaded with uncommitted data. Each id is treated as an operator id even in
-                    // group mode. A non-numeric id throws here, after the commit, so false can be
-                    // returned although the copy was saved.
+                    // reloaded with uncommitted data. In group mode the ids are group ids, so every
+                    // user's cached rights are dropped; otherwise each id is an operator id. A
+                    // non-numeric id throws here, after the commit, so false can be returned
+                    // although the copy was saved.
+                    if (flag == -2)
+                    {
+                        LimitSetting.RemoveAll(SessionManager.TenantId, SessionManager.CompanyID);
+                        return true;
+                    }
                     var tEids = new List<string>(copyids.Split(new[] {','}));
                     foreach (var tEid in tEids)
                     {
