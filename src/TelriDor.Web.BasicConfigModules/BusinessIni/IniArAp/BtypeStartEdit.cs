@@ -27,15 +27,15 @@ namespace TelriDor.Web.BasicConfigModules.BusinessIni.IniArAp
 
             // With no SID in the page parameters, the user's branch is used.
             var ini = GetIniSflag(Convert.ToInt32(pageParams.SID ?? UserInfoSetting.SID));
-            // The read-only rule here is the reverse of ArApStartBase. A flag of "0" or no row
-            // makes the page read-only, and "1" makes it editable.
+            // As in ArApStartBase, a flag of "0" or no row leaves the page editable, and "1"
+            // makes it read-only.
             if (ini == null || ini["value"].ToString().Equals("0"))
             {
-                Context["IsReadOnly"] = true;
+                Context["IsReadOnly"] = false;
             }
             else if (ini["value"].ToString().Equals("1"))
             {
-                Context["IsReadOnly"] = false;
+                Context["IsReadOnly"] = true;
             }
             // Type 1 is receivable and any other value is payable, matching the choice of total at
             // pTotal.
