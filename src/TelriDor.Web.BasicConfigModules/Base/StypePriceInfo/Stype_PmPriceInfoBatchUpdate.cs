@@ -253,7 +253,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.StypePriceInfo
             {
                 strWhere.AppendFormat(" AND pt.fullname LIKE '%{0}%' ", fullName.Replace("'", "''"));
             }
-            dto.PtypeidFilter = strWhere.ToString();
+            dto.PtypeFilter = strWhere.ToString();
             strWhere.Length = 0;
             return dto;
         }
