@@ -313,10 +313,17 @@ b.FullName as sfullname,Mobile,ProvinceName,CityName,ExpAreaName,a.PostCode from
                     BaseUtil.ApplicationUtil.CheckError((pageParams.Id != -1) && entryRow == null, "该仓库已被删除！");
 
                 }
+                if (entryRow == null)
+                {
+                    entryRow = new HashObject();
+                }
+                else
+                {
+                    entryRow["fullname"] = HttpUtility.UrlDecode(entryRow["fullname"].ToString());
+                    entryRow["name"] = HttpUtility.UrlDecode(entryRow["name"].ToString());
+                }
                 if (pageParams.Ifdelete == 1)
                 {
-                    // isokenabled is written before the null check below. If entryRow is null at
-                    // this point, this line throws.
                     entryRow["isokenabled"] = false;
                 }
                 else
@@ -326,15 +333,6 @@ b.FullName as sfullname,Mobile,ProvinceName,CityName,ExpAreaName,a.PostCode from
                 if (pageParams.Type == 4)
                 {
                     entryRow["isokenabled"] = false;
-                }
-                if (entryRow == null)
-                {
-                    entryRow = new HashObject();
-                }
-                else
-                {
-                    entryRow["fullname"] = HttpUtility.UrlDecode(entryRow["fullname"].ToString());
-                    entryRow["name"] = HttpUtility.UrlDecode(entryRow["name"].ToString());
                 }
 
                 int CanGoPreKid = -1, CanGoNextKid = -1, firstKid = -1, lastKid = -1;
