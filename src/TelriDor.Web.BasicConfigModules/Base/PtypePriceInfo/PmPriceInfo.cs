@@ -312,8 +312,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo
 
 
 		/// <summary>
-		/// The query has no ORDER BY, so the row order that SetPriceNameShow depends on comes from
-		/// the table as stored.
+		/// The rows are ordered by id, the row order that SetPriceNameShow depends on.
 		/// </summary>
 		private DataTable serachPriceNames()
 		{
@@ -322,7 +321,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo
 			using (IDbContext l_dbContext = IocInstance.Resolve<IDbContextFactory>("").Create())
 			{
 				DataTable dt = l_dbContext.QueryDataTable(
-					@" SELECT ps.FiledName,ps.DefaultName,ps.SetName FROM  Bas_PriceNameSet ps ");
+					@" SELECT ps.FiledName,ps.DefaultName,ps.SetName FROM  Bas_PriceNameSet ps ORDER BY ps.ID ");
 				return dt;
 			}
 		}

@@ -116,9 +116,8 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo
             {
 
 
-                // The query has no ORDER BY, so the position-based mapping above depends on the
-                // order in which rows come back.
-                return context.QueryDataTable(@" SELECT ps.FiledName,ps.DefaultName,ps.SetName FROM  Bas_PriceNameSet ps ");
+                // The rows are ordered by id, the order of the position-based mapping above.
+                return context.QueryDataTable(@" SELECT ps.FiledName,ps.DefaultName,ps.SetName FROM  Bas_PriceNameSet ps ORDER BY ps.ID ");
             }
 
         }

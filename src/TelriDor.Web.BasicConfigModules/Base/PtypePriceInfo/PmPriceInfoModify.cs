@@ -265,8 +265,8 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo
         }
 
         /// <summary>
-        /// The rows come back in whatever order the query returns them. SetPriceNameShow depends on
-        /// that order matching the fixed positions it expects.
+        /// The rows come back in id order (4013 to 4031 for the 19 price fields), the fixed
+        /// positions that SetPriceNameShow expects.
         /// </summary>
         private DataTable serachPriceNames()
         {
@@ -274,7 +274,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo
             {
                 // The column order matters because SetPriceNameShow reads SetName by index 2.
                 // Adding or reordering columns moves the value it reads.
-                string sqlsel = " SELECT ps.FiledName,ps.DefaultName,ps.SetName FROM  bas_PriceNameSet ps ";
+                string sqlsel = " SELECT ps.FiledName,ps.DefaultName,ps.SetName FROM  bas_PriceNameSet ps ORDER BY ps.ID ";
                 return context.QueryDataTable(sqlsel, null, null, null, CommandType.Text);
             }
         }

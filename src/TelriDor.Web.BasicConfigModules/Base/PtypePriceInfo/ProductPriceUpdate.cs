@@ -240,7 +240,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.PtypePriceInfo
             // that.
             using (IDbContext dbContext = FrameWorks.IocInstance.Resolve<IDbContextFactory>("").Create())
             {
-                return dbContext.QueryDataTable(@" SELECT ps.FiledName,ps.DefaultName,ps.SetName FROM  Bas_PriceNameSet ps ");
+                return dbContext.QueryDataTable(@" SELECT ps.FiledName,ps.DefaultName,ps.SetName FROM  Bas_PriceNameSet ps ORDER BY ps.ID ");
             }
         }
 

@@ -231,7 +231,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.StypePriceInfo
             using (var dbContext = IocInstance.Resolve<IDbContextFactory>().Create())
             {
                 // Reads all configured price names with no filter.
-                var sql = $@" SELECT ps.FiledName,ps.DefaultName,ps.SetName FROM  Bas_PriceNameSet ps ";
+                var sql = $@" SELECT ps.FiledName,ps.DefaultName,ps.SetName FROM  Bas_PriceNameSet ps ORDER BY ps.ID ";
                 var dt = dbContext.QueryDataTable(sql, null, null, null, CommandType.Text);
                 return dt;
             }

@@ -323,7 +323,7 @@ namespace TelriDor.Web.BasicConfigModules.Base.StypePriceInfo
         private DataTable serachPriceNames()
         {
 
-            string sql = @" SELECT ps.FiledName,ps.DefaultName,ps.SetName FROM  Bas_PriceNameSet ps ";
+            string sql = @" SELECT ps.FiledName,ps.DefaultName,ps.SetName FROM  Bas_PriceNameSet ps ORDER BY ps.ID ";
 
             using (var context = IocInstance.Resolve<DbConnection.IDbContextFactory>().Create())
             {

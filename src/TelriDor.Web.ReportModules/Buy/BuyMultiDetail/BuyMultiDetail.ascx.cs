@@ -138,7 +138,7 @@ namespace TelriDor.Web.ReportModules.Buy.BuyMultiDetail
         /// </summary>
         private DataTable serachPriceNames()
         {
-            string sql = @" SELECT ps.FiledName,ps.DefaultName,ps.SetName FROM  Bas_PriceNameSet ps ";
+            string sql = @" SELECT ps.FiledName,ps.DefaultName,ps.SetName FROM  Bas_PriceNameSet ps ORDER BY ps.ID ";
             using (var db = IocInstance.Resolve<IDbContextFactory>("").Create())
             {
                 return db.QueryDataTable(sql);

@@ -138,7 +138,7 @@ namespace TelriDor.Web.ReportModules.Sale.MultiDetail
         /// <returns></returns>
         private System.Data.DataTable serachPriceNames()
         {
-            var sql = $" SELECT ps.FiledName,ps.DefaultName,ps.SetName FROM  Bas_PriceNameSet ps ";
+            var sql = $" SELECT ps.FiledName,ps.DefaultName,ps.SetName FROM  Bas_PriceNameSet ps ORDER BY ps.ID ";
 
             // The connection is disposed once the query returns, and the returned DataTable is
             // already filled, so it stays usable afterwards.

@@ -133,9 +133,9 @@ namespace TelriDor.Web.ReportModules.Sale.StatTypeDetailBase
             // query has filled it.
             using (IDbContext db = IocInstance.Resolve<IDbContextFactory>("").Create())
             {
-                // No ORDER BY is given, so row order is whatever the database returns; the
-                // positional reads in SetPriceNameShow depend on it.
-                string strSql = @" SELECT ps.FiledName,ps.DefaultName,ps.SetName FROM  Bas_PriceNameSet ps ";
+                // The rows are ordered by id; the positional reads in SetPriceNameShow depend on
+                // it.
+                string strSql = @" SELECT ps.FiledName,ps.DefaultName,ps.SetName FROM  Bas_PriceNameSet ps ORDER BY ps.ID ";
                 return db.QueryDataTable(strSql);
             }
         }
