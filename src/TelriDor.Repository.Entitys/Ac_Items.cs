@@ -110,7 +110,7 @@ namespace TelriDor.Repository.Entitys
         /// <summary>
         /// Mapped as BIT with no description; the shown code gives it no meaning beyond a true or
         /// false column. Note that DataVersion below is mapped to a timestamp column, which in SQL
-        /// Server is a row version rather than a date, yet it is held here as a DateTime. SonNum
+        /// Server is a row version rather than a date, so it is held here as its bytes. SonNum
         /// and UserCode both carry the same summary text, so do not rely on those summaries to tell
         /// the two apart.
         /// </summary>
@@ -125,7 +125,7 @@ namespace TelriDor.Repository.Entitys
         /// 时间戳,控制版本
         /// </summary>
         [ColumnMapper(ColumnName = "DataVersion", ColumnDataType = "timestamp")]
-        public DateTime DataVersion { get; set; }
+        public byte[] DataVersion { get; set; }
         /// <summary>
         /// 费率
         /// </summary>
