@@ -145,8 +145,8 @@ namespace TelriDor.Repository.Entitys
         public decimal PQReachQty { get; set; }
         [ColumnMapper(ColumnName = "PQReachFloatQty", ColumnDataType = "NUMERIC(28,8)", ColumnDescription = "送检基本单位浮动数量")]
         public decimal PQReachFloatQty { get; set; }
-        [ColumnMapper(ColumnName = "PQReachFloatUnitRate", ColumnDataType = "BIGINT", ColumnDescription = "送检单基本单位浮动换算率")]
-        public long PQReachFloatUnitRate { get; set; }
+        [ColumnMapper(ColumnName = "PQReachFloatUnitRate", ColumnDataType = "NUMERIC(28,8)", ColumnDescription = "送检单基本单位浮动换算率")]
+        public decimal PQReachFloatUnitRate { get; set; }
         /// <summary>
         /// IsDone is set once the posted write-back covers both the passed amount and the
         /// concession amount. For example, with 100 passed and 5 conceded, the line is done only

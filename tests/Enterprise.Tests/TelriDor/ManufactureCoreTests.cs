@@ -180,5 +180,14 @@ namespace Enterprise.Tests.TelriDorManufactureCore
             var detail = new SelfMadePQSendBillDetail_SaveDto { __RowIndex = 4, ShowOrder = 9 }.MapTo<Bill_SelfMadePQSendBillDetailEntity>();
             Assert.Equal(4, detail.ShowOrder);
         }
+
+        [Fact]
+        public void AnInspectionLineKeepsTheFractionalFloatingRateOfItsDelivery()
+        {
+            using var login = BasicConfigBoot.LoggedIn();
+            var line = new global::TelriDor.Web.Manufacture.Core.Application.SubcontractQC.Dtos.Save.SubcontractQCBillDetail_SaveDto { PQReachFloatUnitRate = 2.5m }
+                .MapTo<global::TelriDor.Repository.Entitys.Bill_SubcontractQCBillEntity>();
+            Assert.Equal(2.5m, line.PQReachFloatUnitRate);
+        }
     }
 }
