@@ -23,6 +23,22 @@ namespace Enterprise.Tests.TelriDorApi
             Body = body,
         };
 
+        private class BrandApi : PtypeBrandInvoker
+        {
+            public ApiResponse Run(ApiParameter call) { ApiParameter = call; return Execute(call); }
+        }
+
+        [Fact]
+        public void ABrandSaveThatTheServiceRefusesAnswersAFailureCode()
+        {
+            using var login = LoggedIn();
+            var api = new BrandApi();
+            api.IocBinding(IocManager.Instance);
+            // no name: the brand service saves nothing and answers Id -1
+            var response = api.Run(Call("FxApi.PtypeBrand.SavePtypeBrand", "{\"UserCode\":\"B01\"}"));
+            Assert.Equal((int)ApiCode.SavePtypeFailed, response.Code);
+        }
+
         [Fact]
         public void APtypeLookupReachesTheMasterDatabaseAndFailsThere()
         {

@@ -51,8 +51,7 @@ namespace TelriDor.Web.Api.Invoker.Basic
             }
             var result = svc.SavePtypeBrand(input);
             // A save counts as done only when the returned Id is positive. Otherwise the service
-            // result is sent back as data. Both outcomes use ApiCode.SUCCESS, and only the message
-            // tells them apart.
+            // result is sent back as data under the failure code.
             if (result.Id > 0)
             {
                 return new ApiResponse(ApiCode.SUCCESS, "商品品牌" + opType + "成功！");
@@ -60,7 +59,7 @@ namespace TelriDor.Web.Api.Invoker.Basic
             // The JSON round trip turns the typed result into the dictionary shape that
             // ApiResponse takes as data.
             var dic = JsonConvert.DeserializeObject<Dictionary<string, object>>(JsonConvert.SerializeObject(result));
-            return new ApiResponse(ApiCode.SUCCESS, "商品品牌" + opType + "失败！", dic);
+            return new ApiResponse(ApiCode.SavePtypeFailed, "商品品牌" + opType + "失败！", dic);
         }
 
         private ApiResponse GetPtypeBrandList()
