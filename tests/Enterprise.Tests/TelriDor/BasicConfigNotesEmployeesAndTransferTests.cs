@@ -85,6 +85,16 @@ namespace Enterprise.Tests.TelriDorBasicConfig
         }
 
         [Fact]
+        public void APartnersBrandDiscountListQueriesByTheBrandFilterSetLast()
+        {
+            using var login = LoggedIn();
+            var lines = new BtypeBrandDiscountLineDataSource(new global::TelriDor.Web.BasicConfigModules.Base.BtypeBrandDiscount.Dtos.BtypeBrandDiscountDto { BID = "00001" });
+            lines.SetQueryParams(new global::TelriDor.Web.BasicConfigModules.Base.BtypeBrandDiscount.Dtos.BtypeBrandDiscountDto { BrandFullName = "品牌甲" });
+            var filter = (global::TelriDor.Web.BasicConfigModules.Base.BtypeBrandDiscount.Dtos.BtypeBrandDiscountDto)lines.GetQueryParams();
+            Assert.Equal(("00001", "品牌甲"), (filter.BID, filter.BrandFullName));
+        }
+
+        [Fact]
         public void TheDataTransferCountsOnlyTheChosenRows()
         {
             using var login = LoggedIn();

@@ -46,11 +46,15 @@ namespace TelriDor.Web.BasicConfigModules.Base.Btype.DataSources
         }
 
         /// <summary>
-        /// This empties the whole script cache provider, not only this source's entries.
+        /// This empties the whole script cache provider, not only this source's entries. The
+        /// brand filters are taken from the argument; the partner stays the page's own.
         /// </summary>
         public override void SetQueryParams(BtypeBrandDiscountDto argument)
         {
             Galbenia.Web.Script.Settings.CacheProvider.ClearAll();
+            queryParams.BrandFullName = argument.BrandFullName;
+            queryParams.BrandUserCode = argument.BrandUserCode;
+            queryParams.BrandTypeID = argument.BrandTypeID;
         }
     }
 }
