@@ -2619,9 +2619,8 @@ namespace TelriDor.Web.BillPublicService.Costing
                 {
 
                     costPrice = relativebillitem.CostPrice;
-                    // The quantities compare equal here, not opposite as in the other helpers, yet
-                    // the total is still negated.
-                    if (qty == relativebillitem.Qty)
+                    // A full return (the original's quantity, negated) cancels the original total.
+                    if (qty == -1 * relativebillitem.Qty)
                     {
                         costTotal = -1 * relativebillitem.CostTotal;
                     }
@@ -2672,7 +2671,7 @@ namespace TelriDor.Web.BillPublicService.Costing
                     else
                     {
                         costPrice = hashObject.GetValue<decimal>("costprice");
-                        if (qty == hashObject.GetValue<decimal>("qty"))
+                        if (qty == -1 * hashObject.GetValue<decimal>("qty"))
                         {
                             costTotal = -1 * hashObject.GetValue<decimal>("costtotal");
                         }

@@ -969,10 +969,10 @@ namespace TelriDor.Web.BillPublicService.Costing
             if (matchBill != null)
             {
                 costprice = matchBill.CostPrice;
-                // A full-quantity return takes the negated original total, so the return cancels
-                // the original cost exactly. A partial return multiplies price by quantity and
-                // rounds to TotalDigit places.
-                if (qty == matchBill.Qty)
+                // A full-quantity return (its quantity the original's, negated) takes the negated
+                // original total, so the return cancels the original cost exactly. A partial return
+                // multiplies price by quantity and rounds to TotalDigit places.
+                if (qty == -1 * matchBill.Qty)
                 {
                     costtotal = -(matchBill.CostTotal);
                 }

@@ -202,6 +202,16 @@ namespace Enterprise.Tests.TelriDorBillPublicService
             Assert.Equal("kept", other.Serial);
         }
 
+        [Fact]
+        public void AFullReturnCancelsTheOriginalCostAndAnyOtherTakesPriceTimesQuantity()
+        {
+            var lines = new List<BillDetailEntity> { new BillDetailEntity { BillNumberID = 1, BillType = 34, ID = 1, Qty = 3, CostPrice = 3.33m, CostTotal = 10 }, new BillDetailEntity() };
+            var weighted = new WeightedCompute(IocManager.Instance, null, null, null);
+            Assert.Equal(-10m, weighted.backBillGetRelativeCostPrice(lines, 34, 1, 1, -3, 1, new CostingInput())[1].CostTotal);
+            Assert.Equal(9.99m, weighted.backBillGetRelativeCostPrice(lines, 34, 1, 1, 3, 1, new CostingInput())[1].CostTotal);
+            Assert.Equal(-10m, new AVECompute(IocManager.Instance, null, null, null).backBillGetRelativeCostPrice(null, lines, 34, 1, 1, -3, 1, new CostingInput())[1].CostTotal);
+        }
+
         private class SaleRedWord : RedWordBaseProvider { }
 
         [Fact]
