@@ -305,7 +305,7 @@ namespace TelriDor.Web.BillPublicService.Common
             else if (ptype.AssignDealBID > 0)
             {
                 ptypeRow.DealBID = ptype.AssignDealBID;
-                ptypeRow.DealBName = ptype.AssignWFullName;
+                ptypeRow.DealBName = ptype.AssignDealBName;
             }
             else if (bodyBtype != null && bodyBtype.DealBID > 0)
             {

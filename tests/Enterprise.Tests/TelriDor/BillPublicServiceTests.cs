@@ -203,6 +203,15 @@ namespace Enterprise.Tests.TelriDorBillPublicService
         }
 
         [Fact]
+        public void ARowTakesTheNameOfItsAssignedReconciliationPartner()
+        {
+            var line = new global::TelriDor.Web.BillPublicService.Common.Dto.OutPtypeStockCargoAccountDto();
+            var assigned = new global::TelriDor.Web.BillPublicService.Common.Dto.InSearchPTypeListInput { AssignDealBID = 3, AssignDealBName = "partner", AssignWFullName = "workshop" };
+            new PublicAppService(null, null).doSetPtypeRowBtypeInfo(line, assigned, null, null, null, BillType.SALE_VCHTYPE);
+            Assert.Equal("partner", line.DealBName);
+        }
+
+        [Fact]
         public void AFullReturnCancelsTheOriginalCostAndAnyOtherTakesPriceTimesQuantity()
         {
             var lines = new List<BillDetailEntity> { new BillDetailEntity { BillNumberID = 1, BillType = 34, ID = 1, Qty = 3, CostPrice = 3.33m, CostTotal = 10 }, new BillDetailEntity() };
