@@ -203,6 +203,13 @@ namespace Enterprise.Tests.TelriDorBillPublicService
         }
 
         [Fact]
+        public void AProductRowSentToThePageKeepsItsMainProduct()
+        {
+            var row = new global::TelriDor.Web.BillPublicService.Common.Dto.OutSearchPTypeDto { MainProductPID = 7 };
+            Assert.Contains("\"mainproductpid\":7", new global::Galbenia.Web.Ajax.JavaScriptSerializer().Serialize(row));
+        }
+
+        [Fact]
         public void ARowTakesTheNameOfItsAssignedReconciliationPartner()
         {
             var line = new global::TelriDor.Web.BillPublicService.Common.Dto.OutPtypeStockCargoAccountDto();

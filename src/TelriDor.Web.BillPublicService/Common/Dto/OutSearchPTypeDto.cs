@@ -253,9 +253,9 @@ namespace TelriDor.Web.BillPublicService.Common.Dto
         /// </summary>
         public decimal? FixedTime { get; set; }
         /// <summary>
-        /// 主商品PID
+        /// 主商品PID: the same value as MainProductPID, which shares its lower-case key
         /// </summary>
-        public int MainProductPid { get; set; }
+        public int MainProductPid { get => MainProductPID; set => MainProductPID = value; }
         /// <summary>
         /// 计算比例
         /// </summary>
