@@ -4,20 +4,20 @@ using System.Linq;
 using Galbenia;
 using TelriDor.DbConnection;
 using TelriDor.Web.BasicConfigModules.Domain;
-using TelriDor.Web.BasicConfigModules.Domain.Model.Area;
+using TelriDor.Web.BasicConfigModules.Domain.Model.QcItem;
 using TelriDor.Web.BasicConfigModules.Domain.Repositories;
-using TelriDor.Web.BasicConfigModules.Domain.Repositories.Area;
+using TelriDor.Web.BasicConfigModules.Domain.Repositories.QcItem;
 using TelriDor.Web.FrameWorks.Runtime.Validation;
 
 namespace TelriDor.Web.BasicConfigModules.Application.Dto.QcItem.Validation
 {
     /// <summary>
-    /// Validator for enable or disable requests; each id is looked up against the area table
-    /// through the area repository.
+    /// Validator for enable or disable requests; each id is looked up against the quality-inspection
+    /// item table through the QC item repository.
     /// </summary>
     public class QcItemStopOrStartValidator : BasicValidator
     {
-        private IAreaRepository _AreaRepository;
+        private IQcItemRepository _QcItemRepository;
 
         public QcItemStopOrStartValidator(IDbContextFactory dbConnectionFactory)
             : base(dbConnectionFactory)
@@ -42,19 +42,19 @@ namespace TelriDor.Web.BasicConfigModules.Application.Dto.QcItem.Validation
             {
                 using (IDbContext dbContext = _dbConnectionFactory.Create())
                 {
-                    _AreaRepository = new AreaRepository(dbContext);
+                    _QcItemRepository = new QcItemRepository(dbContext);
 
-                    //校验地区代码是否存在
+                    //校验质检项目是否存在
                     var arrTypeId = inputDto.StartedOrStopedTypeIds.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
                     // StartedOrStopedTypeIds is a string, so it is split into its separate ids before
                     // the loop.
                     foreach (var TypeId in arrTypeId)
                     {
-                        // The first value with no matching area row ends the loop with an error.
-                        var areaEntity = _AreaRepository.FirstOrDefault(LambdaUtils.CreateEqual<TB_Bas_AreaType_Entity>("Typeid", TypeId));
-                        if (areaEntity == null)
+                        // The first value with no matching QC item row ends the loop with an error.
+                        var QcItemEntity = _QcItemRepository.FirstOrDefault(LambdaUtils.CreateEqual<TB_Bas_QcItem_Entity>("Typeid", TypeId));
+                        if (QcItemEntity == null)
                         {
-                            throw new BasicException("地区基本信息有误,请检查后重试！");
+                            throw new BasicException("质检项目信息有误,请检查后重试！");
                         }
                     }
 
@@ -72,7 +72,7 @@ namespace TelriDor.Web.BasicConfigModules.Application.Dto.QcItem.Validation
             catch (System.Exception ex)
             {
                 // Other failures are rethrown with only their message kept behind this prefix.
-                throw new System.Exception("地区数据校验过程：" + ex.Message);
+                throw new System.Exception("质检项目数据校验过程：" + ex.Message);
 
             }
 
