@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using Castle.DynamicProxy;
+using TelriDor.DbConnection;
 using TelriDor.Web;
 using TelriDor.Web.BasicConfigModules.Application.Dto.Ptype;
 using TelriDor.Web.BasicConfigModules.Base.PriceInfo;
@@ -9,6 +11,8 @@ using TelriDor.Web.BasicConfigModules.Base.PriceStrategy.Dtos;
 using TelriDor.Web.BasicConfigModules.Base.Ptype;
 using TelriDor.Web.BasicConfigModules.Base.Ptype.PageRefrences;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Ptype;
+using TelriDor.Web.BasicConfigModules.Domain.Model.StypePriceInfo;
+using TelriDor.Web.BasicConfigModules.Domain.Repositories.StypePriceInfo;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Operator;
 using Galbenia.Web;
@@ -76,6 +80,29 @@ namespace Enterprise.Tests.TelriDorBasicConfig
             // the page's list runs Web_GetPriceRoles with the product tag and the use by position: their names are
             // read from the procedure first
             Assert.ThrowsAny<SqlException>(() => new SalePriceStrategyDataSourceProvider(1).GetQuery(false));
+        }
+
+        // a database that takes every call and answers nothing, noting each value it is given
+        private class Noting : IInterceptor
+        {
+            public readonly List<object> Set = new List<object>();
+            public void Intercept(IInvocation invocation)
+            {
+                if (invocation.Method.Name.StartsWith("set_")) Set.Add(invocation.Arguments[0]);
+                var type = invocation.Method.ReturnType;
+                invocation.ReturnValue = type == typeof(string) ? "" : type.IsInterface ? new ProxyGenerator().CreateInterfaceProxyWithoutTarget(type, this)
+                    : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+            }
+        }
+
+        [Fact]
+        public void ABranchsBatchPriceUpdateHandsTheProcedureItsProductConditions()
+        {
+            var database = new Noting();
+            new StypePmPriceRepository(new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IDbContext>(database))
+                .SaveBatchUpdata(new StypePmPriceBatchEntity { PtypeidFilter = "00001", PtypeFilter = " AND pt.usercode LIKE '%P01%' " });
+            // @ptypefilter carries the code and name conditions, @ptypeidfilter the chosen product type
+            Assert.Contains(" AND pt.usercode LIKE '%P01%' ", database.Set);
         }
 
         [Fact]

@@ -43,7 +43,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Repositories.StypePriceInfo
             dynamicParameter.Add("@OperatorID", SessionManager.EID);
             dynamicParameter.Add("@sid", entity.SID??0);
             dynamicParameter.Add("@ptypeidfilter", entity.PtypeidFilter ?? string.Empty);
-            dynamicParameter.Add("@ptypefilter", entity.PtypeidFilter ?? string.Empty);
+            dynamicParameter.Add("@ptypefilter", entity.PtypeFilter ?? string.Empty);
             dynamicParameter.Add("@platformfilters", entity.PlatformFilters ?? string.Empty);
             dynamicParameter.Add("@updatesql", entity.UpdateSql ?? string.Empty);
             dynamicParameter.Add("@updatezerosql", entity.UpdateZeroSql ?? string.Empty);
