@@ -13,6 +13,7 @@ using TelriDor.Web.BasicConfigModules.Base.Ptype.PageRefrences;
 using TelriDor.Web.BasicConfigModules.Domain.Model.Ptype;
 using TelriDor.Web.BasicConfigModules.Domain.Model.StypePriceInfo;
 using TelriDor.Web.BasicConfigModules.Domain.Repositories.StypePriceInfo;
+using TelriDor.Web.BasicConfigModules.Domain.Services.Combination;
 using TelriDor.Web.Core;
 using TelriDor.Web.Core.Operator;
 using Galbenia.Web;
@@ -103,6 +104,15 @@ namespace Enterprise.Tests.TelriDorBasicConfig
                 .SaveBatchUpdata(new StypePmPriceBatchEntity { PtypeidFilter = "00001", PtypeFilter = " AND pt.usercode LIKE '%P01%' " });
             // @ptypefilter carries the code and name conditions, @ptypeidfilter the chosen product type
             Assert.Contains(" AND pt.usercode LIKE '%P01%' ", database.Set);
+        }
+
+        [Fact]
+        public void ABatchStopMarksTheBundleTemplatesDeletedAndABatchStartClearsTheMark()
+        {
+            Noting stop = new Noting(), start = new Noting();
+            new CombinationProductQueryDomainService(new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IDbContextFactory>(stop)).CombinationProductBatchStop("3");
+            new CombinationProductQueryDomainService(new ProxyGenerator().CreateInterfaceProxyWithoutTarget<IDbContextFactory>(start)).CombinationProductBatchStart("3");
+            Assert.Equal((true, false, false, true), (stop.Set.Contains(1), stop.Set.Contains(0), start.Set.Contains(1), start.Set.Contains(0)));
         }
 
         [Fact]

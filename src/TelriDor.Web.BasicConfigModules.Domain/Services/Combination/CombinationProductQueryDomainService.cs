@@ -42,9 +42,9 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Services.Combination
                 // delete, audit and unaudit skip this check.
                 throw new NullReferenceException("ids");
             }
-            // Deleted = 0 is what stop writes here, and start writes 1, so the value is passed
-            // through unchanged.
-            CombinationProductBatchChange(ids, 0);
+            // Stop writes Deleted = 1, as a stopped record is marked elsewhere, and start writes
+            // 0 back.
+            CombinationProductBatchChange(ids, 1);
         }
         /// <summary>
         /// 批量启用
@@ -55,7 +55,7 @@ namespace TelriDor.Web.BasicConfigModules.Domain.Services.Combination
             {
                 throw new NullReferenceException("ids");
             }
-            CombinationProductBatchChange(ids, 1);
+            CombinationProductBatchChange(ids, 0);
         }
 
         /// <summary>
